@@ -1,0 +1,35 @@
+using System;
+
+namespace NfcInteractor.Annotations
+{
+    /// <summary>
+    /// Indicates the implicit usage kind of the marked entity.
+    /// </summary>
+    [Flags]
+    public enum ImplicitUseKindFlags
+    {
+        /// <summary>
+        /// Default combines Access, Assign and fixed-signature instantiation, giving the value 7.
+        /// </summary>
+        Default = Access | Assign | InstantiatedWithFixedConstructorSignature,
+        Access = 1,
+        Assign = 2,
+        InstantiatedWithFixedConstructorSignature = 4,
+        InstantiatedNoFixedConstructorSignature = 8,
+    }
+
+    /// <summary>
+    /// Indicates how to use marked code elements.
+    /// </summary>
+    [Flags]
+    public enum ImplicitUseTargetFlags
+    {
+        /// <summary>
+        /// WithMembers combines Itself and Members, giving 3.
+        /// </summary>
+        Default = Itself,
+        Itself = 1,
+        Members = 2,
+        WithMembers = Itself | Members,
+    }
+}
