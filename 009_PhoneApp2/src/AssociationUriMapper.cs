@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Navigation;
 using System.Windows;
+using System.Net;
 
 namespace PhoneApp2
 {

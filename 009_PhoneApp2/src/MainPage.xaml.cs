@@ -3,7 +3,6 @@ using System.Linq;
 using System.Net;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Navigation;
@@ -92,7 +91,8 @@ namespace PhoneApp2
                 SocketAsyncEventArgs socketEventArg = new SocketAsyncEventArgs();
                 socketEventArg.RemoteEndPoint = hostEntry;
                 socketEventArg.Completed += new EventHandler<SocketAsyncEventArgs>(ConnectAsync);
-                _socket.ConnectAsync(socketEventArg);
+                // An IP address completes at once, without raising Completed.
+                if (!_socket.ConnectAsync(socketEventArg)) ConnectAsync(_socket, socketEventArg);
                 
             }
             else
@@ -144,7 +144,7 @@ namespace PhoneApp2
             Storyboard.SetTarget(growDoubleAnimation, Button1);
             Storyboard.SetTarget(foregroundColorChange, brush);
 
-            Storyboard.SetTargetProperty(growDoubleAnimation, new PropertyPath("(Button.width)"));
+            Storyboard.SetTargetProperty(growDoubleAnimation, new PropertyPath("(Button.Width)"));
             Storyboard.SetTargetProperty(foregroundColorChange, new PropertyPath("(SolidColorBrush.Color)"));
 
             this.LayoutRoot.Resources.Add("unique_id", storyboard);
@@ -352,7 +352,7 @@ namespace PhoneApp2
             socketEventArg.Completed += new EventHandler<SocketAsyncEventArgs>(ReceiveAsync);
             // A reply must fit in 256 bytes, because a longer datagram does not fit this buffer.
             socketEventArg.SetBuffer(new Byte[256], 0, 256);
-            _socket.ReceiveAsync(socketEventArg);
+            if (!_socket.ReceiveAsync(socketEventArg)) ReceiveAsync(_socket, socketEventArg);
         }
 
         void ReceiveAsync(object s, SocketAsyncEventArgs e)
@@ -365,7 +365,7 @@ namespace PhoneApp2
                 Dispatcher.BeginInvoke(new UICB(SetText), response); // Asynchronously updates the UI thread with data received.
                 // Reuses the same args and buffer. The text was decoded before the buffer can be
                 // overwritten.
-                _socket.ReceiveAsync(e);
+                if (!_socket.ReceiveAsync(e)) ReceiveAsync(_socket, e);
             }
             else
             {

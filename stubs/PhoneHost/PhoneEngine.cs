@@ -1,0 +1,328 @@
+// The phone host's engine: starts one app on the phone stand-in, runs host commands and collects what the app shows and does.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
+using System.Text;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Threading;
+using System.Xml.Linq;
+using Microsoft.Phone.Controls;
+using Microsoft.Phone.Shell;
+using PhoneStandIn;
+
+namespace PhoneHost
+{
+    public class PhoneEngine
+    {
+        private static readonly TimeSpan Quiet = TimeSpan.FromMilliseconds(300);
+        private static readonly TimeSpan MaxSettle = TimeSpan.FromSeconds(10);
+        private readonly List<string> pending = new List<string>();
+        private readonly Assembly app;
+
+        public List<string> Lines { get; } = new List<string>();
+        public Action<string> Echo { get; set; }
+
+        /// <summary>Starts <paramref name="appName"/> from its manifest's start page, or from <paramref name="openUri"/> as `open` does.</summary>
+        public PhoneEngine(string appName, string openUri = null, Action<string> echo = null)
+        {
+            Echo = echo;
+            Handset.Output = (what, text) => Emit(what + " " + text);
+            string storage = Path.Combine(Path.GetTempPath(), "phonehost-" + Environment.ProcessId, appName + "-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(storage);
+            Handset.StorageRoot = storage;
+            app = new AppLoadContext(appName).LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, appName + ".dll"));
+            Type appType = app.GetTypes().FirstOrDefault(t => t.IsSubclassOf(typeof(Application)))
+                ?? throw new InvalidOperationException(appName + " has no Application class");
+            Driver.Launch(appType, openUri == null ? StartPage() : LaunchUri(openUri));
+            Settle();
+        }
+
+        private class AppLoadContext : AssemblyLoadContext
+        {
+            private readonly string name;
+            public AppLoadContext(string name) : base(name) { this.name = name; }
+            protected override Assembly Load(AssemblyName assemblyName) { return null; }
+        }
+
+        public bool Closed { get { return Handset.Terminated; } }
+
+        private void Emit(string line)
+        {
+            line = line.Replace("\r", "").Replace("\n", "\\n");
+            lock (pending) pending.Add(line);
+            Echo?.Invoke(line);
+        }
+
+        private Uri StartPage()
+        {
+            using (Stream s = app.GetManifestResourceStream("WMAppManifest.xml"))
+            {
+                if (s != null)
+                {
+                    XElement task = XDocument.Load(s).Descendants().FirstOrDefault(e => e.Name.LocalName == "DefaultTask");
+                    string page = (string)task?.Attribute("NavigationPage");
+                    if (page != null) return new Uri("/" + page.TrimStart('/'), UriKind.Relative);
+                }
+            }
+            return new Uri("/MainPage.xaml", UriKind.Relative);
+        }
+
+        /// <summary>The URI the phone navigates to when it launches an app by a protocol, a file or a tile link.</summary>
+        private static Uri LaunchUri(string uri)
+        {
+            if (uri.StartsWith("/")) return new Uri(uri, UriKind.Relative);
+            if (!uri.Contains(":")) return new Uri("/FileTypeAssociation?fileToken=" + Uri.EscapeDataString(uri), UriKind.Relative);
+            return new Uri("/Protocol?encodedLaunchUri=" + Uri.EscapeDataString(uri), UriKind.Relative);
+        }
+
+        private void Settle()
+        {
+            Dispatcher.Pump(Quiet, MaxSettle);
+        }
+
+        /// <summary>Runs one host command and returns the lines it printed.</summary>
+        public List<string> Run(string command)
+        {
+            lock (pending) pending.Clear();
+            Echo?.Invoke("> " + command);
+            if (Closed) Emit("error app is closed");
+            else
+            {
+                try { Execute(command.Trim()); }
+                catch (HostException e) { Emit("error " + e.Message); }
+                Settle();
+            }
+            List<string> printed;
+            lock (pending) { printed = pending.ToList(); pending.Clear(); }
+            Lines.AddRange(printed);
+            return printed;
+        }
+
+        private class HostException : Exception
+        {
+            public HostException(string message) : base(message) { }
+        }
+
+        private static List<string> Words(string s)
+        {
+            List<string> words = new List<string>();
+            StringBuilder cur = new StringBuilder();
+            bool quoted = false, any = false;
+            foreach (char c in s)
+            {
+                if (c == '"') { quoted = !quoted; any = true; continue; }
+                if (char.IsWhiteSpace(c) && !quoted)
+                {
+                    if (any || cur.Length > 0) words.Add(cur.ToString());
+                    cur.Clear();
+                    any = false;
+                    continue;
+                }
+                cur.Append(c);
+            }
+            if (any || cur.Length > 0) words.Add(cur.ToString());
+            return words;
+        }
+
+        private void Execute(string command)
+        {
+            if (command.Length == 0 || command.StartsWith("#")) return;
+            string verb = command.Split(' ')[0];
+            string rest = command.Substring(verb.Length).Trim();
+            List<string> args = Words(rest);
+            switch (verb)
+            {
+                case "show": Show(); break;
+                case "tap": Act(() => Driver.Tap(Find(rest))); break;
+                case "hold": Act(() => Driver.Hold(Find(rest))); break;
+                case "type":
+                    {
+                        string name = args.Count > 0 ? args[0] : "";
+                        string text = rest.Substring(rest.IndexOf(' ') < 0 ? rest.Length : rest.IndexOf(' ') + 1);
+                        if (text.Length > 1 && text.StartsWith("\"") && text.EndsWith("\"")) text = text.Substring(1, text.Length - 2);
+                        if (!(Find(rest.StartsWith("\"") ? "\"" + name + "\"" : name) is TextBox box)) throw new HostException(name + " is not a text box");
+                        Act(() => Driver.Type(box, text));
+                        break;
+                    }
+                case "key":
+                    {
+                        UIElement target = Find(args[0]);
+                        Key key = (Key)Enum.Parse(typeof(Key), args.Count > 1 ? args[1] : "Enter", true);
+                        Act(() => Driver.Key(target, key));
+                        break;
+                    }
+                case "pick":
+                    {
+                        if (!(Find(args[0]) is Selector s)) throw new HostException(args[0] + " is not a list");
+                        Act(() => Driver.Pick(s, int.Parse(args[1])));
+                        break;
+                    }
+                case "check":
+                    {
+                        if (!(Find(args[0]) is ToggleButton t)) throw new HostException(args[0] + " is not a check box");
+                        Act(() => Driver.Check(t, args.Count < 2 || args[1] == "on"));
+                        break;
+                    }
+                case "appbar":
+                    Act(() => { if (!Driver.AppBar(args.Count > 0 ? args[0] : "0")) Emit("error no such application bar item " + rest); });
+                    break;
+                case "back": Act(Driver.Back); break;
+                case "tag":
+                    {
+                        byte[] ndef = args.Count > 0 && args[0] != "-" ? Convert.FromHexString(args[0].Replace(":", "")) : new byte[0];
+                        int capacity = args.Count > 1 ? int.Parse(args[1]) : 1024;
+                        bool readOnly = args.Count > 2 && args[2] == "readonly";
+                        Driver.TagArrives(ndef, capacity, readOnly);
+                        break;
+                    }
+                case "untag": Driver.Departs(); break;
+                case "peer":
+                    Driver.PeerArrives(args.Count > 0 ? Convert.FromHexString(args[0]) : new byte[0]);
+                    break;
+                case "open":
+                    {
+                        Uri launch = LaunchUri(rest);
+                        Act(() => Driver.Frame.Navigate(launch));
+                        break;
+                    }
+                case "choose": Handset.ChooserResults.Enqueue(rest); break;
+                case "answer": Handset.MessageBoxAnswers.Enqueue(rest.ToLowerInvariant()); break;
+                case "gps":
+                    Handset.Latitude = double.Parse(args[0], System.Globalization.CultureInfo.InvariantCulture);
+                    Handset.Longitude = double.Parse(args[1], System.Globalization.CultureInfo.InvariantCulture);
+                    break;
+                case "wifi":
+                    Handset.WifiEnabled = args.Count == 0 || args[0] == "on";
+                    if (args.Count > 1) Handset.WifiName = string.Join(" ", args.Skip(1));
+                    break;
+                case "wait":
+                    Dispatcher.PumpFor(TimeSpan.FromMilliseconds(args.Count > 0 ? int.Parse(args[0]) : 1000));
+                    break;
+                case "quit": Act(Driver.CloseApp); break;
+                default: throw new HostException("unknown command " + verb);
+            }
+        }
+
+        private static void Act(Action a) { Driver.Act(a); }
+
+        private FrameworkElement Page
+        {
+            get { return Driver.Frame?.Content as FrameworkElement ?? throw new HostException("no page is shown"); }
+        }
+
+        /// <summary>The element a command names: Name, List[2], List[2].Name, or "text".</summary>
+        public FrameworkElement Find(string name)
+        {
+            name = name.Trim();
+            IEnumerable<FrameworkElement> all = Visible(Page);
+            if (name.StartsWith("\""))
+            {
+                string text = name.Trim('"');
+                return all.FirstOrDefault(e => e is ButtonBase && string.Equals(TextOf(e), text, StringComparison.OrdinalIgnoreCase))
+                    ?? all.FirstOrDefault(e => string.Equals(TextOf(e), text, StringComparison.OrdinalIgnoreCase))
+                    ?? throw new HostException("nothing shows \"" + text + "\"");
+            }
+            int b = name.IndexOf('[');
+            if (b > 0)
+            {
+                string list = name.Substring(0, b);
+                int close = name.IndexOf(']');
+                int index = int.Parse(name.Substring(b + 1, close - b - 1));
+                if (!(Named(Page, list) is ItemsControl ic)) throw new HostException(list + " is not a list");
+                List<FrameworkElement> items = Driver.Children(ic).ToList();
+                if (index < 0 || index >= items.Count) throw new HostException(list + " has no item " + index);
+                FrameworkElement item = items[index];
+                if (close + 1 < name.Length && name[close + 1] == '.')
+                    return Named(item, name.Substring(close + 2)) ?? throw new HostException("no element " + name);
+                return item;
+            }
+            return Named(Page, name) ?? throw new HostException("no element " + name);
+        }
+
+        private static FrameworkElement Named(FrameworkElement root, string name)
+        {
+            return root.FindName(name) as FrameworkElement ?? Visible(root).FirstOrDefault(e => e.Name == name);
+        }
+
+        private static IEnumerable<FrameworkElement> Visible(FrameworkElement root)
+        {
+            foreach (FrameworkElement c in Driver.Children(root))
+            {
+                if (c == null || c.Visibility == Visibility.Collapsed) continue;
+                yield return c;
+                foreach (FrameworkElement d in Visible(c)) yield return d;
+            }
+        }
+
+        private static string TextOf(object e)
+        {
+            foreach (string p in new[] { "Text", "Content", "Header", "Password" })
+            {
+                PropertyInfo pi = e.GetType().GetProperty(p);
+                if (pi == null) continue;
+                object v = pi.GetValue(e);
+                if (v is string || (v != null && v.GetType().IsPrimitive)) return v.ToString();
+            }
+            return null;
+        }
+
+        private static string State(FrameworkElement e)
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (string p in new[] { "Background", "Foreground" })
+            {
+                PropertyInfo pi = e.GetType().GetProperty(p);
+                if (pi?.GetValue(e) is SolidColorBrush brush) sb.Append(" " + p.ToLowerInvariant() + "=" + brush.Color);
+            }
+            if (e is Control c && !c.IsEnabled) sb.Append(" disabled");
+            if (e is ToggleButton t) sb.Append(t.IsChecked == true ? " checked" : " unchecked");
+            if (e is Selector s) sb.Append(" selected=" + s.SelectedIndex);
+            if (e is ItemsControl ic) sb.Append(" items=" + ic.Items.Count);
+            return sb.ToString();
+        }
+
+        private void Show()
+        {
+            FrameworkElement page = Page;
+            Emit("page " + Driver.Frame.CurrentSource?.OriginalString + State(page));
+            ShowTree(page, "");
+            if (page is PhoneApplicationPage pp && pp.ApplicationBar != null && pp.ApplicationBar.IsVisible)
+            {
+                int i = 0;
+                foreach (ApplicationBarMenuItem item in pp.ApplicationBar.Buttons.OfType<ApplicationBarMenuItem>().Concat(pp.ApplicationBar.MenuItems.OfType<ApplicationBarMenuItem>()))
+                    Emit("  appbar[" + i++ + "] \"" + item.Text + "\"" + (item.IsEnabled ? "" : " disabled"));
+            }
+        }
+
+        private void ShowTree(FrameworkElement e, string prefix)
+        {
+            List<FrameworkElement> children = Driver.Children(e).Where(c => c != null).ToList();
+            for (int i = 0; i < children.Count; i++)
+            {
+                FrameworkElement c = children[i];
+                if (c.Visibility == Visibility.Collapsed)
+                {
+                    if (c.Name != null) Emit("  " + prefix + c.Name + " " + c.GetType().Name + " collapsed");
+                    continue;
+                }
+                if (e is ItemsControl)
+                {
+                    string texts = string.Join(" | ", new[] { c }.Concat(Visible(c)).Select(TextOf).Where(t => !string.IsNullOrEmpty(t)));
+                    Emit("  " + prefix + (e.Name ?? "items") + "[" + i + "] \"" + texts + "\"" + State(c));
+                    continue;
+                }
+                string text = TextOf(c);
+                if (c.Name != null || !string.IsNullOrEmpty(text))
+                    Emit("  " + prefix + (c.Name ?? "-") + " " + c.GetType().Name + (text != null ? " \"" + text + "\"" : "") + State(c));
+                ShowTree(c, prefix);
+            }
+        }
+    }
+}
