@@ -42,6 +42,7 @@ namespace PhoneHost
                 ?? throw new InvalidOperationException(appName + " has no Application class");
             Driver.Launch(appType, openUri == null ? StartPage() : LaunchUri(openUri));
             Settle();
+            lock (pending) { Lines.AddRange(pending); pending.Clear(); }
         }
 
         private class AppLoadContext : AssemblyLoadContext
