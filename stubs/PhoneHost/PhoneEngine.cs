@@ -249,7 +249,7 @@ namespace PhoneHost
 
         private static FrameworkElement Named(FrameworkElement root, string name)
         {
-            return root.FindName(name) as FrameworkElement ?? Visible(root).FirstOrDefault(e => e.Name == name);
+            return Visible(root).FirstOrDefault(e => e.Name == name) ?? root.FindName(name) as FrameworkElement;
         }
 
         private static IEnumerable<FrameworkElement> Visible(FrameworkElement root)
@@ -315,7 +315,7 @@ namespace PhoneHost
                 }
                 if (e is ItemsControl)
                 {
-                    string texts = string.Join(" | ", new[] { c }.Concat(Visible(c)).Select(TextOf).Where(t => !string.IsNullOrEmpty(t)));
+                    string texts = string.Join(" | ", new[] { c }.Concat(Visible(c)).Select(TextOf).Where(t => !string.IsNullOrEmpty(t)).Distinct());
                     Emit("  " + prefix + (e.Name ?? "items") + "[" + i + "] \"" + texts + "\"" + State(c));
                     continue;
                 }

@@ -17,7 +17,7 @@ namespace System.Windows.Controls
         public static readonly DependencyProperty ItemTemplateProperty = DependencyProperty.Register<ItemsControl>("ItemTemplate", typeof(DataTemplate));
         private readonly List<FrameworkElement> containers = new List<FrameworkElement>();
         private INotifyCollectionChanged tracked;
-        private bool syncing;
+        internal bool syncing;
 
         public ItemsControl()
         {
@@ -165,6 +165,7 @@ namespace System.Windows.Controls.Primitives
         internal override void OnItemsChanged()
         {
             base.OnItemsChanged();
+            if (syncing) return;
             object selected = SelectedItem;
             if (selected != null && !Items.Contains(selected)) SelectedIndex = -1;
             else if (selected != null && Items.IndexOf(selected) != SelectedIndex) { updating = true; SelectedIndex = Items.IndexOf(selected); updating = false; }
