@@ -18,7 +18,7 @@ namespace NdefExtensions
         /// <summary>
         ///     Gender of the business card user
         /// </summary>
-        public enum NfcGender {Male, Female};
+        public enum NfcGender {Male, Female, Neutral};
 
         /// <summary>
         /// The type is written as one base-64 character, so the values that survive encoding range
@@ -222,17 +222,14 @@ namespace NdefExtensions
                 using (BinaryWriter bw = new BinaryWriter(br))
                 {
                     WriteVoiceBusinessCardHeader(bw);
-                    // The shortened, percent-escaped vCard goes through the library's
-                    // four-byte-length text writer straight into the stream, after the scheme,
-                    // type and gender bytes that BinaryWriter already placed there.
-                    NdefEncodingTools.Write4ByteLengthTextToStream(
+                    // The shortened, percent-escaped vCard follows the scheme, type and gender
+                    // bytes with no length prefix, as ParseUriToData reads it.
+                    bw.Write(EncodingToUse.GetBytes(
                         BusinessCardShorten(
-                            System.Uri.EscapeDataString(EncodingToUse.GetString(_businessCardArray, 0, _businessCardArray.Length))),
-                        br);
+                            System.Uri.EscapeDataString(EncodingToUse.GetString(_businessCardArray, 0, _businessCardArray.Length)))));
                     encodedUriData = br.ToArray();
                 }
-                // The URI is built from UTF-8 bytes, so the length prefix that
-                // Write4ByteLengthTextToStream adds also becomes characters of the URI string.
+                // The URI is built from UTF-8 bytes.
                 Uri = EncodingToUse.GetString(encodedUriData, 0, encodedUriData.Length);
             }
         }
