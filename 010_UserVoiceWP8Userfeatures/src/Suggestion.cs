@@ -77,10 +77,8 @@ namespace UserVoice_WP8_Userfeatures
               
                 if (restResponse.StatusCode != HttpStatusCode.OK)
                 {
-                    // HttpStatusCode has no named member for 422, so ToString yields the digits
-                    // and a string compare is how the code picks it out. Named codes such as 401
-                    // turn into "Unauthorized" and never match here.
-                    if (restResponse.StatusCode.ToString() == "422")
+                    // HttpStatusCode names 422 "UnprocessableEntity", so the number is compared.
+                    if ((int)restResponse.StatusCode == 422)
                     {
                         //alert the user about the need of authenticating and start the authentication
                         MessageBox.Show("Please log in first","authentication required", MessageBoxButton.OK);
@@ -167,7 +165,7 @@ namespace UserVoice_WP8_Userfeatures
                 var restResponse = await GetSearchSuggestions();
                 if (restResponse.StatusCode != HttpStatusCode.OK)
                 {
-                    if (restResponse.StatusCode.ToString() == "422")
+                    if ((int)restResponse.StatusCode == 422)
                     {
                         //alert the user about the need of authenticating and start the authentication
                         MessageBox.Show("Please log in first", "authentication required", MessageBoxButton.OK);
@@ -252,7 +250,7 @@ namespace UserVoice_WP8_Userfeatures
                 //in general won't get 422 but let it stay just in case
                 if (restResponse.StatusCode != HttpStatusCode.OK)
                 {
-                    if (restResponse.StatusCode.ToString() == "422")
+                    if ((int)restResponse.StatusCode == 422)
                     {
 
                         //alert the user about the need of authenticating and start the authentication
@@ -343,7 +341,7 @@ namespace UserVoice_WP8_Userfeatures
             //in general won't get 422 but let it stay just in case
             if (restResponse.StatusCode != HttpStatusCode.OK)
             {
-                if (restResponse.StatusCode.ToString() == "422")
+                if ((int)restResponse.StatusCode == 422)
                 {
 
                     //alert the user about the need of authenticating and start the authentication
@@ -421,7 +419,7 @@ namespace UserVoice_WP8_Userfeatures
                 var restResponse = await GetCommentsForSuggestion();
                 if (restResponse.StatusCode != HttpStatusCode.OK)
                 {
-                    if (restResponse.StatusCode.ToString() == "422")
+                    if ((int)restResponse.StatusCode == 422)
                     {
                         //alert the user about the need of authenticating and start the authentication
                         MessageBox.Show("Please log in first", "authentication required", MessageBoxButton.OK);
@@ -508,7 +506,7 @@ namespace UserVoice_WP8_Userfeatures
             //if the response was not OK, we will possibly inform the user about something strange
             if (restResponse.StatusCode != HttpStatusCode.OK)
             {
-                if (restResponse.StatusCode.ToString() == "422")
+                if ((int)restResponse.StatusCode == 422)
                 {
 
                     //alert the user about the need of authenticating and start the authentication

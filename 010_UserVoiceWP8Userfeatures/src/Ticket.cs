@@ -46,6 +46,7 @@ namespace UserVoice_WP8_Userfeatures
             {
                 RequestParameters.page = 1;
             }
+            RequestParameters.userMail = usermail;//kept for repeating the request after the login
             //method for response of asynchronous request - see above
             var response = await this.GetAllTicketsFromUser(usermail);
 
@@ -89,6 +90,8 @@ namespace UserVoice_WP8_Userfeatures
         public async Task<string> create(string subject, string message)
         {
             string content = string.Empty;
+            RequestParameters.TicketSubject = subject;//kept for repeating the request after the login
+            RequestParameters.TicketMessage = message;
             var response = await this.createNewTicket(subject, message);
             
             if ((int)response.StatusCode == 200)//if answer successfull save the response in "content"
@@ -98,7 +101,7 @@ namespace UserVoice_WP8_Userfeatures
             else
             {
                 //both 401 and 422 indicates a missing authentication, so a new authentication is needed
-                if(response.StatusCode.ToString()=="422"){
+                if((int)response.StatusCode==422){
                     MessageBox.Show("Please log in first", "authentication required", MessageBoxButton.OK);
                     lastRequested.lastRequest = 3; //save the last request to know, what to request after a user has been logged in
                     var auth = new Authentication();

@@ -37,6 +37,7 @@ namespace PhoneHost
             string storage = Path.Combine(Path.GetTempPath(), "phonehost-" + Environment.ProcessId, appName + "-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(storage);
             Handset.StorageRoot = storage;
+            WebServices.Start();
             app = new AppLoadContext(appName).LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, appName + ".dll"));
             Type appType = app.GetTypes().FirstOrDefault(t => t.IsSubclassOf(typeof(Application)))
                 ?? throw new InvalidOperationException(appName + " has no Application class");

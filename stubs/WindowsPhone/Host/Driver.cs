@@ -15,7 +15,7 @@ using Windows.Networking.Proximity;
 
 namespace PhoneStandIn
 {
-    public static class Driver
+    public static partial class Driver
     {
         /// <summary>The app's frame, once the app has created it.</summary>
         public static PhoneApplicationFrame Frame
@@ -39,6 +39,7 @@ namespace PhoneStandIn
             Act(() =>
             {
                 Activator.CreateInstance(appType);
+                Application.Current?.RaiseStartup();
                 PhoneApplicationService.Current?.RaiseLaunching();
                 Frame.Navigate(launchUri);
             });

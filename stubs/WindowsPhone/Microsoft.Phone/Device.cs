@@ -5,7 +5,7 @@ using PhoneStandIn;
 
 namespace Microsoft.Phone.Info
 {
-    public static class DeviceStatus
+    public static partial class DeviceStatus
     {
         public static string DeviceFirmwareVersion { get { return "StandIn.1.0"; } }
     }

@@ -18,7 +18,7 @@ namespace Microsoft.Phone.Shell
         public bool IsApplicationInstancePreserved { get; private set; }
     }
 
-    public class PhoneApplicationService
+    public partial class PhoneApplicationService
     {
         public PhoneApplicationService()
         {

@@ -27,7 +27,7 @@ namespace System.Windows
         public Settings Settings { get; private set; }
     }
 
-    public class Application
+    public partial class Application
     {
         public Application()
         {
@@ -75,7 +75,7 @@ namespace System.Windows
         public static DeploymentCurrent Current { get; } = new DeploymentCurrent();
     }
 
-    public class DeploymentCurrent
+    public partial class DeploymentCurrent
     {
         public Dispatcher Dispatcher { get { return Dispatcher.Current; } }
     }
