@@ -34,9 +34,6 @@ namespace PhoneHost
         {
             Echo = echo;
             Handset.Output = (what, text) => Emit(what + " " + text);
-            string storage = Path.Combine(Path.GetTempPath(), "phonehost-" + Environment.ProcessId, appName + "-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(storage);
-            Handset.StorageRoot = storage;
             WebServices.Start();
             app = new AppLoadContext(appName).LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, appName + ".dll"));
             Type appType = app.GetTypes().FirstOrDefault(t => t.IsSubclassOf(typeof(Application)))

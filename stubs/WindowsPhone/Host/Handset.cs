@@ -15,7 +15,6 @@ namespace PhoneStandIn
         public static string WifiName = "HomeWlan";
         public static double? Latitude, Longitude;
         public static bool Terminated;
-        public static string StorageRoot;
 
         public static void Print(string what, string text)
         {

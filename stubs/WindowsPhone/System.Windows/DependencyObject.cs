@@ -109,10 +109,8 @@ namespace System.Windows
 
         public object ReadLocalValue(DependencyProperty dp)
         {
-            return values.TryGetValue(dp, out object v) ? v : UnsetValue;
+            return values.TryGetValue(dp, out object v) ? v : DependencyProperty.UnsetValue;
         }
-
-        internal static readonly object UnsetValue = DependencyProperty.UnsetValue;
 
         internal bool HasLocalValue(DependencyProperty dp) { return values.ContainsKey(dp); }
 

@@ -192,6 +192,12 @@ namespace System.Windows
         internal void RefreshBindings(bool onlyDataContext)
         {
             if (Bindings.TryGetValue(DataContextProperty, out BindingExpression dc)) dc.Refresh();
+            RefreshDependents(onlyDataContext);
+        }
+
+        /// <summary>Re-reads the bindings other than DataContext's, here and below.</summary>
+        private void RefreshDependents(bool onlyDataContext)
+        {
             foreach (BindingExpression be in Bindings.Where(b => b.Key != DataContextProperty).Select(b => b.Value).ToList())
                 if (!onlyDataContext || be.UsesDataContext) be.Refresh();
             if (clrBindings != null)
@@ -204,16 +210,7 @@ namespace System.Windows
 
         internal override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
         {
-            if (e.Property == DataContextProperty)
-            {
-                foreach (FrameworkElement c in LogicalChildren.ToList())
-                    if (c != null && (!c.HasLocalValue(DataContextProperty) || c.Bindings.ContainsKey(DataContextProperty)))
-                        c.RefreshBindings(true);
-                foreach (BindingExpression be in Bindings.Where(b => b.Key != DataContextProperty).Select(b => b.Value).ToList())
-                    if (be.UsesDataContext) be.Refresh();
-                if (clrBindings != null)
-                    foreach (BindingExpression be in clrBindings.ToList()) if (be.UsesDataContext) be.Refresh();
-            }
+            if (e.Property == DataContextProperty) RefreshDependents(true);
         }
 
         /// <summary>Makes <paramref name="child"/> a child of this element in the tree.</summary>

@@ -486,17 +486,12 @@ namespace System.Windows.Xaml
 
         private static IEnumerable<string> SplitTopLevel(string s)
         {
-            int depth = 0, start = 0;
-            bool quoted = false;
-            for (int i = 0; i < s.Length; i++)
+            for (int comma = TopLevelIndexOf(s, ','); comma >= 0; comma = TopLevelIndexOf(s, ','))
             {
-                if (s[i] == '\'') quoted = !quoted;
-                else if (quoted) continue;
-                else if (s[i] == '{') depth++;
-                else if (s[i] == '}') depth--;
-                else if (s[i] == ',' && depth == 0) { yield return s.Substring(start, i - start); start = i + 1; }
+                yield return s.Substring(0, comma);
+                s = s.Substring(comma + 1);
             }
-            yield return s.Substring(start);
+            yield return s;
         }
     }
 }
