@@ -1,5 +1,6 @@
 // Stand-in of Microsoft.Phone.Tasks: showing a task prints it with its fields for the phone host.
 using System;
+using System.Device.Location;
 using System.Linq;
 using System.Reflection;
 using PhoneStandIn;
@@ -25,6 +26,65 @@ namespace Microsoft.Phone.Tasks
     public sealed class ConnectionSettingsTask
     {
         public ConnectionSettingsType ConnectionSettingsType { get; set; }
+        public void Show() { TaskPrinter.Show(this); }
+    }
+
+    public enum MarketplaceContentType { Applications = 1, Music = 2 }
+
+    public sealed class EmailComposeTask
+    {
+        public string Subject { get; set; }
+        public string To { get; set; }
+        public void Show() { TaskPrinter.Show(this); }
+    }
+
+    public sealed class MarketplaceReviewTask
+    {
+        public void Show() { TaskPrinter.Show(this); }
+    }
+
+    public sealed class MarketplaceHubTask
+    {
+        public MarketplaceContentType ContentType { get; set; }
+        public void Show() { TaskPrinter.Show(this); }
+    }
+
+    public sealed class WebBrowserTask
+    {
+        public Uri Uri { get; set; }
+        public void Show() { TaskPrinter.Show(this); }
+    }
+
+    public sealed class PhoneCallTask
+    {
+        public string DisplayName { get; set; }
+        public string PhoneNumber { get; set; }
+        public void Show() { TaskPrinter.Show(this); }
+    }
+
+    public sealed class SmsComposeTask
+    {
+        public string To { get; set; }
+        public string Body { get; set; }
+        public void Show() { TaskPrinter.Show(this); }
+    }
+
+    public sealed class SearchTask
+    {
+        public void Show() { TaskPrinter.Show(this); }
+    }
+
+    public sealed class LabeledMapLocation
+    {
+        public LabeledMapLocation(string label, GeoCoordinate location) { Label = label; Location = location; }
+        public string Label { get; set; }
+        public GeoCoordinate Location { get; set; }
+        public override string ToString() { return "\"" + Label + "\"" + (Location != null ? " " + Location : ""); }
+    }
+
+    public sealed class MapsDirectionsTask
+    {
+        public LabeledMapLocation End { get; set; }
         public void Show() { TaskPrinter.Show(this); }
     }
 }

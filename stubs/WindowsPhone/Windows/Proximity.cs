@@ -248,6 +248,17 @@ namespace Windows.Networking.Proximity
                 byte[] uri = Encoding.UTF8.GetBytes(Encoding.Unicode.GetString(data).TrimEnd('\0'));
                 return Record(1, "U", new byte[] { 0 }.Concat(uri).ToArray());
             }
+            if (type == "LaunchApp:WriteTag")
+            {
+                // "arguments\tplatform\tapp id[\tplatform\tapp id...]" as the phone's LaunchApp record: platform count, each
+                // platform and app id with a length byte, then the arguments with two length bytes.
+                string[] parts = Encoding.Unicode.GetString(data).TrimEnd('\0').Split('\t');
+                List<byte> payload = new List<byte> { (byte)(parts.Length / 2 >> 8), (byte)(parts.Length / 2) };
+                foreach (string part in parts.Skip(1)) { byte[] b = Encoding.UTF8.GetBytes(part); payload.Add((byte)b.Length); payload.AddRange(b); }
+                byte[] args = Encoding.UTF8.GetBytes(parts[0]);
+                payload.AddRange(new[] { (byte)(args.Length >> 8), (byte)args.Length }.Concat(args));
+                return Record(4, "windows.com:LaunchApp", payload.ToArray());
+            }
             if (type.StartsWith("WindowsMime:WriteTag."))
                 return Record(2, type.Substring("WindowsMime:WriteTag.".Length), data);
             return null;

@@ -124,8 +124,11 @@ namespace System.Windows.Controls
         public bool IsReadOnly { get; set; }
         public bool AcceptsReturn { get; set; }
         public TextWrapping TextWrapping { get; set; }
+        public string SelectedText { get; set; } = "";
 
         public event TextChangedEventHandler TextChanged;
+
+        public void SelectAll() { SelectedText = Text; }
 
         internal override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
         {
@@ -145,6 +148,10 @@ namespace System.Windows.Controls
         public Brush Background { get { return (Brush)GetValue(BackgroundProperty); } set { SetValue(BackgroundProperty, value); } }
 
         internal override IEnumerable<FrameworkElement> LogicalChildren { get { return Children.OfType<FrameworkElement>(); } }
+    }
+
+    public class ProgressBar : Control
+    {
     }
 
     public class StackPanel : Panel

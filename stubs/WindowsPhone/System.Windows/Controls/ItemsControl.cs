@@ -159,8 +159,10 @@ namespace System.Windows.Controls.Primitives
             for (int i = 0; i < Containers.Count; i++)
                 if (Containers[i] is ListBoxItem lbi) lbi.IsSelected = i == index;
             if (!Equals(old, index < 0 ? null : item))
-                SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(old == null ? new object[0] : new[] { old }, index < 0 ? new object[0] : new[] { item }));
+                SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(old == null ? new object[0] : new[] { old }, AddedItems(item, index)));
         }
+
+        internal virtual IList AddedItems(object item, int index) { return index < 0 ? new object[0] : new[] { item }; }
 
         internal override void OnItemsChanged()
         {

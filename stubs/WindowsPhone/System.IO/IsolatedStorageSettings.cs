@@ -1,0 +1,38 @@
+// Stand-in of the phone's application settings store (System.IO.IsolatedStorage.IsolatedStorageSettings): key-value pairs kept for the run of one app; each host start begins with none.
+using System.Collections.Generic;
+using PhoneStandIn;
+
+namespace System.IO.IsolatedStorage
+{
+    public sealed class IsolatedStorageSettings : Dictionary<string, object>
+    {
+        private static IsolatedStorageSettings current;
+
+        static IsolatedStorageSettings()
+        {
+            Handset.ResetHandlers += () => current = null;
+        }
+
+        public static IsolatedStorageSettings ApplicationSettings
+        {
+            get { return current ?? (current = new IsolatedStorageSettings()); }
+        }
+
+        public bool Contains(string key) { return ContainsKey(key); }
+
+        public bool TryGetValue<T>(string key, out T value)
+        {
+            if (base.TryGetValue(key, out object o) && o is T t)
+            {
+                value = t;
+                return true;
+            }
+            value = default(T);
+            return false;
+        }
+
+        public void Save()
+        {
+        }
+    }
+}
