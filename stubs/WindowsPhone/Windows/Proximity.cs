@@ -250,13 +250,17 @@ namespace Windows.Networking.Proximity
             }
             if (type == "LaunchApp:WriteTag")
             {
-                // "arguments\tplatform\tapp id[\tplatform\tapp id...]" as the phone's LaunchApp record: platform count, each
-                // platform and app id with a length byte, then the arguments with two length bytes.
+                // "arguments\tplatform\tapp id[\tplatform\tapp id...]" as the phone's LaunchApp record: two bytes of platform
+                // count, each platform with one length byte and its app id with two, then the arguments with two.
                 string[] parts = Encoding.Unicode.GetString(data).TrimEnd('\0').Split('\t');
                 List<byte> payload = new List<byte> { (byte)(parts.Length / 2 >> 8), (byte)(parts.Length / 2) };
-                foreach (string part in parts.Skip(1)) { byte[] b = Encoding.UTF8.GetBytes(part); payload.Add((byte)b.Length); payload.AddRange(b); }
-                byte[] args = Encoding.UTF8.GetBytes(parts[0]);
-                payload.AddRange(new[] { (byte)(args.Length >> 8), (byte)args.Length }.Concat(args));
+                for (int i = 1; i <= parts.Length; i++)
+                {
+                    byte[] b = Encoding.UTF8.GetBytes(parts[i % parts.Length]);
+                    if (i % 2 == 0 || i == parts.Length) payload.Add((byte)(b.Length >> 8));
+                    payload.Add((byte)b.Length);
+                    payload.AddRange(b);
+                }
                 return Record(4, "windows.com:LaunchApp", payload.ToArray());
             }
             if (type.StartsWith("WindowsMime:WriteTag."))
