@@ -11,7 +11,6 @@ using System.IO.IsolatedStorage;
 
 using Windows.Networking.Proximity;
 using System.Device.Location;
-using Windows.Devices.Geolocation;
 using Windows.Storage;
 
 
@@ -28,7 +27,6 @@ using Newtonsoft.Json;
 
 using Microsoft.Devices;
 
-using FlurryWP8SDK.Models;
 using System.Net.NetworkInformation;
 using Microsoft.Xna.Framework.Media;
 

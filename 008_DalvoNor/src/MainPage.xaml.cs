@@ -8,7 +8,6 @@ using Microsoft.Phone.Shell;
 using System.Collections.Generic;
 using Windows.System;
 using System.Threading;
-using FlurryWP8SDK.Models;
 using System.Windows.Threading;
 using System.IO.IsolatedStorage;
 using DalvoNor.Resources;

@@ -24,7 +24,8 @@ namespace PhoneHost
         private static readonly TimeSpan Quiet = TimeSpan.FromMilliseconds(300);
         private static readonly TimeSpan MaxSettle = TimeSpan.FromSeconds(10);
         private readonly List<string> pending = new List<string>();
-        private readonly Assembly app;
+        private readonly string appName;
+        private Assembly app;
 
         public List<string> Lines { get; } = new List<string>();
         public Action<string> Echo { get; set; }
@@ -33,14 +34,22 @@ namespace PhoneHost
         public PhoneEngine(string appName, string openUri = null, Action<string> echo = null)
         {
             Echo = echo;
+            this.appName = appName;
             Handset.Output = (what, text) => Emit(what + " " + text);
+            Handset.StorageFolder = Path.Combine(Path.GetTempPath(), "PhoneHost", appName + "-" + Guid.NewGuid().ToString("n"));
             WebServices.Start();
+            Start(openUri);
+            lock (pending) { Lines.AddRange(pending); pending.Clear(); }
+        }
+
+        /// <summary>Starts the app anew (fresh statics) on this phone, whose storage stays.</summary>
+        private void Start(string openUri)
+        {
             app = new AppLoadContext(appName).LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, appName + ".dll"));
             Type appType = app.GetTypes().FirstOrDefault(t => t.IsSubclassOf(typeof(Application)))
                 ?? throw new InvalidOperationException(appName + " has no Application class");
             Driver.Launch(appType, openUri == null ? StartPage() : LaunchUri(openUri));
             Settle();
-            lock (pending) { Lines.AddRange(pending); pending.Clear(); }
         }
 
         private class AppLoadContext : AssemblyLoadContext
@@ -91,7 +100,7 @@ namespace PhoneHost
         {
             lock (pending) pending.Clear();
             Echo?.Invoke("> " + command);
-            if (Closed) Emit("error app is closed");
+            if (Closed && command.Trim() != "restart") Emit("error app is closed");
             else
             {
                 try { Execute(command.Trim()); }
@@ -205,6 +214,11 @@ namespace PhoneHost
                     Dispatcher.PumpFor(TimeSpan.FromMilliseconds(args.Count > 0 ? int.Parse(args[0]) : 1000));
                     break;
                 case "quit": Act(Driver.CloseApp); break;
+                case "restart":
+                    if (!Closed) Act(Driver.CloseApp);
+                    Start(null);
+                    break;
+                case "nfc": Handset.NfcPresent = args.Count == 0 || args[0] == "on"; break;
                 default: throw new HostException("unknown command " + verb);
             }
         }

@@ -22,10 +22,10 @@ namespace PhoneHost
             if (open != null) Console.WriteLine("> " + first.Trim());
             PhoneEngine engine = new PhoneEngine(args[0], open, Console.WriteLine);
             string line = open == null ? first : input.ReadLine();
-            while (line != null && !engine.Closed)
+            while (line != null)
             {
-                engine.Run(line);
-                if (line.Trim() == "quit") break;
+                // Once the app is closed, only `restart` starts it again; other lines are skipped.
+                if (!engine.Closed || line.Trim() == "restart") engine.Run(line);
                 line = input.ReadLine();
             }
             return 0;

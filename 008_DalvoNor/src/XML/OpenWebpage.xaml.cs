@@ -57,11 +57,11 @@ namespace DalvoNor.XML
                 }
                 else if (m_UriTextBox.Text.Length > 0)
                 {
-                    MessageBox.Show(Resources.AppResources.singlesymbol, Resources.AppResources.Oops,MessageBoxButton.OK);
+                    MessageBox.Show(DalvoNor.Resources.AppResources.singlesymbol, DalvoNor.Resources.AppResources.Oops,MessageBoxButton.OK);
                 }
                 else
                 {
-                    MessageBox.Show(Resources.AppResources.emptywebaddress, Resources.AppResources.Oops, MessageBoxButton.OK);
+                    MessageBox.Show(DalvoNor.Resources.AppResources.emptywebaddress, DalvoNor.Resources.AppResources.Oops, MessageBoxButton.OK);
                 }
             }
         }

@@ -7,7 +7,6 @@ using Microsoft.Phone.Shell;
 using DalvoNor.HelperClasses;
 using NdefLibrary.Ndef;
 using Windows.Storage.Streams;
-using DalvoNor.XML.Tools;
 using Windows.Phone.Speech.Recognition;
 using System.Windows.Input;
 using Microsoft.Phone.Tasks;

@@ -75,11 +75,12 @@ namespace PhoneStandIn
         public static void CloseApp()
         {
             PhoneApplicationService.Current?.RaiseClosing();
+            System.IO.IsolatedStorage.IsolatedStorageSettings.SaveOnExit();
             Handset.Print("app", "closed");
             Handset.Terminated = true;
         }
 
-        public static IEnumerable<FrameworkElement> Children(FrameworkElement e) { return e.LogicalChildren; }
+        public static IEnumerable<FrameworkElement> Children(FrameworkElement e) { return e.LogicalChildren.Concat(PopupsOf(e)); }
 
         public static void Tap(UIElement target)
         {
@@ -90,6 +91,7 @@ namespace PhoneStandIn
                 if (e is ItemsControl ic && e != target) SelectContainerOf(ic, target);
             }
             if (target is Control c && !c.IsEnabled) return;
+            if (target is TextBox box) box.Focus();
             if (target is ToggleButton tb) tb.Toggle();
             if (target is ButtonBase b) b.OnClick();
         }

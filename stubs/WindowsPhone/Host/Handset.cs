@@ -15,6 +15,9 @@ namespace PhoneStandIn
         public static string WifiName = "HomeWlan";
         public static double? Latitude, Longitude;
         public static bool Terminated;
+        public static bool NfcPresent = true;
+        /// <summary>The phone's storage for the app; it stays when the app restarts on the same phone.</summary>
+        public static string StorageFolder;
 
         public static void Print(string what, string text)
         {
@@ -30,6 +33,7 @@ namespace PhoneStandIn
             WifiName = "HomeWlan";
             Latitude = Longitude = null;
             Terminated = false;
+            NfcPresent = true;
             ResetHandlers?.Invoke();
         }
 

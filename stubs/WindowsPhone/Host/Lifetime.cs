@@ -9,6 +9,7 @@ namespace PhoneStandIn
         public static void Deactivate()
         {
             PhoneApplicationService.Current?.RaiseDeactivated();
+            System.IO.IsolatedStorage.IsolatedStorageSettings.SaveOnExit();
             Handset.Print("app", "deactivated");
         }
 

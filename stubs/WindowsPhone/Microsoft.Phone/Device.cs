@@ -16,6 +16,9 @@ namespace Microsoft.Phone.Net.NetworkInformation
     public static class DeviceNetworkInformation
     {
         public static bool IsWiFiEnabled { get { return Handset.WifiEnabled; } }
+        public static bool IsNetworkAvailable { get { return Handset.WifiEnabled; } }
+        public static bool IsCellularDataEnabled { get { return false; } }
+        public static bool IsCellularDataRoamingEnabled { get { return false; } }
     }
 
     public sealed class NetworkInterfaceInfo

@@ -4,7 +4,7 @@ using System.Windows.Controls.Primitives;
 
 namespace Microsoft.Phone.Controls
 {
-    public class LongListSelector : Selector
+    public partial class LongListSelector : Selector
     {
         public new IList ItemsSource { get { return (IList)base.ItemsSource; } set { base.ItemsSource = value; } }
 

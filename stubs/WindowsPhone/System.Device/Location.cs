@@ -3,7 +3,7 @@ using System.Globalization;
 
 namespace System.Device.Location
 {
-    public class GeoCoordinate
+    public partial class GeoCoordinate
     {
         public GeoCoordinate(double latitude, double longitude) { Latitude = latitude; Longitude = longitude; }
         public double Latitude { get; set; }

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
@@ -8,20 +7,12 @@ using Windows.Storage;
 using System.IO.IsolatedStorage;
 using System.Windows.Resources;
 using DalvoNor.HelperClasses;
-using Microsoft.Phone.Maps.Services;
 using System.Device.Location;
 using System.Net.NetworkInformation;
 using System.Windows.Controls.Primitives;
-using Microsoft.Phone.BackgroundAudio;
-using DalvoNor.PictureClasses;
 using System.Runtime.Serialization.Json;
-using DalvoNor.XML.Tools;
-using System.Json;
 using Windows.Phone.Speech.Recognition;
 using Newtonsoft.Json;
-using DalvoNor.XML.Youtube;
-using DalvoNor.XML.Facebook;
-using DalvoNor.XML.SoundCloud;
 using TweetSharp;
 using DalvoNor.XML.GooglePlus;
 

@@ -7,7 +7,6 @@ using Windows.Storage.Streams;
 using System.IO;
 using NdefLibrary.Ndef;
 using DalvoNor.FavouriteHistoryClasses;
-using Windows.ApplicationModel.Store;
 using System.Net;
 
 //pentru serializare

@@ -17,8 +17,6 @@ using Newtonsoft.Json;
 using System.Windows.Controls;
 using DalvoNor.YouTubeVideo;
 using DalvoNor.YouTubeChannels;
-using DalvoNor.Localisation;
-using DalvoNor.YouTubeChannes;
 
 namespace DalvoNor.XML.youtube
 {

@@ -36,8 +36,16 @@ namespace System.Windows.Controls
         public bool IsEnabled { get { return Get<bool>(IsEnabledProperty); } set { SetValue(IsEnabledProperty, value); } }
         public double FontSize { get { return Get<double>(FontSizeProperty); } set { SetValue(FontSizeProperty, value); } }
 
+        private static Control focused;
+
+        static Control() { PhoneStandIn.Handset.ResetHandlers += () => focused = null; }
+
+        /// <summary>Takes the focus: the control that had it on the page shown loses it first.</summary>
         public bool Focus()
         {
+            Control old = focused;
+            focused = this;
+            if (old != null && old != this && old.IsLoaded) old.RaiseLostFocus();
             RaiseGotFocus();
             return true;
         }
@@ -108,6 +116,7 @@ namespace System.Windows.Controls
         public string Text { get { return (string)GetValue(TextProperty); } set { SetValue(TextProperty, value); } }
         public Brush Foreground { get { return (Brush)GetValue(ForegroundProperty); } set { SetValue(ForegroundProperty, value); } }
         public TextWrapping TextWrapping { get; set; }
+        public double FontSize { get; set; } = 20.0;
     }
 
     public delegate void TextChangedEventHandler(object sender, TextChangedEventArgs e);

@@ -6,6 +6,9 @@ namespace System.Windows.Input
     public class GestureEventArgs : RoutedEventArgs
     {
         public bool Handled { get; set; }
+
+        /// <summary>The host touches an element at its middle.</summary>
+        public Point GetPosition(UIElement relativeTo) { return relativeTo is FrameworkElement fe ? new Point(fe.ActualWidth / 2, fe.ActualHeight / 2) : new Point(); }
     }
 
     public enum Key { None = 0, Back = 1, Tab = 2, Enter = 3, Shift = 4, Ctrl = 5, Escape = 8, Space = 9, Unknown = 255 }

@@ -1,0 +1,7 @@
+// Stand-in of the toolkit's TransitionFrame (Microsoft.Phone.Controls): a phone frame whose page changes would be animated; here it navigates as the plain frame does.
+namespace Microsoft.Phone.Controls
+{
+    public class TransitionFrame : PhoneApplicationFrame
+    {
+    }
+}
