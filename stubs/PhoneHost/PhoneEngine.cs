@@ -148,8 +148,8 @@ namespace PhoneHost
             switch (verb)
             {
                 case "show": Show(); break;
-                case "tap": Act(() => Driver.Tap(Find(rest))); break;
-                case "hold": Act(() => Driver.Hold(Find(rest))); break;
+                case "tap": { FrameworkElement target = Find(rest); Act(() => Driver.Tap(target)); break; }
+                case "hold": { FrameworkElement target = Find(rest); Act(() => Driver.Hold(target)); break; }
                 case "type":
                     {
                         string name = args.Count > 0 ? args[0] : "";

@@ -402,7 +402,7 @@ namespace DalvoNor.XML
                 {
                     // Only the first phone, email, website, company and address are kept. The
                     // vCard holds one of each.
-                    TelephoneNumber = item.PhoneNumbers.FirstOrDefault().ToString();
+                    TelephoneNumber = item.PhoneNumbers.FirstOrDefault().PhoneNumber.ToString();
                 }
 
                 if (item.EmailAddresses.Count() > 0)

@@ -93,7 +93,10 @@ namespace PhoneStandIn
             if (target is Control c && !c.IsEnabled) return;
             if (target is TextBox box) box.Focus();
             if (target is ToggleButton tb) tb.Toggle();
-            if (target is ButtonBase b) b.OnClick();
+            // A touch on what a button shows is a touch on the button.
+            FrameworkElement button = target as FrameworkElement;
+            while (button != null && !(button is ButtonBase) && !(button is ItemsControl)) button = button.ParentElement;
+            if (button is ButtonBase b && b.IsEnabled) b.OnClick();
         }
 
         private static void SelectContainerOf(ItemsControl ic, UIElement target)

@@ -54,8 +54,11 @@ namespace Microsoft.Phone.Controls
         public event NavigationFailedEventHandler NavigationFailed;
         public event EventHandler<CancelEventArgs> BackKeyPress;
 
+        private int navigationRequests;
+
         public bool Navigate(Uri source)
         {
+            navigationRequests++;
             System.Windows.Threading.Dispatcher.Enqueue(() => DoNavigate(source, NavigationMode.New));
             return true;
         }
@@ -63,6 +66,7 @@ namespace Microsoft.Phone.Controls
         public void GoBack()
         {
             if (!CanGoBack) throw new InvalidOperationException("Cannot go back");
+            navigationRequests++;
             System.Windows.Threading.Dispatcher.Enqueue(DoGoBack);
         }
 
@@ -76,13 +80,14 @@ namespace Microsoft.Phone.Controls
 
         private Page CurrentPage { get { return Content as Page; } }
 
-        /// <summary>The back key: the page and frame may cancel it; else go back, or close the app on the first page.</summary>
+        /// <summary>The back key: the page and frame may cancel it or navigate themselves; else go back, or close the app on the first page.</summary>
         internal void PressBack()
         {
             CancelEventArgs e = new CancelEventArgs();
+            int requested = navigationRequests;
             BackKeyPress?.Invoke(this, e);
             (CurrentPage as PhoneApplicationPage)?.CallBackKeyPress(e);
-            if (e.Cancel) return;
+            if (e.Cancel || navigationRequests != requested) return;
             if (CanGoBack) DoGoBack();
             else Driver.CloseApp();
         }
