@@ -1,4 +1,4 @@
-// Stand-in of Microsoft.Xna.Framework.Media: the phone's music library (a few songs) and its player, which prints what it plays.
+// Stand-in of Microsoft.Xna.Framework.Media: the phone's music library (a few songs) and its player, which prints what it plays and keeps playing while the app restarts.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -58,10 +58,19 @@ namespace Microsoft.Xna.Framework.Media
     public static class MediaPlayer
     {
         private static List<Song> queue = new List<Song>();
+        private static MediaState state;
+        private static string phone;
 
-        static MediaPlayer() { Handset.ResetHandlers += () => { State = MediaState.Stopped; queue = new List<Song>(); }; }
-
-        public static MediaState State { get; private set; }
+        /// <summary>The player belongs to the phone: it keeps playing while the app restarts, and a new phone starts stopped.</summary>
+        public static MediaState State
+        {
+            get
+            {
+                if (phone != Handset.StorageFolder) { phone = Handset.StorageFolder; state = MediaState.Stopped; queue = new List<Song>(); }
+                return state;
+            }
+            private set { phone = Handset.StorageFolder; state = value; }
+        }
 
         public static void Play(Song song)
         {
