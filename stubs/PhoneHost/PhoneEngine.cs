@@ -1,6 +1,7 @@
 // The phone host's engine: starts one app on the phone stand-in, runs host commands and collects what the app shows and does.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -148,7 +149,20 @@ namespace PhoneHost
             switch (verb)
             {
                 case "show": Show(); break;
-                case "tap": { FrameworkElement target = Find(rest); Act(() => Driver.Tap(target)); break; }
+                case "tap":
+                    {
+                        // "tap NAME X Y" touches the point X, Y of the element.
+                        Point? at = null;
+                        if (args.Count == 3 && double.TryParse(args[1], NumberStyles.Float, CultureInfo.InvariantCulture, out double x)
+                            && double.TryParse(args[2], NumberStyles.Float, CultureInfo.InvariantCulture, out double y))
+                        {
+                            at = new Point(x, y);
+                            rest = rest.StartsWith("\"") ? "\"" + args[0] + "\"" : args[0];
+                        }
+                        FrameworkElement target = Find(rest);
+                        Act(() => Driver.Tap(target, at));
+                        break;
+                    }
                 case "hold": { FrameworkElement target = Find(rest); Act(() => Driver.Hold(target)); break; }
                 case "type":
                     {

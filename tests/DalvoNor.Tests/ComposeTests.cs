@@ -89,13 +89,14 @@ namespace DalvoNor.Tests
         }
 
         [Fact]
-        public void MapPointIsThePhonesPositionAndNeedsLocation()
+        public void MapPointIsThePhonesPositionOrATappedPointAndNeedsLocation()
         {
             PhoneEngine phone = Compose();
             Run(phone, "gps 60.17 24.94", "tap \"location map\"");
-            Assert.Contains("  m_ListBoxGeo[0] \"latitude  | 60.170000\"", Run(phone, "tap m_MapControl", "show"));
+            Assert.Contains("  m_ListBoxGeo[1] \"longitude  | 24.940000\"", phone.Run("show"));
+            Assert.Contains("  m_ListBoxGeo[1] \"longitude  | 24.942146\"", Run(phone, "tap m_MapControl 340 400", "show"));
             Assert.Equal(new[] { "page /XML/TagRecording/WriteTagPage.xaml?parameterToWitchIndex=3" }, phone.Run("appbar write"));
-            Assert.Equal(new[] { "tag written D10248537091011855036D2E6F76692E6D652F3F633D36302E31372C32342E39341101215402656E6C61743A2036302E313730303030206C6F6E673A2032342E39343030303051030161637400" }, phone.Run("tag -"));
+            Assert.Equal(new[] { "tag written D1024C537091011C55036D2E6F76692E6D652F3F633D36302E31372C32342E3934323134361101215402656E6C61743A2036302E313730303030206C6F6E673A2032342E39343231343651030161637400" }, phone.Run("tag -"));
 
             phone = new PhoneEngine("DalvoNor");
             Run(phone, "appbar settings", "check m_ToggleSwitchUseGPS off", "back", "tap \"compose\"");

@@ -82,9 +82,10 @@ namespace PhoneStandIn
 
         public static IEnumerable<FrameworkElement> Children(FrameworkElement e) { return e.LogicalChildren.Concat(PopupsOf(e)); }
 
-        public static void Tap(UIElement target)
+        /// <summary>Touches <paramref name="target"/>, at the point <paramref name="at"/> of it or else at its middle.</summary>
+        public static void Tap(UIElement target, Point? at = null)
         {
-            GestureEventArgs g = new GestureEventArgs { OriginalSource = target };
+            GestureEventArgs g = new GestureEventArgs { OriginalSource = target, At = at };
             for (FrameworkElement e = target as FrameworkElement; e != null && !g.Handled; e = e.ParentElement)
             {
                 e.RaiseTap(g);

@@ -7,8 +7,14 @@ namespace System.Windows.Input
     {
         public bool Handled { get; set; }
 
-        /// <summary>The host touches an element at its middle.</summary>
-        public Point GetPosition(UIElement relativeTo) { return relativeTo is FrameworkElement fe ? new Point(fe.ActualWidth / 2, fe.ActualHeight / 2) : new Point(); }
+        /// <summary>Where the host touched the element it named, else that element's middle.</summary>
+        internal Point? At;
+
+        public Point GetPosition(UIElement relativeTo)
+        {
+            if (At.HasValue) return At.Value;
+            return relativeTo is FrameworkElement fe ? new Point(fe.ActualWidth / 2, fe.ActualHeight / 2) : new Point();
+        }
     }
 
     public enum Key { None = 0, Back = 1, Tab = 2, Enter = 3, Shift = 4, Ctrl = 5, Escape = 8, Space = 9, Unknown = 255 }
