@@ -151,7 +151,7 @@ namespace System.Windows.Xaml
 
         private static void AddOrSet(object o, string property, object value)
         {
-            PropertyInfo p = o.GetType().GetProperty(property);
+            PropertyInfo p = PropertyOf(o.GetType(), property);
             object current = p.GetValue(o);
             if (current is IList list && !(value is IList) && (p.SetMethod == null || !p.PropertyType.IsInstanceOfType(value))) list.Add(value);
             else SetMember(o, property, value, null);
@@ -282,9 +282,20 @@ namespace System.Windows.Xaml
             finally { ctx.Ancestors.RemoveAt(ctx.Ancestors.Count - 1); }
         }
 
+        /// <summary>The public instance property <paramref name="name"/>, the most derived one where a type hides its base's (LongListSelector.ItemsSource).</summary>
+        private static PropertyInfo PropertyOf(Type t, string name)
+        {
+            for (; t != null; t = t.BaseType)
+            {
+                PropertyInfo p = t.GetProperty(name, BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+                if (p != null) return p;
+            }
+            return null;
+        }
+
         private static MemberInfo FindMember(Type t, string name)
         {
-            return (MemberInfo)t.GetProperty(name, BindingFlags.Public | BindingFlags.Instance | BindingFlags.FlattenHierarchy)
+            return (MemberInfo)PropertyOf(t, name)
                 ?? t.GetField(name, BindingFlags.Public | BindingFlags.Instance);
         }
 
@@ -329,7 +340,7 @@ namespace System.Windows.Xaml
             }
             else if (value is string e && e.StartsWith("{}")) value = e.Substring(2);
             DependencyProperty dp = o is DependencyObject ? DependencyProperty.Find(o.GetType(), name) : null;
-            PropertyInfo p = o.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance | BindingFlags.FlattenHierarchy);
+            PropertyInfo p = PropertyOf(o.GetType(), name);
             if (p != null && p.CanWrite) { p.SetValue(o, XamlValues.Coerce(value, p.PropertyType)); return; }
             if (dp != null) { ((DependencyObject)o).SetValue(dp, XamlValues.Coerce(value, dp.PropertyType)); return; }
             FieldInfo f = o.GetType().GetField(name);
@@ -374,12 +385,12 @@ namespace System.Windows.Xaml
                 if (dp != null) fe.SetBinding(dp, b);
                 else
                 {
-                    PropertyInfo p = o.GetType().GetProperty(name);
+                    PropertyInfo p = PropertyOf(o.GetType(), name);
                     if (p != null && p.CanWrite) fe.SetClrBinding(p, b);
                 }
                 return;
             }
-            PropertyInfo clr = dp == null ? o.GetType().GetProperty(name) : null;
+            PropertyInfo clr = dp == null ? PropertyOf(o.GetType(), name) : null;
             if (dp == null && (clr == null || !clr.CanWrite)) return;
             BindingExpression be = new BindingExpression(d, dp, clr, b);
             if (dp != null) d.Bindings[dp] = be;
