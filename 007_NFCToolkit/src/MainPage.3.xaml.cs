@@ -121,7 +121,7 @@ namespace NFCToolkit
             {
                 NdefWpSettingsRecord record = new NdefWpSettingsRecord
                 {
-                    SettingsApp = NdefWpSettingsRecord.NfcSettingsApp.Wireless
+                    SettingsApp = NdefWpSettingsRecord.NfcSettingsApp.Airplanemode
                 };
                 PublishRecord(record, true);
             }
@@ -129,7 +129,7 @@ namespace NFCToolkit
             {
                 NdefWpSettingsRecord record = new NdefWpSettingsRecord
                 {
-                    SettingsApp = NdefWpSettingsRecord.NfcSettingsApp.Airplanemode
+                    SettingsApp = NdefWpSettingsRecord.NfcSettingsApp.Cellular
                 };
                 PublishRecord(record, true);
             }
@@ -137,7 +137,7 @@ namespace NFCToolkit
             {
                 NdefWpSettingsRecord record = new NdefWpSettingsRecord
                 {
-                    SettingsApp = NdefWpSettingsRecord.NfcSettingsApp.Bluetooth
+                    SettingsApp = NdefWpSettingsRecord.NfcSettingsApp.Wireless
                 };
                 PublishRecord(record, true);
             }
@@ -145,7 +145,7 @@ namespace NFCToolkit
             {
                 NdefWpSettingsRecord record = new NdefWpSettingsRecord
                 {
-                    SettingsApp = NdefWpSettingsRecord.NfcSettingsApp.Cellular
+                    SettingsApp = NdefWpSettingsRecord.NfcSettingsApp.Bluetooth
                 };
                 PublishRecord(record, true);
             }

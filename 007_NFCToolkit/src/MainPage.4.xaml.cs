@@ -17,13 +17,11 @@ using HtmlAgilityPack;
 using Newtonsoft.Json;
 using System.Collections.ObjectModel;
 using System.Windows.Threading;
-using System.Windows.Resources;
 
 namespace NFCToolkit
 {
     public partial class MainPage : PhoneApplicationPage
     {
-        ObservableCollection<NavigationAddress> NavigationAddressList;
 
 
 

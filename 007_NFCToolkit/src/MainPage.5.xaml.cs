@@ -11,7 +11,6 @@ using Telerik.Windows.Controls;
 using Windows.System;
 using NdefLibrary.Ndef;
 using Microsoft.Phone.Tasks;
-using Windows.ApplicationModel.Core;
 using Microsoft.Devices;
 
 namespace NFCToolkit

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using Microsoft.Phone.Controls;
-using Microsoft.Phone.Maps.Controls;
 using System.Device.Location;
 using Windows.System;
 using Microsoft.Phone.Info;

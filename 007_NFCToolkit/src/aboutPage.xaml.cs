@@ -4,7 +4,6 @@ using Microsoft.Phone.Tasks;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using Newtonsoft.Json.Linq;

@@ -24,7 +24,7 @@ namespace PhoneHost
         private static readonly TimeSpan Quiet = TimeSpan.FromMilliseconds(300);
         private static readonly TimeSpan MaxSettle = TimeSpan.FromSeconds(10);
         private readonly List<string> pending = new List<string>();
-        private readonly Assembly app;
+        private Assembly app;
 
         public List<string> Lines { get; } = new List<string>();
         public Action<string> Echo { get; set; }
@@ -33,14 +33,26 @@ namespace PhoneHost
         public PhoneEngine(string appName, string openUri = null, Action<string> echo = null)
         {
             Echo = echo;
+            this.appName = appName;
             Handset.Output = (what, text) => Emit(what + " " + text);
             WebServices.Start();
-            app = new AppLoadContext(appName).LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, appName + ".dll"));
-            Type appType = app.GetTypes().FirstOrDefault(t => t.IsSubclassOf(typeof(Application)))
+            Handset.NewPhone();
+            app = Start(openUri);
+            lock (pending) { Lines.AddRange(pending); pending.Clear(); }
+        }
+
+        private readonly string appName;
+
+        /// <summary>Loads a fresh copy of the app (its statics new, as in a new process) and launches it.</summary>
+        private Assembly Start(string openUri)
+        {
+            Assembly loaded = new AppLoadContext(appName).LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, appName + ".dll"));
+            Type appType = loaded.GetTypes().FirstOrDefault(t => t.IsSubclassOf(typeof(Application)))
                 ?? throw new InvalidOperationException(appName + " has no Application class");
+            app = loaded;
             Driver.Launch(appType, openUri == null ? StartPage() : LaunchUri(openUri));
             Settle();
-            lock (pending) { Lines.AddRange(pending); pending.Clear(); }
+            return loaded;
         }
 
         private class AppLoadContext : AssemblyLoadContext
@@ -91,7 +103,13 @@ namespace PhoneHost
         {
             lock (pending) pending.Clear();
             Echo?.Invoke("> " + command);
-            if (Closed) Emit("error app is closed");
+            if (command.Trim() == "restart")
+            {
+                // The user closes the app (unless it closed itself) and starts it again from Start, on the same phone.
+                if (!Closed) Act(Driver.CloseApp);
+                Start(null);
+            }
+            else if (Closed) Emit("error app is closed");
             else
             {
                 try { Execute(command.Trim()); }
@@ -202,9 +220,16 @@ namespace PhoneHost
                     if (args.Count > 1) Handset.WifiName = string.Join(" ", args.Skip(1));
                     break;
                 case "wait":
+                    if (args.Count > 0 && args[0].EndsWith("d"))
+                    {
+                        // Days pass: the phone's clock moves on without the host waiting.
+                        Handset.ClockAhead += TimeSpan.FromDays(int.Parse(args[0].TrimEnd('d')));
+                        break;
+                    }
                     Dispatcher.PumpFor(TimeSpan.FromMilliseconds(args.Count > 0 ? int.Parse(args[0]) : 1000));
                     break;
                 case "quit": Act(Driver.CloseApp); break;
+                case "nfc": Handset.NfcOn = args.Count == 0 || args[0] == "on"; break;
                 default: throw new HostException("unknown command " + verb);
             }
         }

@@ -22,10 +22,9 @@ namespace PhoneHost
             if (open != null) Console.WriteLine("> " + first.Trim());
             PhoneEngine engine = new PhoneEngine(args[0], open, Console.WriteLine);
             string line = open == null ? first : input.ReadLine();
-            while (line != null && !engine.Closed)
+            while (line != null && (!engine.Closed || line.Trim() == "restart"))
             {
                 engine.Run(line);
-                if (line.Trim() == "quit") break;
                 line = input.ReadLine();
             }
             return 0;

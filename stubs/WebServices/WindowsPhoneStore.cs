@@ -1,4 +1,5 @@
-// Stand-in of the Windows Phone Store web site (www.windowsphone.com): the app search page, answered from a small catalogue searched by the query.
+// Stand-in of the Windows Phone Store web site (www.windowsphone.com): the app search page, answered from a small catalogue searched by the query,
+// and an app's page by its id (name and icon in the head's meta tags).
 using System;
 using System.Linq;
 using System.Text;
@@ -25,7 +26,8 @@ namespace PhoneStandIn
 
         public override WebAnswer Answer(WebCall call)
         {
-            if (!call.Is("GET", "/[a-z]{2}-[a-z]{2}/store/search", out Match m)) return new WebAnswer { Status = 404, ContentType = "text/html", Body = "<html><body>Not found</body></html>" };
+            if (call.Is("GET", "/s", out Match m)) return AppPage(call["appid"]);
+            if (!call.Is("GET", "/[a-zA-Z]{2}-[a-zA-Z]{2}/store/search", out m)) return NotFound();
             string[] words = (call["q"] ?? "").ToLowerInvariant().Split(' ', StringSplitOptions.RemoveEmptyEntries);
             StringBuilder rows = new StringBuilder();
             foreach (var app in Apps.Where(a => words.Length > 0 && words.All(w => (a.Name + " " + a.Publisher).ToLowerInvariant().Contains(w))))
@@ -35,6 +37,26 @@ namespace PhoneStandIn
             {
                 ContentType = "text/html; charset=utf-8",
                 Body = "<html><head><title>Search</title></head><body><table class=\"appList\"><tbody>" + rows + "</tbody></table></body></html>"
+            };
+        }
+
+        private static WebAnswer NotFound()
+        {
+            return new WebAnswer { Status = 404, ContentType = "text/html", Body = "<html><body>Not found</body></html>" };
+        }
+
+        /// <summary>An app's page: its name and large icon in the meta tags of the head, after the content type.</summary>
+        private static WebAnswer AppPage(string appId)
+        {
+            string id = (appId ?? "").Trim('{', '}').ToLowerInvariant();
+            var app = Apps.FirstOrDefault(a => a.Id == id);
+            if (app.Id == null) return NotFound();
+            return new WebAnswer
+            {
+                ContentType = "text/html; charset=utf-8",
+                Body = "<html><head><meta http-equiv=\"Content-Type\" content=\"text/html; charset=utf-8\"><meta property=\"og:title\" content=\"" + Html(app.Name)
+                    + "\"><meta property=\"og:image\" content=\"" + ImageHost + app.Id + "?imageType=ws_icon_large\"><title>" + Html(app.Name) + "</title></head><body><h1>"
+                    + Html(app.Name) + "</h1><p>" + Html(app.Publisher) + "</p></body></html>"
             };
         }
 

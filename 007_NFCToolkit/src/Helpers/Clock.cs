@@ -6,7 +6,6 @@ namespace NFCToolkit.Helpers
     using System;
     using System.Windows;
     using System.Windows.Controls;
-    using System.Windows.Ink;
     using System.Windows.Media.Animation;
 
     /// <summary>

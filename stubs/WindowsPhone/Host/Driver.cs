@@ -75,6 +75,7 @@ namespace PhoneStandIn
         public static void CloseApp()
         {
             PhoneApplicationService.Current?.RaiseClosing();
+            System.IO.IsolatedStorage.IsolatedStorageSettings.SaveCurrent();
             Handset.Print("app", "closed");
             Handset.Terminated = true;
         }

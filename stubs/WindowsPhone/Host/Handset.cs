@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace PhoneStandIn
 {
     /// <summary>What the host sets and reads: the phone's output lines, queued answers and device state.</summary>
-    public static class Handset
+    public static partial class Handset
     {
         /// <summary>Receives each line the phone shows or does: (what, text).</summary>
         public static Action<string, string> Output = (what, text) => Console.WriteLine(what + " " + text);

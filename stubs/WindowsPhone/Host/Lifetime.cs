@@ -9,6 +9,7 @@ namespace PhoneStandIn
         public static void Deactivate()
         {
             PhoneApplicationService.Current?.RaiseDeactivated();
+            System.IO.IsolatedStorage.IsolatedStorageSettings.SaveCurrent();
             Handset.Print("app", "deactivated");
         }
 

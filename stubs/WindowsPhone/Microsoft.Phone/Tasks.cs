@@ -34,6 +34,7 @@ namespace Microsoft.Phone.Tasks
     public sealed class EmailComposeTask
     {
         public string Subject { get; set; }
+        public string Body { get; set; }
         public string To { get; set; }
         public void Show() { TaskPrinter.Show(this); }
     }

@@ -1,5 +1,10 @@
-// Stand-in of the phone's application settings store (System.IO.IsolatedStorage.IsolatedStorageSettings): key-value pairs kept for the run of one app; each host start begins with none.
+// Stand-in of the phone's application settings store (System.IO.IsolatedStorage.IsolatedStorageSettings): key-value pairs
+// saved as a file in the phone's storage folder by Save() and when the app closes or is deactivated, and read back at the
+// next start on the same phone; each host start is a fresh phone with none. Values of other than plain types
+// (numbers, text, dates, Booleans) are kept for the run only.
 using System.Collections.Generic;
+using System.Globalization;
+using System.Text.Json;
 using PhoneStandIn;
 
 namespace System.IO.IsolatedStorage
@@ -15,7 +20,12 @@ namespace System.IO.IsolatedStorage
 
         public static IsolatedStorageSettings ApplicationSettings
         {
-            get { return current ?? (current = new IsolatedStorageSettings()); }
+            get { return current ?? (current = Load()); }
+        }
+
+        private static string FilePath
+        {
+            get { return Handset.StorageFolder == null ? null : Path.Combine(Handset.StorageFolder, "ApplicationSettings.json"); }
         }
 
         public bool Contains(string key) { return ContainsKey(key); }
@@ -33,6 +43,26 @@ namespace System.IO.IsolatedStorage
 
         public void Save()
         {
+            if (FilePath == null) return;
+            Dictionary<string, string[]> saved = new Dictionary<string, string[]>();
+            foreach (KeyValuePair<string, object> p in this)
+                if (p.Value is DateTime d) saved[p.Key] = new[] { "System.DateTime", d.ToString("o") };
+                else if (p.Value is IConvertible c && p.Value.GetType().Namespace == "System")
+                    saved[p.Key] = new[] { p.Value.GetType().FullName, c.ToString(CultureInfo.InvariantCulture) };
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(saved));
+        }
+
+        /// <summary>The phone saves the settings of an app that closes or is deactivated.</summary>
+        internal static void SaveCurrent() { current?.Save(); }
+
+        private static IsolatedStorageSettings Load()
+        {
+            IsolatedStorageSettings settings = new IsolatedStorageSettings();
+            if (FilePath == null || !File.Exists(FilePath)) return settings;
+            foreach (KeyValuePair<string, string[]> p in JsonSerializer.Deserialize<Dictionary<string, string[]>>(File.ReadAllText(FilePath)))
+                settings[p.Key] = p.Value[0] == "System.DateTime" ? DateTime.Parse(p.Value[1], CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind)
+                    : Convert.ChangeType(p.Value[1], Type.GetType(p.Value[0]), CultureInfo.InvariantCulture);
+            return settings;
         }
     }
 }

@@ -45,6 +45,7 @@ namespace Windows.Networking.Proximity
 
         public static ProximityDevice GetDefault()
         {
+            if (!Handset.NfcOn) return null;
             return current ?? (current = new ProximityDevice());
         }
 

@@ -1,0 +1,16 @@
+using Microsoft.Phone.Controls;
+
+namespace NFCToolkit
+{
+    public partial class SettingsPage : PhoneApplicationPage
+    {
+        /// <summary>
+        /// Switches emergency mode on or off, as a custom profile's "Emergency Mode" asks from a tag.
+        /// </summary>
+        public static void seperateDebugList()
+        {
+            App.ModeStringFromNFC = App.ModeStringFromNFC == "emergencyMode" ? "normalMode" : "emergencyMode";
+            App.ModeString = App.ModeStringFromNFC;
+        }
+    }
+}

@@ -1,0 +1,39 @@
+// Stand-in of the phone's own lasting state across app starts: its storage folder, clock and NFC switch, set by the host.
+using System;
+using System.Globalization;
+using System.IO;
+
+namespace PhoneStandIn
+{
+    public static partial class Handset
+    {
+        /// <summary>The app's isolated storage; kept while the same phone restarts the app.</summary>
+        public static string StorageFolder;
+        /// <summary>How far the phone's clock is ahead of this machine's (days the user let pass).</summary>
+        public static TimeSpan ClockAhead;
+        /// <summary>NFC as switched in the phone's settings; off, the app finds no proximity device.</summary>
+        public static bool NfcOn = true;
+
+        public static DateTime Now { get { return DateTime.Now + ClockAhead; } }
+
+        /// <summary>The phone's region and language.</summary>
+        public static string Region = "en-US";
+
+        /// <summary>A fresh phone: empty storage, its clock right, NFC on, its region the current culture.</summary>
+        public static void NewPhone()
+        {
+            StorageFolder = Path.Combine(Path.GetTempPath(), "phone-storage-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(StorageFolder);
+            ClockAhead = TimeSpan.Zero;
+            NfcOn = true;
+            CultureInfo culture = new CultureInfo(Region);
+            // The phone writes times with a plain space before AM/PM, where this machine's ICU data has a narrow one.
+            DateTimeFormatInfo f = culture.DateTimeFormat;
+            f.LongTimePattern = f.LongTimePattern.Replace('\u202F', ' ');
+            f.ShortTimePattern = f.ShortTimePattern.Replace('\u202F', ' ');
+            f.FullDateTimePattern = f.FullDateTimePattern.Replace('\u202F', ' ');
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = culture;
+            CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = culture;
+        }
+    }
+}

@@ -1,0 +1,25 @@
+// Stand-in of the phone's Store tasks (Microsoft.Phone.Tasks) and the device's maker (Microsoft.Phone.Info): showing a task prints it.
+namespace Microsoft.Phone.Tasks
+{
+    public sealed class MarketplaceDetailTask
+    {
+        public MarketplaceContentType ContentType { get; set; }
+        public string ContentIdentifier { get; set; }
+        public void Show() { TaskPrinter.Show(this); }
+    }
+
+    public sealed class MarketplaceSearchTask
+    {
+        public MarketplaceContentType ContentType { get; set; }
+        public string SearchTerms { get; set; }
+        public void Show() { TaskPrinter.Show(this); }
+    }
+}
+
+namespace Microsoft.Phone.Info
+{
+    public static partial class DeviceStatus
+    {
+        public static string DeviceManufacturer { get { return "StandIn"; } }
+    }
+}

@@ -1,0 +1,193 @@
+using System.Collections.Generic;
+using System.Linq;
+using PhoneHost;
+using PhoneStandIn;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace NFCToolkit.Tests
+{
+    public class ToolkitTests
+    {
+        private const string UriTag = "D101135500687474703A2F2F6578616D706C652E636F6D";
+        private const string SmartPosterTag = "D1022553709101135500687474703A2F2F6578616D706C652E636F6D51010A5402656E4578616D706C65";
+        private const string MailTag = "D1013255006D61696C746F3A6A616E65406578616D706C652E636F6D3F7375626A6563743D486926626F64793D536565253230796F75";
+        private const string TextTag = "D1010C5402656E48656C6C6F20746167";
+        private const string SettingsTag = "D1011255006D732D73657474696E67732D776966693A";
+        private const string AccessoryTag = "D4150C6E6F6B69612E636F6D3A6163636573736F726965730642482D35303504534E3432";
+        // A LaunchApp record for the Store catalogue's "NFC Tag Reader".
+        private const string LaunchAppTag = "D4154577696E646F77732E636F6D3A4C61756E636841707000010C57696E646F777350686F6E6500267B35643263356232652D33643433"
+            + "2D346135352D396130642D3761316437653162303130347D000C757365723D64656661756C74";
+
+        private static string Line(List<string> shown, string start)
+        {
+            return shown.Single(l => l.StartsWith("  " + start));
+        }
+
+        /// <summary>What the read pivot shows after the tag comes near.</summary>
+        private static string Read(PhoneEngine phone, string tag)
+        {
+            phone.Run("tag " + tag + " 100");
+            string read = Line(phone.Run("show"), "MainPagePivot[1] ");
+            phone.Run("untag");
+            return read;
+        }
+
+        [Fact]
+        public void ToastsTellOfTagsComingAndGoingAndOfNfcSwitchedOff()
+        {
+            PhoneEngine phone = new PhoneEngine("NFCToolkit");
+            phone.Run("pick MainPagePivot 2");
+            phone.Run("tag -");
+            Assert.Contains("  ToastText TextBlock \"NFC tag or device detected - trying to write...\"", phone.Run("show"));
+            phone.Run("untag");
+            Assert.Contains("  ToastText TextBlock \"NFC tag or device removed.\"", phone.Run("show"));
+            phone.Run("nfc off");
+            phone.Run("restart");
+            Assert.Contains("  ToastText TextBlock \"NFC is off. Please go to settings and activate it.\"", phone.Run("show"));
+        }
+
+        [Fact]
+        public void ReadPivotShowsEachKindOfRecordAndTheStoreNameOfAnApp()
+        {
+            PhoneEngine phone = new PhoneEngine("NFCToolkit");
+            phone.Run("pick MainPagePivot 1");
+            string start = "  MainPagePivot[1] \"read | hold a tag to your phone | ";
+            Assert.Equal(start + "http://example.com\"", Read(phone, UriTag));
+            Assert.Equal(start + "http://example.com | Example | en | 1\"", Read(phone, SmartPosterTag));
+            Assert.Equal(start + "jane@example.com | Hi | See you\"", Read(phone, MailTag));
+            Assert.Equal(start + "Hello tag | en\"", Read(phone, TextTag));
+            Assert.Equal(start + "Wifi\"", Read(phone, SettingsTag));
+            Assert.Equal(start + "BH-505 | SN42\"", Read(phone, AccessoryTag));
+            Assert.Equal(start + "The tag holds an empty record.\"", Read(phone, "D00000"));
+            Assert.Equal(start + "This kind of record is not supported yet.\"", Read(phone, "D212026170706C69636174696F6E2F782D746573747878"));
+            Assert.Equal(start + "{5d2c5b2e-3d43-4a55-9a0d-7a1d7e1b0104} | WindowsPhone | get app name from Store\"", Read(phone, LaunchAppTag));
+
+            phone.Run("tap getAppNameFromStoreBT");
+            phone.Run("wait 1000");
+            Assert.Contains("web GET http://www.windowsphone.com/s?appid={5d2c5b2e-3d43-4a55-9a0d-7a1d7e1b0104} -> 200", phone.Lines);
+            Assert.Equal(start + "{5d2c5b2e-3d43-4a55-9a0d-7a1d7e1b0104} | WindowsPhone | NFC Tag Reader | get app name from Store | open app in Store\"",
+                Line(phone.Run("show"), "MainPagePivot[1] "));
+            Assert.Equal(new[] { "task MarketplaceDetailTask ContentType=Applications ContentIdentifier={5d2c5b2e-3d43-4a55-9a0d-7a1d7e1b0104}" },
+                phone.Run("tap openReadAppinStoreBT"));
+
+            // The analysis of the last tag: 100 bytes, a LaunchApp record of 93 bytes.
+            phone.Run("pick MainPagePivot 4");
+            phone.Run("pick extrasListPicker 1");
+            Assert.StartsWith("  MainPagePivot[4] \"extras | please choose ... | analyse tag | shopping list | to do list | appointment dashboard | Mix Play & Share | car dashboard | suggest new feature | 100 bytes | LaunchApp | 7 bytes",
+                Line(phone.Run("show"), "MainPagePivot[4] "));
+        }
+
+        [Fact]
+        public void WritePivotWritesEachKindToTheNextTag()
+        {
+            PhoneEngine phone = new PhoneEngine("NFCToolkit");
+            phone.Run("pick MainPagePivot 2");
+            List<string> Write(string tap)
+            {
+                phone.Run("tap " + tap);
+                List<string> written = phone.Run("tag -");
+                phone.Run("untag");
+                return written;
+            }
+
+            phone.Run("type SPUriTextBox http://example.com");
+            Assert.Contains("tag written D1010C55036578616D706C652E636F6D", Write("writeSPToTagButton"));
+            phone.Run("type SPTitleTextBox Example");
+            Assert.Contains("tag written D10225537091010C55036578616D706C652E636F6D11010A5402656E4578616D706C6551030161637400", Write("writeSPToTagButton"));
+            phone.Run("type mailRecAdressTextBox jane@example.com");
+            phone.Run("type mailRecSubjectTextBox Hi");
+            Assert.Contains("tag written D1011C55066A616E65406578616D706C652E636F6D3F7375626A6563743D4869", Write("writeMailToTagButton"));
+            phone.Run("type TextRecTextTextBox Hello tag");
+            Assert.Contains("tag written " + TextTag, Write("writeTextToTagButton"));
+
+            // Settings pages are written as their picker names them: WiFi is the third.
+            Assert.Contains("messagebox Whoops!: please choose a settings page first! -> ok", phone.Run("tap writeSettingsToTagButton"));
+            phone.Run("pick SettingsPicker 3");
+            Assert.Contains("tag written " + SettingsTag, Write("writeSettingsToTagButton"));
+
+            Assert.Contains("messagebox Whoops!: Please choose a system app first! -> ok", phone.Run("tap writeLaunchSysAppToTagButton"));
+            phone.Run("pick ListPickerSysApps 1");
+            Assert.Contains("tag written D4154377696E646F77732E636F6D3A4C61756E636841707000010C57696E646F777350686F6E65002435423034423737352D333536422D344141302D414146382D363439314646454135363041000C757365723D64656661756C74",
+                Write("writeLaunchSysAppToTagButton"));
+
+            // A Store app: searched by name, written when picked.
+            phone.Run("type launchAppTitleTextBox reader");
+            phone.Run("tap MPsearchButton");
+            phone.Run("wait 1000");
+            Assert.Contains("web GET http://www.windowsphone.com/en-US/store/search?q=reader -> 200", phone.Lines);
+            Assert.Contains("reader | search the Store | NFC Tag Reader | Alarm", Line(phone.Run("show"), "MainPagePivot[2] "));
+            phone.Run("tap MPSearchResultListBox[0]");
+            Assert.Contains("tag written D4154377696E646F77732E636F6D3A4C61756E636841707000010C57696E646F777350686F6E65002435643263356232652D336434332D346135352D396130642D376131643765316230313034000C757365723D64656661756C74",
+                phone.Run("tag -"));
+        }
+
+        [Fact]
+        public void SettingsAreKeptAcrossRestartsAndTheInfoPagesOpenTheirTasks()
+        {
+            PhoneEngine phone = new PhoneEngine("NFCToolkit");
+            phone.Run("appbar settings");
+            phone.Run("tap allowLocationToApp");
+            phone.Run("tap ScreenIdleDetection");
+            phone.Run("tap NavigationAppSwitch");
+            Assert.Contains("messagebox Sorry :(: MixRadio is only available on Lumia devices. We are continuing with your local music collection. -> ok",
+                phone.Run("check MusicAppSwitch on").Concat(phone.Run("check MusicAppSwitch off")));
+            phone.Run("restart");
+            phone.Run("appbar settings");
+            Assert.Equal(new[]
+            {
+                "  allowLocationToApp RadToggleSwitch \"yes\" checked",
+                "  ScreenIdleDetection RadToggleSwitch \"active\" checked",
+                "  MusicAppSwitch RadToggleSwitch \"local music collection\" checked",
+                "  NavigationAppSwitch RadToggleSwitch \"any navigation app\" checked"
+            }, phone.Run("show").Skip(5));
+
+            phone.Run("back");
+            phone.Run("appbar about");
+            Assert.Contains("0.9.9.4", Line(phone.Run("show"), "items[0] "));
+            Assert.Contains("task MarketplaceReviewTask", phone.Run("tap rateThisAppBT"));
+            Assert.StartsWith("task EmailComposeTask Subject=Support request:", phone.Run("tap \"e-mail\"").Single());
+            phone.Run("back");
+            phone.Run("appbar \"about NFC\"");
+            Assert.StartsWith("task EmailComposeTask Subject=", phone.Run("tap \"ask a question\"").Single());
+            phone.Run("back");
+            phone.Run("appbar \"buy NFC tags\"");
+            Assert.Equal(new[] { "task WebBrowserTask Uri=http://rapidnfc.com/r/1374" }, phone.Run("tap gotoRapidNFCStore"));
+            Assert.Equal(new[] { "launch pocket:Add?Url=http://rapidnfc.com/r/1374&source=FromWeb" }, phone.Run("tap saveRapidNFCStoreLinkForLater"));
+        }
+
+        [Fact]
+        public void TrialLeavesDeepLinksAloneAndDisablesThePivotsOnceOver()
+        {
+            PhoneEngine phone = new PhoneEngine("NFCToolkit", "nfctoolkit:writetag?type=text&content=Hi&languagecode=en");
+            Assert.DoesNotContain(phone.Lines, l => l.StartsWith("messagebox"));
+            phone.Run("wait 9d");
+            phone.Run("restart");
+            Assert.DoesNotContain(phone.Lines, l => l.StartsWith("messagebox"));
+            phone.Run("wait 2d");
+            Assert.Contains("messagebox Trial period is over.: You were already able to test the app for 10 days now. If you want to continue to use NFC Toolkit, please buy the app in the Windows Phone Store. -> ok",
+                phone.Run("restart"));
+            List<string> shown = phone.Run("show");
+            Assert.EndsWith("disabled", Line(shown, "MainPagePivot[1] "));
+            Assert.EndsWith("disabled", Line(shown, "MainPagePivot[4] "));
+            Assert.DoesNotContain("disabled", Line(shown, "MainPagePivot[0] "));
+        }
+
+        [Fact]
+        public void BoughtAppFillsTheWriteFormFromADeepLink()
+        {
+            Licence.Paid = true;
+            try
+            {
+                PhoneEngine phone = new PhoneEngine("NFCToolkit", "nfctoolkit:writetag?type=text&content=Hi&languagecode=de");
+                Assert.Contains("messagebox received data to write: Please check if all values are correct and hit the 'write text to tag' button -> ok", phone.Lines);
+                Assert.Contains(" | Hi | de | write text to tag\"", Line(phone.Run("show"), "MainPagePivot[2] "));
+            }
+            finally
+            {
+                Licence.Paid = false;
+            }
+        }
+    }
+}
