@@ -80,6 +80,34 @@ namespace NFCToolkit.Tests
         }
 
         [Fact]
+        public void StoreLookUpRefusesOtherPlatformsAndReportsAnAppTheStoreDoesNotKnow()
+        {
+            PhoneEngine phone = new PhoneEngine("NFCToolkit");
+            phone.Run("pick MainPagePivot 1");
+            Read(phone, "D4151D77696E646F77732E636F6D3A4C61756E6368417070000107416E64726F6964000F636F6D2E6578616D706C652E6170700000");
+            Assert.Equal(new[] { "messagebox sorry, you cannot get this app: platform is not supported from here -> ok" }, phone.Run("tap getAppNameFromStoreBT"));
+
+            Read(phone, "D4153977696E646F77732E636F6D3A4C61756E636841707000010C57696E646F777350686F6E6500267B30303030303030302D303030302D"
+                + "303030302D303030302D3030303030303030303034327D0000");
+            phone.Run("tap getAppNameFromStoreBT");
+            phone.Run("wait 1000");
+            Assert.Contains("web GET http://www.windowsphone.com/s?appid={00000000-0000-0000-0000-000000000042} -> 404", phone.Lines);
+            Assert.Contains("messagebox sorry, something went wrong: please make sure you have an active internet connection and try to search again. -> ok", phone.Lines);
+            Assert.DoesNotContain("open app in Store", Line(phone.Run("show"), "MainPagePivot[1] "));
+        }
+
+        [Fact]
+        public void RecordTooLargeForATagWaitsForTheNextOne()
+        {
+            PhoneEngine phone = new PhoneEngine("NFCToolkit");
+            phone.Run("type TextRecTextTextBox Hello tag");
+            phone.Run("tap writeTextToTagButton");
+            Assert.DoesNotContain(phone.Run("tag - 10"), l => l.StartsWith("tag written"));
+            phone.Run("untag");
+            Assert.Equal(new[] { "tag written " + TextTag }, phone.Run("tag - 16"));
+        }
+
+        [Fact]
         public void WritePivotWritesEachKindToTheNextTag()
         {
             PhoneEngine phone = new PhoneEngine("NFCToolkit");

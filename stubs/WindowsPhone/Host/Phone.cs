@@ -22,6 +22,7 @@ namespace PhoneStandIn
         /// <summary>A fresh phone: empty storage, its clock right, NFC on, its region the current culture.</summary>
         public static void NewPhone()
         {
+            if (StorageFolder != null && Directory.Exists(StorageFolder)) Directory.Delete(StorageFolder, true);
             StorageFolder = Path.Combine(Path.GetTempPath(), "phone-storage-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(StorageFolder);
             ClockAhead = TimeSpan.Zero;
