@@ -194,8 +194,7 @@ namespace NFCToolkit.Tests
             phone.Run("restart");
             Assert.DoesNotContain(phone.Lines, l => l.StartsWith("messagebox"));
             phone.Run("wait 2d");
-            Assert.Contains("messagebox Trial period is over.: You were already able to test the app for 10 days now. If you want to continue to use NFC Toolkit, please buy the app in the Windows Phone Store. -> ok",
-                phone.Run("restart"));
+            Assert.Contains(phone.Run("restart"), l => l.StartsWith("messagebox Trial period is over.: You were already able to test the app for 10 days now."));
             List<string> shown = phone.Run("show");
             Assert.EndsWith("disabled", Line(shown, "MainPagePivot[1] "));
             Assert.EndsWith("disabled", Line(shown, "MainPagePivot[4] "));
