@@ -14,7 +14,6 @@ using NfcInteractor.Nfc;
 using NfcInteractor.Resources;
 using NfcInteractor.SelectionPage;
 using Telerik.Windows.Controls;
-using Telerik.Windows.Controls.Primitives;
 using Windows.Networking.Proximity;
 
 namespace NfcInteractor.Composer
@@ -426,7 +425,7 @@ namespace NfcInteractor.Composer
             {
                 var recordModel = contextMenu.DataContext as NfcRecordItemHeader;
 
-                if (recordModel == null || recordModel.RecordContent != NfcRecordContents.RecordRoot) return;
+                if (recordModel == null || recordModel.RecordContent != NfcRecordContents.RecordHeader) return;
 
                 foreach (var item in contextMenu.Items)
                 {

@@ -125,7 +125,7 @@ namespace NfcInteractor.FileHandling
         {
             // return icon from first record if set
             if (Nfc.NfcAppLogic.NfcRecordModel.RecordItems.Count > 0
-                && Nfc.NfcAppLogic.NfcRecordModel.RecordItems[0].RecordContent == NfcRecordContent.NdefMessage)
+                && Nfc.NfcAppLogic.NfcRecordModel.RecordItems[0].RecordContent == NfcRecordContents.RecordHeader)
             {
                 // The record's message type is used as the icon number.
                 return (int)Nfc.NfcAppLogic.NfcRecordModel.RecordItems[0].MessageType;

@@ -4,13 +4,13 @@ using NdefLibrary.Ndef;
 
 namespace NfcInteractor.Ndef
 {
-    public class NdefExtensionsTypeConversion
+    public static class NdefExtensionsTypeConversion
     {
         /// <summary>
         /// Maps a record to the app's message type; false leaves msgType as MsgEmpty for unknown or
         /// unrecognized records.
         /// </summary>
-        public static bool GetMessageTypeForRecord(NdefRecord record, bool checkForSubtypes, out NfcMessageTypes msgType)
+        public static bool GetMessageTypeForRecord(this NdefRecord record, bool checkForSubtypes, out NfcMessageTypes msgType)
         {
             msgType = NfcMessageTypes.MsgEmpty;
 

@@ -11,7 +11,6 @@ using NfcInteractor.Analytics;
 using NfcInteractor.Composer;
 using NfcInteractor.Contacts;
 using NfcInteractor.Resources;
-using Windows.Foundation.Collections;
 using Windows.Phone.PersonalInformation;
 
 namespace NfcInteractor.Nfc
@@ -1093,7 +1092,7 @@ namespace NfcInteractor.Nfc
                                                     serviceClassSelect, true);
                 }
 
-                if (NdefBtSecureSimplePairingTools.MajorDeviceClassNames.ContainsKey(record.ClassOfDevice.ClassOfDeviceFormat))
+                if (NdefBtSecureSimplePairingTools.MajorDeviceClassNames.ContainsKey((NdefBtSecureSimplePairingRecord.BtClassOfDevice.MajorDeviceClassTypes)record.ClassOfDevice.MajorDeviceClass))
                 {
                     AppendTextWithBulletPoint(String.Format("Major Device Class: {0}", NdefBtSecureSimplePairingTools.MajorDeviceClassNames[(NdefBtSecureSimplePairingRecord.BtClassOfDevice.MajorDeviceClassTypes)record.ClassOfDevice.MajorDeviceClass]), tagContents, 1);
                     if (RecordModel != null)
@@ -1111,7 +1110,7 @@ namespace NfcInteractor.Nfc
                 AppendTextWithBulletPoint("Minor Device Class(es):", tagContents, 1);
                 for (int devClassNum = 1; devClassNum <= numDevClasses; devClassNum++)
                 {
-                    foreach (NdefBtSecureSimplePairingRecord.BtClassOfDevice.MinorDeviceClassList1 minorList1 in record.ClassOfDevice.MinorDeviceClassAsEnum(devClassNum))
+                    foreach (NdefBtSecureSimplePairingRecord.BtClassOfDevice.MinorDeviceClassList minorList1 in record.ClassOfDevice.MinorDeviceClassAsEnum(devClassNum))
                     {
                         AppendTextWithBulletPoint(String.Format(NdefBtSecureSimplePairingTools.MinorDeviceClassNames[minorList1]), tagContents, 2);
                     }
@@ -1132,7 +1131,7 @@ namespace NfcInteractor.Nfc
                         // The first minor class list goes into the main minor device class field.
                         // Every later list goes into the sub field.
                         RecordModel.SimpleAddRecordItem(NfcMessageTypes.MsgBtSecureSimplePairing,
-                                                        (devClassNum == 1 ? NfcRecordContents.RecordBtMinorDeviceClass : NfcRecordContents.RecordBtMinorDeviceClassSub),
+                                                        (devClassNum == 1 ? NfcRecordContents.RecordBtMinorDeviceClass1 : NfcRecordContents.RecordBtMinorDeviceClass2),
                                                         devClassSelect, false);
                     }
                 }

@@ -180,10 +180,10 @@ namespace NfcInteractor.Nfc
 
         public void CheckLockTagsSupport()
         {
-            if (AppSettings.SettingLockTagsSupported == AppSettings.LockTagsSupportedOptions.Unknown && NfcManager != null)
+            if (AppSettings.SettingLockTagsSupported == AppSettings.LockTagsSupportedOptions.NotTested && NfcManager != null)
             {
                 var supported = NfcManager.TestIfLockingTagsIsSupported();
-                AppSettings.SettingLockTagsSupported = supported ? AppSettings.LockTagsSupportedOptions.Support : AppSettings.LockTagsSupportedOptions.NoSupport;
+                AppSettings.SettingLockTagsSupported = supported ? AppSettings.LockTagsSupportedOptions.Supported : AppSettings.LockTagsSupportedOptions.NoSupport;
                 // If locking is not supported, set SettingLockTagsByDefault to false.
                 if (AppSettings.SettingLockTagsSupported == AppSettings.LockTagsSupportedOptions.NoSupport)
                 { 

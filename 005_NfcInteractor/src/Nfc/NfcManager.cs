@@ -57,6 +57,18 @@ namespace NfcInteractor.Nfc
             }
         }
 
+        public void Deactivate()
+        {
+            if (_device != null)
+            {
+                _device.DeviceArrived -= DeviceArrivedHandler;
+                _device.DeviceDeparted -= DeviceDepartedHandler;
+                StopPublishingMessage(false);
+                StopSubscribingMessage();
+                StopSubscribingWritableTag();
+            }
+        }
+
         private void SubscribeMessage(bool silent)
         {
             if (_device != null)
@@ -496,7 +508,7 @@ namespace NfcInteractor.Nfc
 
                 // This runs after a parse error too. In that case it copies whatever the parser
                 // held from the last message it parsed.
-                if (NfcAppLogic.AppSettings.SettingCopyToClipboard && (_ndefParser.ClipboardContent != NdefTextRecord.NfcParserClipboardType.DoNotCopy))
+                if (NfcAppLogic.AppSettings.SettingCopyToClipboard && (_ndefParser.ClipboardContent != NdefParser.ClipboardContents.ClipboardEmpty))
                 {
                     try
                     {

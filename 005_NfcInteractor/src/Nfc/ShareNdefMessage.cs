@@ -30,19 +30,17 @@ namespace NfcInteractor.Nfc
         Subject = AppResources.ShareEmailSubject
       };
       var parser = new NdefParser();
-      var result = await parser.ParseNdefMessage(msg, suppressClassicMifareDumpBytes:false);
+      var result = await parser.ParseNdefMessage(msg, logAnalytics:false);
       var ndefAsHumanString = result;
       // Hex form of the raw bytes; the second argument set to true below yields the text form
       // instead.
       var ndefHex = appLogic.ConvertToRawByteString(msg,
           false,
-          false,
-          NfcAppLogic.RawConvertOptions.ConvertUndefinedToText
+          false
             );
       var ndefText = appLogic.ConvertToRawByteString(msg,
           true,
-          false,
-          NfcAppLogic.RawConvertOptions.ConvertUndefinedToText
+          false
             );
 
       // The body format string takes three placeholders in this order: readable parse result, text

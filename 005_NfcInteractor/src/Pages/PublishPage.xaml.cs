@@ -4,7 +4,7 @@ using NfcInteractor.Analytics;
 using NfcInteractor.Composer;
 using NfcInteractor.FileHandling;
 using NfcInteractor.Nfc;
-using NfcInteractor.Nfc.NfcAppLogic;
+using NfcInteractor.Nfc;
 using NfcInteractor.Resources;
 using NfcInteractor.Tools;
 using System;

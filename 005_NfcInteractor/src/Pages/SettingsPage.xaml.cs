@@ -1,6 +1,6 @@
 using NfcInteractor.Analytics;
 using NfcInteractor.FileHandling;
-using NfcInteractor.Nfc.NfcAppLogic;
+using NfcInteractor.Nfc;
 using NfcInteractor.Resources;
 using NfcInteractor.Tools;
 using System.Windows;

@@ -1,4 +1,4 @@
-using NfcInteractor.Nfc.NfcAppLogic;
+using NfcInteractor.Nfc;
 using NfcInteractor.Resources;
 using NfcInteractor.Tools;
 using System;

@@ -27,6 +27,7 @@ namespace Microsoft.Phone.Controls
         public IDictionary<string, object> State { get { return state ?? (state = new Dictionary<string, object>()); } }
 
         protected virtual void OnBackKeyPress(CancelEventArgs e) { }
+        protected virtual void OnOrientationChanged(OrientationChangedEventArgs e) { }
 
         internal void CallBackKeyPress(CancelEventArgs e) { OnBackKeyPress(e); }
     }
@@ -44,6 +45,7 @@ namespace Microsoft.Phone.Controls
 
         internal NavigationService NavigationService;
         public UriMapperBase UriMapper { get; set; }
+        public PageOrientation Orientation { get; set; } = PageOrientation.PortraitUp;
         public Uri CurrentSource { get; private set; }
         public Uri Source { get { return CurrentSource; } set { Navigate(value); } }
         public bool CanGoBack { get { return backStack.Count > 0; } }

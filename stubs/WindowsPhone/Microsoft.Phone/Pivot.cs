@@ -4,8 +4,18 @@ using System.Windows.Controls.Primitives;
 
 namespace Microsoft.Phone.Controls
 {
+    /// <summary>Shows its first item from the start (no selection change is raised for it) until another is selected.</summary>
     public class Pivot : Selector
     {
+        internal override void OnItemsChanged()
+        {
+            base.OnItemsChanged();
+            if (SelectedIndex >= 0 || Items.Count == 0) return;
+            updating = true;
+            SetValue(SelectedIndexProperty, 0);
+            SetValue(SelectedItemProperty, Items[0]);
+            updating = false;
+        }
     }
 
     public class PivotItem : ContentControl

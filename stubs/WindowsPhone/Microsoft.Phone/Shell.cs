@@ -64,6 +64,9 @@ namespace Microsoft.Phone.Shell
         bool IsVisible { get; set; }
         bool IsMenuEnabled { get; set; }
         ApplicationBarMode Mode { get; set; }
+        System.Windows.Media.Color BackgroundColor { get; set; }
+        System.Windows.Media.Color ForegroundColor { get; set; }
+        double Opacity { get; set; }
         IList Buttons { get; }
         IList MenuItems { get; }
     }
@@ -103,6 +106,8 @@ namespace Microsoft.Phone.Shell
         public bool IsMenuEnabled { get; set; }
         public ApplicationBarMode Mode { get; set; }
         public double Opacity { get; set; }
+        public System.Windows.Media.Color BackgroundColor { get; set; }
+        public System.Windows.Media.Color ForegroundColor { get; set; }
         public IList Buttons { get; private set; }
         public IList MenuItems { get; private set; }
     }

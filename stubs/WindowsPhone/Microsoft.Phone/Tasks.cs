@@ -35,6 +35,7 @@ namespace Microsoft.Phone.Tasks
     {
         public string Subject { get; set; }
         public string To { get; set; }
+        public string Body { get; set; }
         public void Show() { TaskPrinter.Show(this); }
     }
 

@@ -72,6 +72,7 @@ namespace System.Windows
         public Visibility Visibility { get { return Get<Visibility>(VisibilityProperty); } set { SetValue(VisibilityProperty, value); } }
         public double Opacity { get { return Get<double>(OpacityProperty); } set { SetValue(OpacityProperty, value); } }
         public bool IsHitTestVisible { get; set; } = true;
+        public void UpdateLayout() { }
 
         public event EventHandler<GestureEventArgs> Tap;
         public event EventHandler<GestureEventArgs> Hold;
@@ -79,6 +80,7 @@ namespace System.Windows
         public event KeyEventHandler KeyUp;
         public event RoutedEventHandler GotFocus;
         public event RoutedEventHandler LostFocus;
+        public event EventHandler<ManipulationStartedEventArgs> ManipulationStarted;
 
         internal void RaiseTap(GestureEventArgs e) { Tap?.Invoke(this, e); }
         internal void RaiseHold(GestureEventArgs e) { Hold?.Invoke(this, e); }

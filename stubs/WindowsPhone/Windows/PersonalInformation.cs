@@ -21,7 +21,7 @@ namespace Windows.Phone.PersonalInformation
     /// before BEGIN:VCARD; N holds family and given name (escaped as vCard text), FN the name shown.
     /// Reading takes the first two parts of N and skips the other lines.
     /// </summary>
-    public sealed class ContactInformation
+    public sealed partial class ContactInformation
     {
         private const string MimeLines = "Content-Type: text/x-vcard\r\nCHARSET=UTF-8\r\nprofile=vCard\r\n";
 

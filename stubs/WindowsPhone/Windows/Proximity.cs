@@ -51,7 +51,7 @@ namespace Windows.Networking.Proximity
         internal static ProximityDevice Existing { get { return current; } }
 
         public string DeviceId { get { return "NFC0"; } }
-        public long MaxMessageBytes { get { return 10240; } }
+        public uint MaxMessageBytes { get { return 10240; } }
 
         public event DeviceArrivedEventHandler DeviceArrived;
         public event DeviceDepartedEventHandler DeviceDeparted;

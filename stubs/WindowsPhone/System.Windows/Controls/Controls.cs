@@ -58,8 +58,11 @@ namespace System.Windows.Controls
         internal override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
         {
             base.OnPropertyChanged(e);
+            if (e.Property == ContentProperty) OnContentChanged(e.OldValue, e.NewValue);
             if (e.Property == ContentProperty || e.Property == ContentTemplateProperty) BuildVisual();
         }
+
+        protected virtual void OnContentChanged(object oldContent, object newContent) { }
 
         private void BuildVisual()
         {

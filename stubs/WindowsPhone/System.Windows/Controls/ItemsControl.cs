@@ -118,6 +118,7 @@ namespace System.Windows.Controls
     {
         protected override bool IsItemItsOwnContainerOverride(object item) { return item is ListBoxItem; }
         protected override DependencyObject GetContainerForItemOverride() { return new ListBoxItem(); }
+        public void ScrollIntoView(object item) { }
     }
 }
 
@@ -127,10 +128,18 @@ namespace System.Windows.Controls.Primitives
     {
         public static readonly DependencyProperty SelectedIndexProperty = DependencyProperty.Register<Selector>("SelectedIndex", typeof(int), -1);
         public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register<Selector>("SelectedItem", typeof(object));
-        private bool updating;
+        internal bool updating;
 
         public int SelectedIndex { get { return Get<int>(SelectedIndexProperty); } set { SetValue(SelectedIndexProperty, value); } }
         public object SelectedItem { get { return GetValue(SelectedItemProperty); } set { SetValue(SelectedItemProperty, value); } }
+        public string SelectedValuePath { get; set; }
+
+        /// <summary>The selected item, or its member at SelectedValuePath; setting null clears the selection.</summary>
+        public object SelectedValue
+        {
+            get { return SelectedItem == null || string.IsNullOrEmpty(SelectedValuePath) ? SelectedItem : System.Windows.Data.BindingExpression.TryRead(SelectedItem, SelectedValuePath, out object v) ? v : null; }
+            set { SelectedItem = value == null ? null : Items.FirstOrDefault(i => Equals(i, value) || (!string.IsNullOrEmpty(SelectedValuePath) && System.Windows.Data.BindingExpression.TryRead(i, SelectedValuePath, out object v) && Equals(v, value))); }
+        }
 
         public event SelectionChangedEventHandler SelectionChanged;
 

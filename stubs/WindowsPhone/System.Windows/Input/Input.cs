@@ -6,6 +6,7 @@ namespace System.Windows.Input
     public class GestureEventArgs : RoutedEventArgs
     {
         public bool Handled { get; set; }
+        public Point GetPosition(UIElement relativeTo) { return new Point(); }
     }
 
     public enum Key { None = 0, Back = 1, Tab = 2, Enter = 3, Shift = 4, Ctrl = 5, Escape = 8, Space = 9, Unknown = 255 }

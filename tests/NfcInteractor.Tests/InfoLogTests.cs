@@ -1,0 +1,75 @@
+using System.Collections.Generic;
+using System.Linq;
+using PhoneHost;
+using PhoneStandIn;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace NfcInteractor.Tests
+{
+    public class InfoLogTests
+    {
+        // An SMS URI (+4912345, body Hi), a smart poster (URI, title, action) and a text record.
+        internal const string ThreeKinds = "9101155500736D733A2B343931323334353F626F64793D4869110229537091010E55016E66632D666F72756D2E6F726711010C5402656E4E464320466F72756D5103016163740051010C5402656E48656C6C6F20746167";
+        // One URI record: http://nfcapp.example
+        internal const string UriTag = "D1010F55036E66636170702E6578616D706C65";
+
+        /// <summary>The info log as `show` prints it: its entries joined by " | ".</summary>
+        internal static string Log(PhoneEngine phone)
+        {
+            return phone.Run("show").Single(l => l.StartsWith("  MainPivot[0] "));
+        }
+
+        /// <summary>The telemetry lines among <paramref name="lines"/>, without their session id.</summary>
+        internal static IEnumerable<string> Telemetry(List<string> lines)
+        {
+            return lines.Where(l => l.StartsWith("telemetry ")).Select(l => l.Substring(0, l.LastIndexOf(" session=")));
+        }
+
+        [Fact]
+        public void TagOfSeveralKindsIsLoggedRecordByRecordAndReachesTelemetry()
+        {
+            PhoneEngine phone = new PhoneEngine("NfcInteractor");
+            List<string> read = phone.Run("tag " + ThreeKinds);
+            Assert.Contains("telemetry event Phone/Nfc/ReadTag {\"MsgType1\":\"Sms\",\"MsgType2\":\"Smart poster\",\"MsgType3\":\"Text\",\"NumRecords\":3}", Telemetry(read));
+            Assert.Contains("vibrate 200ms", read);
+            Assert.Contains("Message size: 87 bytes\\nRecord 1 of 3\\nType name format: NFC RTD Specification\\nType: U[Sms]\\n► Number: +4912345\\n► Body: Hi\\n"
+                + "► Raw URI: sms:+4912345?body=Hi\\n\\nRecord 2 of 3\\nType name format: NFC RTD Specification\\nType: Sp[Smart poster]\\n► Uri: http://www.nfc-forum.org\\n"
+                + "► Title Count: 1\\n► Text: NFC Forum\\n  ‒ Locale: en\\n  ‒ Encoding: UTF-8\\n► Action: Do Action\\n\\nRecord 3 of 3\\nType name format: NFC RTD Specification\\n"
+                + "Type: T[Text]\\n► Text: Hello tag\\n  ‒ Locale: en\\n  ‒ Encoding: UTF-8", Log(phone));
+        }
+
+        [Fact]
+        public void BytesThatAreNotNdefAreLoggedAsAParseError()
+        {
+            PhoneEngine phone = new PhoneEngine("NfcInteractor");
+            phone.Run("tag 0102030405");
+            Assert.EndsWith("| The first record has no message begin flag.\"", Log(phone));
+        }
+
+        [Fact]
+        public void BlankTagShowsItsWritableSize()
+        {
+            PhoneEngine phone = new PhoneEngine("NfcInteractor");
+            phone.Run("tag - 716");
+            Assert.EndsWith("| Device arrived | Writable tag: 716 bytes free.\"", Log(phone));
+        }
+
+        [Fact]
+        public void TrialRefusesReadsPastTwentyUntilTheLicenceIsPaid()
+        {
+            PhoneEngine phone = new PhoneEngine("NfcInteractor");
+            for (int i = 0; i < 21; i++)
+            {
+                phone.Run("tag " + UriTag);
+                phone.Run("untag");
+            }
+            Assert.Contains("telemetry event Phone/Trial/Expired {\"Reason\":\"Tagread\"}", Telemetry(phone.Run("tag " + UriTag)));
+            Assert.EndsWith("| The trial version is limited. Please upgrade to read and write more tags.\"", Log(phone));
+            phone.Run("untag");
+            StoreLicence.SetPaid();
+            Assert.Contains("telemetry event Phone/Nfc/ReadTag {\"MsgType1\":\"Uri\",\"NumRecords\":1}", Telemetry(phone.Run("tag " + UriTag)));
+        }
+    }
+}
