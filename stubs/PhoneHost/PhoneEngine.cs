@@ -24,7 +24,9 @@ namespace PhoneHost
         private static readonly TimeSpan Quiet = TimeSpan.FromMilliseconds(300);
         private static readonly TimeSpan MaxSettle = TimeSpan.FromSeconds(10);
         private readonly List<string> pending = new List<string>();
-        private readonly Assembly app;
+        private readonly string appName;
+        private Assembly app;
+        private Type appType;
 
         public List<string> Lines { get; } = new List<string>();
         public Action<string> Echo { get; set; }
@@ -35,12 +37,19 @@ namespace PhoneHost
             Echo = echo;
             Handset.Output = (what, text) => Emit(what + " " + text);
             WebServices.Start();
-            app = new AppLoadContext(appName).LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, appName + ".dll"));
-            Type appType = app.GetTypes().FirstOrDefault(t => t.IsSubclassOf(typeof(Application)))
-                ?? throw new InvalidOperationException(appName + " has no Application class");
+            this.appName = appName;
+            Load();
             Driver.Launch(appType, openUri == null ? StartPage() : LaunchUri(openUri));
             Settle();
             lock (pending) { Lines.AddRange(pending); pending.Clear(); }
+        }
+
+        /// <summary>Loads the app afresh, as a new process of the phone would.</summary>
+        private void Load()
+        {
+            app = new AppLoadContext(appName).LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, appName + ".dll"));
+            appType = app.GetTypes().FirstOrDefault(t => t.IsSubclassOf(typeof(Application)))
+                ?? throw new InvalidOperationException(appName + " has no Application class");
         }
 
         private class AppLoadContext : AssemblyLoadContext
@@ -91,7 +100,7 @@ namespace PhoneHost
         {
             lock (pending) pending.Clear();
             Echo?.Invoke("> " + command);
-            if (Closed) Emit("error app is closed");
+            if (Closed && command.Trim() != "restart") Emit("error app is closed");
             else
             {
                 try { Execute(command.Trim()); }
@@ -205,6 +214,11 @@ namespace PhoneHost
                     Dispatcher.PumpFor(TimeSpan.FromMilliseconds(args.Count > 0 ? int.Parse(args[0]) : 1000));
                     break;
                 case "quit": Act(Driver.CloseApp); break;
+                case "restart":
+                    if (!Closed) Act(Driver.CloseApp);
+                    Load();
+                    Driver.Restart(appType, StartPage());
+                    break;
                 default: throw new HostException("unknown command " + verb);
             }
         }

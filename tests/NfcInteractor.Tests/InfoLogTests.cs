@@ -71,5 +71,40 @@ namespace NfcInteractor.Tests
             StoreLicence.SetPaid();
             Assert.Contains("telemetry event Phone/Nfc/ReadTag {\"MsgType1\":\"Uri\",\"NumRecords\":1}", Telemetry(phone.Run("tag " + UriTag)));
         }
+
+        [Fact]
+        public void LogEntryShowsItsRawBytesIsCopiedMailedAndEditedInTheComposer()
+        {
+            PhoneEngine phone = new PhoneEngine("NfcInteractor");
+            phone.Run("tag " + UriTag);
+            phone.Run("hold NfcInfoListBox[4].InfoItem");
+            phone.Run("tap \"show raw bytes\"");
+            Assert.EndsWith("| Raw NDEF bytes:\\n[0000] D1 01 0F 55\\n[0004] 03 6E 66 63\\n[0008] 61 70 70 2E\\n[0012] 65 78 61 6D\\n[0016] 70 6C 65\"", Log(phone));
+            phone.Run("hold NfcInfoListBox[4].InfoItem");
+            Assert.Contains("clipboard Message size: 19 bytes\\nType name format: NFC RTD Specification\\nType: U[Uri]\\n► http://nfcapp.example", phone.Run("tap \"copy to clipboard\""));
+            phone.Run("hold NfcInfoListBox[4].InfoItem");
+            Assert.Contains(phone.Run("tap \"send by email\""), l => l.StartsWith("task EmailComposeTask Subject=NFC message Body=NFC message:\\nMessage size: 19 bytes\\n")
+                && l.EndsWith("\\n\\nHex:\\nD1 01 0F 55 03 6E 66 63 61 70 70 2E 65 78 61 6D 70 6C 65"));
+            phone.Run("hold NfcInfoListBox[4].InfoItem");
+            phone.Run("tap \"edit\"");
+            Assert.Contains("  MainPivot[1] \"composer | size (bytes): | 19 | Uri | URI | http://nfcapp.example\"", phone.Run("show"));
+        }
+
+        [Fact]
+        public void LogEntryIsSavedAndClonedToTheNextTagAndTheLogIsCleared()
+        {
+            PhoneEngine phone = new PhoneEngine("NfcInteractor");
+            phone.Run("tag " + UriTag);
+            phone.Run("untag");
+            phone.Run("hold NfcInfoListBox[4].InfoItem");
+            Assert.Contains("page /FileHandling/SaveTagPage.xaml", phone.Run("tap \"save\""));
+            Assert.Contains("messagebox Saved: The tag was saved. -> OK", phone.Run("appbar save"));
+            phone.Run("hold NfcInfoListBox[4].InfoItem");
+            Assert.Contains("page /Pages/PublishPage.xaml?publishMode=WriteToTag", phone.Run("tap \"clone to tag\""));
+            Assert.Contains("tag written " + UriTag, phone.Run("tag -"));
+            phone.Run("back");
+            phone.Run("appbar \"clear log\"");
+            Assert.Equal("  MainPivot[0] \"info\"", Log(phone));
+        }
     }
 }

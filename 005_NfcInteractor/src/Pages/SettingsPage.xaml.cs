@@ -15,6 +15,7 @@ namespace NfcInteractor.Pages
         public SettingsPage()
         {
             InitializeComponent();
+            DataContext = NfcAppLogic.AppSettings;
 
             // anyone landing here should be automatically be out of "Busy" (app has restarted)
             SystemTrayHandler.SetBusy(false, this);

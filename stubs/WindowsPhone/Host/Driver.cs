@@ -31,6 +31,7 @@ namespace PhoneStandIn
         public static void Launch(Type appType, Uri launchUri)
         {
             Handset.Reset();
+            PrepareStorage();
             frames.Clear();
             Application.Forget();
             PhoneApplicationService.Forget();

@@ -74,7 +74,7 @@ namespace Microsoft.Phone.Tasks
     public sealed class MarketplaceDetailTask
     {
         public string ContentIdentifier { get; set; }
-        public MarketplaceContentType ContentType { get; set; }
+        public MarketplaceContentType ContentType { get; set; } = MarketplaceContentType.Applications;
         public void Show() { TaskPrinter.Show(this); }
     }
 }

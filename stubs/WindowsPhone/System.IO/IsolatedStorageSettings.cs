@@ -1,4 +1,4 @@
-// Stand-in of the phone's application settings store (System.IO.IsolatedStorage.IsolatedStorageSettings): key-value pairs kept for the run of one app; each host start begins with none.
+// Stand-in of the phone's application settings store (System.IO.IsolatedStorage.IsolatedStorageSettings): key-value pairs kept for the run of one app; each host start begins with none, a restart with those saved last.
 using System.Collections.Generic;
 using PhoneStandIn;
 
@@ -7,15 +7,26 @@ namespace System.IO.IsolatedStorage
     public sealed class IsolatedStorageSettings : Dictionary<string, object>
     {
         private static IsolatedStorageSettings current;
+        private static Dictionary<string, object> saved;
 
         static IsolatedStorageSettings()
         {
-            Handset.ResetHandlers += () => current = null;
+            Handset.ResetHandlers += () =>
+            {
+                current = null;
+                if (!Driver.KeepStorage) saved = null;
+            };
         }
 
         public static IsolatedStorageSettings ApplicationSettings
         {
-            get { return current ?? (current = new IsolatedStorageSettings()); }
+            get
+            {
+                if (current != null) return current;
+                current = new IsolatedStorageSettings();
+                if (saved != null) foreach (KeyValuePair<string, object> pair in saved) current.Add(pair.Key, pair.Value);
+                return current;
+            }
         }
 
         public bool Contains(string key) { return ContainsKey(key); }
@@ -33,6 +44,7 @@ namespace System.IO.IsolatedStorage
 
         public void Save()
         {
+            saved = new Dictionary<string, object>(this);
         }
     }
 }

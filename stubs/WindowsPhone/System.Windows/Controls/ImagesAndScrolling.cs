@@ -52,10 +52,16 @@ namespace System.Windows.Media
         public Stretch Stretch { get; set; }
     }
 
+    /// <summary>A list box's first visual child is its template's root, holding the ScrollViewer named "ScrollViewer"; other elements' children are their own.</summary>
     public static class VisualTreeHelper
     {
+        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<System.Windows.Controls.ListBox, FrameworkElement> templateRoots =
+            new System.Runtime.CompilerServices.ConditionalWeakTable<System.Windows.Controls.ListBox, FrameworkElement>();
+
         public static DependencyObject GetChild(DependencyObject reference, int childIndex)
         {
+            if (reference is System.Windows.Controls.ListBox listBox && childIndex == 0)
+                return templateRoots.GetValue(listBox, l => new System.Windows.Controls.Grid { Children = { new System.Windows.Controls.ScrollViewer { Name = "ScrollViewer" } } });
             return ((FrameworkElement)reference).LogicalChildren.ElementAt(childIndex);
         }
 
