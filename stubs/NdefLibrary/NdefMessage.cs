@@ -5,6 +5,7 @@ using System.IO;
 
 namespace NdefLibrary.Ndef
 {
+    [Serializable]
     public class NdefException : Exception
     {
         public NdefException(string message) : base(message)

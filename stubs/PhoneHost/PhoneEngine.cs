@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Loader;
+using System.Runtime.Serialization;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
@@ -50,6 +51,35 @@ namespace PhoneHost
             app = new AppLoadContext(appName).LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, appName + ".dll"));
             appType = app.GetTypes().FirstOrDefault(t => t.IsSubclassOf(typeof(Application)))
                 ?? throw new InvalidOperationException(appName + " has no Application class");
+        }
+
+        /// <summary>
+        /// The phone ended the app: it is loaded afresh, and what it kept in its State comes back as
+        /// the phone hands it over, written out and read back (DataContract serialization) as the
+        /// new instance's own types.
+        /// </summary>
+        private IDictionary<string, object> Tombstoned(IDictionary<string, object> state)
+        {
+            Assembly old = app;
+            Load();
+            Dictionary<string, object> restored = new Dictionary<string, object>();
+            foreach (KeyValuePair<string, object> pair in state)
+            {
+                if (pair.Value == null) { restored[pair.Key] = null; continue; }
+                MemoryStream data = new MemoryStream();
+                new DataContractSerializer(pair.Value.GetType()).WriteObject(data, pair.Value);
+                data.Position = 0;
+                restored[pair.Key] = new DataContractSerializer(SameType(pair.Value.GetType(), old)).ReadObject(data);
+            }
+            return restored;
+        }
+
+        /// <summary>The type of the freshly loaded app that <paramref name="t"/> of the old one stands for.</summary>
+        private Type SameType(Type t, Assembly old)
+        {
+            if (t.IsGenericType && !t.IsGenericTypeDefinition)
+                return SameType(t.GetGenericTypeDefinition(), old).MakeGenericType(t.GetGenericArguments().Select(a => SameType(a, old)).ToArray());
+            return t.Assembly == old ? app.GetType(t.FullName, true) : t;
         }
 
         private class AppLoadContext : AssemblyLoadContext
@@ -214,6 +244,17 @@ namespace PhoneHost
                     Dispatcher.PumpFor(TimeSpan.FromMilliseconds(args.Count > 0 ? int.Parse(args[0]) : 1000));
                     break;
                 case "quit": Act(Driver.CloseApp); break;
+                case "deactivate": Act(Driver.Deactivate); break;
+                case "activate":
+                    if (args.Count > 0 && args[0] == "preserved") Act(() => Driver.Activate(true));
+                    else
+                    {
+                        Uri page = Driver.Frame.CurrentSource;
+                        IDictionary<string, object> state = null;
+                        Act(() => state = Tombstoned(PhoneApplicationService.Current.State));
+                        if (state != null) Driver.Reactivate(appType, page, state);
+                    }
+                    break;
                 case "restart":
                     if (!Closed) Act(Driver.CloseApp);
                     Load();

@@ -78,5 +78,21 @@ namespace NfcInteractor.Tests
             Assert.Contains("page /Pages/HelpPage.xaml?MessageType=1", phone.Run("tap \"help\""));
             Assert.StartsWith("  HelpText TextBlock \"A Uri record: fill in its fields", phone.Run("show").Last());
         }
+
+        [Fact]
+        public void LogAndComposerSurviveDeactivationAndActivation()
+        {
+            PhoneEngine phone = new PhoneEngine("NfcInteractor");
+            phone.Run("tag " + InfoLogTests.UriTag);
+            phone.Run("untag");
+            phone.Run("hold NfcInfoListBox[4].InfoItem");
+            phone.Run("tap \"edit\"");
+            List<string> before = phone.Run("show");
+            Assert.Contains("app deactivated", phone.Run("deactivate"));
+            Assert.Contains("app activated", phone.Run("activate"));
+            List<string> after = phone.Run("show");
+            Assert.Equal(Element(before, "MainPivot[0]"), Element(after, "MainPivot[0]"));
+            Assert.Equal("  MainPivot[1] \"composer | size (bytes): | 19 | Uri | URI | http://nfcapp.example\"", Element(after, "MainPivot[1]"));
+        }
     }
 }

@@ -176,9 +176,13 @@ namespace NfcInteractor.Info
 
         public void RestoreSerializedData(object serializableData)
         {
-            // A null argument keeps the current log.
+            // A null argument keeps the current log. Called off the UI thread, so the bound list
+            // hears of the new collection through the dispatcher.
             if(serializableData != null)
+            {
                 Items = serializableData as ObservableCollection<NfcInfoItem>;
+                System.Windows.Deployment.Current.Dispatcher.BeginInvoke(() => NotifyPropertyChanged("Items"));
+            }
         }
 
         public event PropertyChangedEventHandler PropertyChanged;

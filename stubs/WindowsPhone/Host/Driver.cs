@@ -30,6 +30,11 @@ namespace PhoneStandIn
         /// <summary>Starts the app of <paramref name="appType"/> on a fresh phone and navigates to <paramref name="launchUri"/>.</summary>
         public static void Launch(Type appType, Uri launchUri)
         {
+            Start(appType, launchUri, () => PhoneApplicationService.Current?.RaiseLaunching());
+        }
+
+        private static void Start(Type appType, Uri launchUri, Action raiseStart)
+        {
             Handset.Reset();
             PrepareStorage();
             frames.Clear();
@@ -41,7 +46,7 @@ namespace PhoneStandIn
             {
                 Activator.CreateInstance(appType);
                 Application.Current?.RaiseStartup();
-                PhoneApplicationService.Current?.RaiseLaunching();
+                raiseStart();
                 Frame.Navigate(launchUri);
             });
         }
