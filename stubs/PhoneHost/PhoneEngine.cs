@@ -25,6 +25,10 @@ namespace PhoneHost
         private static readonly TimeSpan Quiet = TimeSpan.FromMilliseconds(300);
         private static readonly TimeSpan MaxSettle = TimeSpan.FromSeconds(10);
         private readonly List<string> pending = new List<string>();
+        /// <summary>Where the host was started: file names the user gives are found from here (the app runs in its own folder).</summary>
+        private static readonly string UserFolder = Directory.GetCurrentDirectory();
+
+        static PhoneEngine() { }
         private readonly string appName;
         private Assembly app;
         private Type appType;
@@ -116,7 +120,7 @@ namespace PhoneHost
         private static Uri LaunchUri(string uri)
         {
             if (uri.StartsWith("/")) return new Uri(uri, UriKind.Relative);
-            if (!uri.Contains(":")) return new Uri("/FileTypeAssociation?fileToken=" + Uri.EscapeDataString(uri), UriKind.Relative);
+            if (!uri.Contains(":")) return new Uri("/FileTypeAssociation?fileToken=" + Uri.EscapeDataString(Path.GetFullPath(uri, UserFolder)), UriKind.Relative);
             return new Uri("/Protocol?encodedLaunchUri=" + Uri.EscapeDataString(uri), UriKind.Relative);
         }
 

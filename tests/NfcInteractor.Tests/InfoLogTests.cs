@@ -106,5 +106,29 @@ namespace NfcInteractor.Tests
             phone.Run("appbar \"clear log\"");
             Assert.Equal("  MainPivot[0] \"info\"", Log(phone));
         }
+
+        [Fact]
+        public void MenuOpensOnlyOnEntriesWithAMessageAndARawBytesEntryCopiesPlainHex()
+        {
+            PhoneEngine phone = new PhoneEngine("NfcInteractor");
+            phone.Run("tag " + UriTag);
+            phone.Run("hold NfcInfoListBox[3].InfoItem");
+            Assert.DoesNotContain("edit", Log(phone));
+            phone.Run("hold NfcInfoListBox[4].InfoItem");
+            phone.Run("tap \"show raw bytes\"");
+            phone.Run("hold NfcInfoListBox[5].InfoItem");
+            Assert.EndsWith("| edit | save | clone to tag | send by email | copy to clipboard\"", Log(phone));
+            Assert.Contains("clipboard D1 01 0F 55 03 6E 66 63 61 70 70 2E 65 78 61 6D 70 6C 65", phone.Run("tap \"copy to clipboard\""));
+        }
+
+        [Fact]
+        public void LaunchAppTagIsEditedWithThisAppsProductIdAtHand()
+        {
+            PhoneEngine phone = new PhoneEngine("NfcInteractor");
+            phone.Run("tag D4153C77696E646F77732E636F6D3A4C61756E636841707000010C57696E646F777350686F6E6500267B35643263356232652D336434332D346135352D396130642D3761316437653162303030337D0003746167");
+            phone.Run("hold NfcInfoListBox[4].InfoItem");
+            phone.Run("tap \"edit\"");
+            Assert.Contains("  MainPivot[1] \"composer | size (bytes): | 84 | Launch app | Arguments | tag | Windows Phone Product ID | {5d2c5b2e-3d43-4a55-9a0d-7a1d7e1b0003} | Search for WP8 app in the store | Search\"", phone.Run("show"));
+        }
     }
 }

@@ -37,6 +37,7 @@ namespace PhoneStandIn
         {
             Handset.Reset();
             PrepareStorage();
+            EnterInstallFolder(appType);
             frames.Clear();
             Application.Forget();
             PhoneApplicationService.Forget();
