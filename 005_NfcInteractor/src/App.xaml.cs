@@ -57,6 +57,11 @@ namespace NfcInteractor
                 ClientAnalyticsSession.Default.Start(ApplicationInsightsId);
                 AppLogic.ScheduleStateRestore(NfcAppLogic.AppSettings.SettingRememberComposer);
             }
+            else
+            {
+                // The page stays loaded, so NFC, shut down on deactivation, starts again here.
+                AppLogic.InitializeNfc();
+            }
         }
 
         // Code to execute when the application is deactivated (sent to background)

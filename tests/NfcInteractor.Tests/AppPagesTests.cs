@@ -94,5 +94,16 @@ namespace NfcInteractor.Tests
             Assert.Equal(Element(before, "MainPivot[0]"), Element(after, "MainPivot[0]"));
             Assert.Equal("  MainPivot[1] \"composer | size (bytes): | 19 | Uri | URI | http://nfcapp.example\"", Element(after, "MainPivot[1]"));
         }
+
+        [Fact]
+        public void AppKeptInMemoryReadsTagsAgainWhenActivated()
+        {
+            PhoneEngine phone = new PhoneEngine("NfcInteractor");
+            phone.Run("deactivate");
+            Assert.DoesNotContain(InfoLogTests.Telemetry(phone.Run("tag " + InfoLogTests.UriTag)), l => l.Contains("ReadTag"));
+            phone.Run("untag");
+            phone.Run("activate preserved");
+            Assert.Contains("telemetry event Phone/Nfc/ReadTag {\"MsgType1\":\"Uri\",\"NumRecords\":1}", InfoLogTests.Telemetry(phone.Run("tag " + InfoLogTests.UriTag)));
+        }
     }
 }

@@ -13,10 +13,11 @@ namespace Microsoft.Phone.Shell
 
         public override string ToString()
         {
-            return string.Join(" ", GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
+            string fields = string.Join(" ", GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
                 .Select(p => new { p.Name, Value = p.GetValue(this) })
                 .Where(f => f.Value != null && !(f.Value is string s && s.Length == 0))
                 .Select(f => f.Name + "=" + f.Value));
+            return fields.Length > 0 ? fields : "blank";
         }
     }
 
