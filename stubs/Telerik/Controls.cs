@@ -16,12 +16,6 @@ namespace Telerik.Windows.Controls
         public object Header { get; set; }
     }
 
-    public class ListBoxItemTapEventArgs : EventArgs
-    {
-        public ListBoxItemTapEventArgs(object item) { Item = item; }
-        public object Item { get; private set; }
-    }
-
     /// <summary>A list box whose tap on an item selects it (adding it to SelectedItems) and raises ItemTap.</summary>
     public class RadDataBoundListBox : ListBox
     {

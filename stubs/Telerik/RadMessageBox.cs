@@ -36,6 +36,12 @@ namespace Telerik.Windows.Controls
             return Show(title, message, buttons);
         }
 
+        public static Task<MessageBoxClosedEventArgs> ShowAsync(string title, MessageBoxButtons buttons, string message, string checkBoxContent,
+            bool isCheckBoxChecked, bool vibrate, HorizontalAlignment horizontalAlignment, VerticalAlignment verticalAlignment)
+        {
+            return Show(title, message, buttons);
+        }
+
         /// <summary>The host's next answer picks a button: ok is the first, cancel the last of two or more
         /// (else the back key), N the button at N; the result comes back on the UI thread once the box closes.</summary>
         private static Task<MessageBoxClosedEventArgs> Show(string title, string content, MessageBoxButtons buttons)

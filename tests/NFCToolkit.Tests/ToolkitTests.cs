@@ -204,17 +204,11 @@ namespace NFCToolkit.Tests
         [Fact]
         public void BoughtAppFillsTheWriteFormFromADeepLink()
         {
-            Licence.Paid = true;
-            try
-            {
-                PhoneEngine phone = new PhoneEngine("NFCToolkit", "nfctoolkit:writetag?type=text&content=Hi&languagecode=de");
-                Assert.Contains("messagebox received data to write: Please check if all values are correct and hit the 'write text to tag' button -> ok", phone.Lines);
-                Assert.Contains(" | Hi | de | write text to tag\"", Line(phone.Run("show"), "MainPagePivot[2] "));
-            }
-            finally
-            {
-                Licence.Paid = false;
-            }
+            PhoneEngine phone = new PhoneEngine("NFCToolkit");
+            StoreLicence.SetPaid();
+            List<string> opened = phone.Run("open nfctoolkit:writetag?type=text&content=Hi&languagecode=de");
+            Assert.Contains("messagebox received data to write: Please check if all values are correct and hit the 'write text to tag' button -> ok", opened);
+            Assert.Contains(" | Hi | de | write text to tag\"", Line(phone.Run("show"), "MainPagePivot[2] "));
         }
     }
 }

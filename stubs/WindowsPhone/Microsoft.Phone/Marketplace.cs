@@ -1,9 +1,9 @@
-// Stand-in of the phone's Store tasks (Microsoft.Phone.Tasks) and the device's maker (Microsoft.Phone.Info): showing a task prints it.
+// Stand-in of the phone's Store tasks (Microsoft.Phone.Tasks): showing a task prints it.
 namespace Microsoft.Phone.Tasks
 {
     public sealed class MarketplaceDetailTask
     {
-        public MarketplaceContentType ContentType { get; set; }
+        public MarketplaceContentType ContentType { get; set; } = MarketplaceContentType.Applications;
         public string ContentIdentifier { get; set; }
         public void Show() { TaskPrinter.Show(this); }
     }
@@ -13,13 +13,5 @@ namespace Microsoft.Phone.Tasks
         public MarketplaceContentType ContentType { get; set; }
         public string SearchTerms { get; set; }
         public void Show() { TaskPrinter.Show(this); }
-    }
-}
-
-namespace Microsoft.Phone.Info
-{
-    public static partial class DeviceStatus
-    {
-        public static string DeviceManufacturer { get { return "StandIn"; } }
     }
 }

@@ -10,6 +10,7 @@ namespace Microsoft.Phone.Shell
 
         public string Text { get; set; }
         public bool IsIndeterminate { get; set; }
+        public double Value { get; set; }
 
         public bool IsVisible
         {

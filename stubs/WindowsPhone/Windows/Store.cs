@@ -1,19 +1,10 @@
 // Stand-in of the phone's store licence (Windows.ApplicationModel.Store): every app is a trial, unpaid, unless a test's own
-// call sets PhoneStandIn.Licence.Paid; the app's store link comes from the ProductID of its manifest.
+// call to PhoneStandIn.StoreLicence.SetPaid says otherwise; the app's store link comes from the ProductID of its manifest.
 using System;
 using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Xml.Linq;
-
-namespace PhoneStandIn
-{
-    /// <summary>What the store knows of the running app's purchase. Only a test sets it.</summary>
-    public static class Licence
-    {
-        public static bool Paid;
-    }
-}
 
 namespace Windows.ApplicationModel.Store
 {
@@ -21,7 +12,7 @@ namespace Windows.ApplicationModel.Store
     {
         internal LicenseInformation() { }
         public bool IsActive { get { return true; } }
-        public bool IsTrial { get { return !PhoneStandIn.Licence.Paid; } }
+        public bool IsTrial { get { return !PhoneStandIn.StoreLicence.Paid; } }
     }
 
     public static class CurrentApp
