@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Loader;
+using System.Runtime.Serialization;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
@@ -25,8 +26,12 @@ namespace PhoneHost
         private static readonly TimeSpan Quiet = TimeSpan.FromMilliseconds(300);
         private static readonly TimeSpan MaxSettle = TimeSpan.FromSeconds(10);
         private readonly List<string> pending = new List<string>();
+        /// <summary>Where the host was started: file names the user gives are found from here (the app runs in its own folder).</summary>
+        private static readonly string UserFolder = Directory.GetCurrentDirectory();
+
         private readonly string appName;
         private Assembly app;
+        private Type appType;
 
         public List<string> Lines { get; } = new List<string>();
         public Action<string> Echo { get; set; }
@@ -37,20 +42,49 @@ namespace PhoneHost
             Echo = echo;
             this.appName = appName;
             Handset.Output = (what, text) => Emit(what + " " + text);
-            Handset.StorageFolder = Path.Combine(Path.GetTempPath(), "PhoneHost", appName + "-" + Guid.NewGuid().ToString("n"));
             WebServices.Start();
-            Start(openUri);
+            Handset.NewPhone();
+            Load();
+            Driver.Launch(appType, openUri == null ? StartPage() : LaunchUri(openUri));
+            Settle();
             lock (pending) { Lines.AddRange(pending); pending.Clear(); }
         }
 
-        /// <summary>Starts the app anew (fresh statics) on this phone, whose storage stays.</summary>
-        private void Start(string openUri)
+        /// <summary>Loads the app afresh, as a new process of the phone would.</summary>
+        private void Load()
         {
             app = new AppLoadContext(appName).LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, appName + ".dll"));
-            Type appType = app.GetTypes().FirstOrDefault(t => t.IsSubclassOf(typeof(Application)))
+            appType = app.GetTypes().FirstOrDefault(t => t.IsSubclassOf(typeof(Application)))
                 ?? throw new InvalidOperationException(appName + " has no Application class");
-            Driver.Launch(appType, openUri == null ? StartPage() : LaunchUri(openUri));
-            Settle();
+        }
+
+        /// <summary>
+        /// The phone ended the app: it is loaded afresh, and what it kept in its State comes back as
+        /// the phone hands it over, written out and read back (DataContract serialization) as the
+        /// new instance's own types.
+        /// </summary>
+        private IDictionary<string, object> Tombstoned(IDictionary<string, object> state)
+        {
+            Assembly old = app;
+            Load();
+            Dictionary<string, object> restored = new Dictionary<string, object>();
+            foreach (KeyValuePair<string, object> pair in state)
+            {
+                if (pair.Value == null) { restored[pair.Key] = null; continue; }
+                MemoryStream data = new MemoryStream();
+                new DataContractSerializer(pair.Value.GetType()).WriteObject(data, pair.Value);
+                data.Position = 0;
+                restored[pair.Key] = new DataContractSerializer(SameType(pair.Value.GetType(), old)).ReadObject(data);
+            }
+            return restored;
+        }
+
+        /// <summary>The type of the freshly loaded app that <paramref name="t"/> of the old one stands for.</summary>
+        private Type SameType(Type t, Assembly old)
+        {
+            if (t.IsGenericType && !t.IsGenericTypeDefinition)
+                return SameType(t.GetGenericTypeDefinition(), old).MakeGenericType(t.GetGenericArguments().Select(a => SameType(a, old)).ToArray());
+            return t.Assembly == old ? app.GetType(t.FullName, true) : t;
         }
 
         private class AppLoadContext : AssemblyLoadContext
@@ -87,7 +121,7 @@ namespace PhoneHost
         private static Uri LaunchUri(string uri)
         {
             if (uri.StartsWith("/")) return new Uri(uri, UriKind.Relative);
-            if (!uri.Contains(":")) return new Uri("/FileTypeAssociation?fileToken=" + Uri.EscapeDataString(uri), UriKind.Relative);
+            if (!uri.Contains(":")) return new Uri("/FileTypeAssociation?fileToken=" + Uri.EscapeDataString(Path.GetFullPath(uri, UserFolder)), UriKind.Relative);
             return new Uri("/Protocol?encodedLaunchUri=" + Uri.EscapeDataString(uri), UriKind.Relative);
         }
 
@@ -225,14 +259,33 @@ namespace PhoneHost
                     if (args.Count > 1) Handset.WifiName = string.Join(" ", args.Skip(1));
                     break;
                 case "wait":
+                    if (args.Count > 0 && args[0].EndsWith("d"))
+                    {
+                        // Days pass: the phone's clock moves on without the host waiting.
+                        Handset.ClockAhead += TimeSpan.FromDays(int.Parse(args[0].TrimEnd('d')));
+                        break;
+                    }
                     Dispatcher.PumpFor(TimeSpan.FromMilliseconds(args.Count > 0 ? int.Parse(args[0]) : 1000));
                     break;
                 case "quit": Act(Driver.CloseApp); break;
+                case "nfc": Handset.NfcOn = args.Count == 0 || args[0] == "on"; break;
+                case "deactivate": Act(Driver.Deactivate); break;
+                case "activate":
+                    if (args.Count > 0 && args[0] == "preserved") Act(() => Driver.Activate(true));
+                    else
+                    {
+                        Uri page = Driver.Frame.CurrentSource;
+                        IDictionary<string, object> state = null;
+                        Act(() => state = Tombstoned(PhoneApplicationService.Current.State));
+                        if (state != null) Driver.Reactivate(appType, page, state);
+                    }
+                    break;
                 case "restart":
                     if (!Closed) Act(Driver.CloseApp);
-                    Start(null);
+                    Load();
+                    Driver.Restart(appType, StartPage());
                     break;
-                case "nfc": Handset.NfcPresent = args.Count == 0 || args[0] == "on"; break;
+                case "away": Act(Driver.Away); break;
                 default: throw new HostException("unknown command " + verb);
             }
         }

@@ -22,10 +22,9 @@ namespace PhoneHost
             if (open != null) Console.WriteLine("> " + first.Trim());
             PhoneEngine engine = new PhoneEngine(args[0], open, Console.WriteLine);
             string line = open == null ? first : input.ReadLine();
-            while (line != null)
+            while (line != null && (!engine.Closed || line.Trim() == "restart"))
             {
-                // Once the app is closed, only `restart` starts it again; other lines are skipped.
-                if (!engine.Closed || line.Trim() == "restart") engine.Run(line);
+                engine.Run(line);
                 line = input.ReadLine();
             }
             return 0;

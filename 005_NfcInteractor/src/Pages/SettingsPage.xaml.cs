@@ -1,6 +1,6 @@
 using NfcInteractor.Analytics;
 using NfcInteractor.FileHandling;
-using NfcInteractor.Nfc.NfcAppLogic;
+using NfcInteractor.Nfc;
 using NfcInteractor.Resources;
 using NfcInteractor.Tools;
 using System.Windows;
@@ -15,6 +15,7 @@ namespace NfcInteractor.Pages
         public SettingsPage()
         {
             InitializeComponent();
+            DataContext = NfcAppLogic.AppSettings;
 
             // anyone landing here should be automatically be out of "Busy" (app has restarted)
             SystemTrayHandler.SetBusy(false, this);

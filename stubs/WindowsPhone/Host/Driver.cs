@@ -30,7 +30,14 @@ namespace PhoneStandIn
         /// <summary>Starts the app of <paramref name="appType"/> on a fresh phone and navigates to <paramref name="launchUri"/>.</summary>
         public static void Launch(Type appType, Uri launchUri)
         {
+            Start(appType, launchUri, () => PhoneApplicationService.Current?.RaiseLaunching());
+        }
+
+        private static void Start(Type appType, Uri launchUri, Action raiseStart)
+        {
             Handset.Reset();
+            PrepareStorage();
+            EnterInstallFolder(appType);
             frames.Clear();
             Application.Forget();
             PhoneApplicationService.Forget();
@@ -40,7 +47,7 @@ namespace PhoneStandIn
             {
                 Activator.CreateInstance(appType);
                 Application.Current?.RaiseStartup();
-                PhoneApplicationService.Current?.RaiseLaunching();
+                raiseStart();
                 Frame.Navigate(launchUri);
             });
         }
@@ -75,12 +82,12 @@ namespace PhoneStandIn
         public static void CloseApp()
         {
             PhoneApplicationService.Current?.RaiseClosing();
-            System.IO.IsolatedStorage.IsolatedStorageSettings.SaveOnExit();
+            System.IO.IsolatedStorage.IsolatedStorageSettings.SaveCurrent();
             Handset.Print("app", "closed");
             Handset.Terminated = true;
         }
 
-        public static IEnumerable<FrameworkElement> Children(FrameworkElement e) { return e.LogicalChildren.Concat(PopupsOf(e)); }
+        public static IEnumerable<FrameworkElement> Children(FrameworkElement e) { return e.LogicalChildren; }
 
         /// <summary>Touches <paramref name="target"/>, at the point <paramref name="at"/> of it or else at its middle.</summary>
         public static void Tap(UIElement target, Point? at = null)

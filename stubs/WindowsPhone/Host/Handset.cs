@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace PhoneStandIn
 {
     /// <summary>What the host sets and reads: the phone's output lines, queued answers and device state.</summary>
-    public static class Handset
+    public static partial class Handset
     {
         /// <summary>Receives each line the phone shows or does: (what, text).</summary>
         public static Action<string, string> Output = (what, text) => Console.WriteLine(what + " " + text);
@@ -15,9 +15,6 @@ namespace PhoneStandIn
         public static string WifiName = "HomeWlan";
         public static double? Latitude, Longitude;
         public static bool Terminated;
-        public static bool NfcPresent = true;
-        /// <summary>The phone's storage for the app; it stays when the app restarts on the same phone.</summary>
-        public static string StorageFolder;
 
         public static void Print(string what, string text)
         {
@@ -33,7 +30,6 @@ namespace PhoneStandIn
             WifiName = "HomeWlan";
             Latitude = Longitude = null;
             Terminated = false;
-            NfcPresent = true;
             ResetHandlers?.Invoke();
         }
 

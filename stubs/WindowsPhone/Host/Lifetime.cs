@@ -9,7 +9,7 @@ namespace PhoneStandIn
         public static void Deactivate()
         {
             PhoneApplicationService.Current?.RaiseDeactivated();
-            System.IO.IsolatedStorage.IsolatedStorageSettings.SaveOnExit();
+            System.IO.IsolatedStorage.IsolatedStorageSettings.SaveCurrent();
             Handset.Print("app", "deactivated");
         }
 
@@ -18,6 +18,14 @@ namespace PhoneStandIn
         {
             PhoneApplicationService.Current?.RaiseActivated(preserved);
             Handset.Print("app", "activated" + (preserved ? " preserved" : ""));
+        }
+
+        /// <summary>The user goes to what the app launched (or Start) and comes back while the app stayed in memory: its page is shown again.</summary>
+        public static void Away()
+        {
+            Deactivate();
+            Activate(true);
+            Frame?.ShowAgain();
         }
     }
 }

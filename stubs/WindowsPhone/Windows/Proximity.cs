@@ -45,14 +45,14 @@ namespace Windows.Networking.Proximity
 
         public static ProximityDevice GetDefault()
         {
-            if (!Handset.NfcPresent) return null;
+            if (!Handset.NfcOn) return null;
             return current ?? (current = new ProximityDevice());
         }
 
         internal static ProximityDevice Existing { get { return current; } }
 
         public string DeviceId { get { return "NFC0"; } }
-        public long MaxMessageBytes { get { return 10240; } }
+        public uint MaxMessageBytes { get { return 10240; } }
 
         public event DeviceArrivedEventHandler DeviceArrived;
         public event DeviceDepartedEventHandler DeviceDeparted;

@@ -66,8 +66,11 @@ namespace System.Windows.Controls
         internal override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
         {
             base.OnPropertyChanged(e);
+            if (e.Property == ContentProperty) OnContentChanged(e.OldValue, e.NewValue);
             if (e.Property == ContentProperty || e.Property == ContentTemplateProperty) BuildVisual();
         }
+
+        protected virtual void OnContentChanged(object oldContent, object newContent) { }
 
         private void BuildVisual()
         {
