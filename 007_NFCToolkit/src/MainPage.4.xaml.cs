@@ -84,8 +84,8 @@ namespace NFCToolkit
         /// <summary>
         /// Handles a scanned tag whose custom profile names one of the built-in screens. Each
         /// profile has two paths: a silent-mode path, gated on App.isActionDialogShown, and a
-        /// normal path that asks once and then acts. A profile name with no matching branch does
-        /// nothing.
+        /// normal path that asks once and then acts. A profile naming none of them runs its
+        /// settings steps, one step per call.
         /// </summary>
         private async void launchCustomProfile()
         {
@@ -561,6 +561,10 @@ namespace NFCToolkit
                 }
 
             }
+            else
+            {
+                StartSmartProfileSequence();
+            }
 
         }
 
@@ -651,6 +655,11 @@ namespace NFCToolkit
                 SettingsPage.seperateDebugList();
                 MessageBoxResult a = MessageBox.Show("you can turn on/off emergency mode manually in the settings page.", "emergency mode changed", MessageBoxButton.OK);
 
+            }
+
+            if (App.custProfileLaunchAppName != null)
+            {
+                LaunchProfileApp();
             }
         }
 

@@ -230,6 +230,7 @@ namespace PhoneHost
                     break;
                 case "quit": Act(Driver.CloseApp); break;
                 case "nfc": Handset.NfcOn = args.Count == 0 || args[0] == "on"; break;
+                case "away": Act(Driver.Away); break;
                 default: throw new HostException("unknown command " + verb);
             }
         }

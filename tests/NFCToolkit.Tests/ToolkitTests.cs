@@ -216,5 +216,150 @@ namespace NFCToolkit.Tests
                 Licence.Paid = false;
             }
         }
+
+        [Fact]
+        public void ProfileIsWrittenPinnedAndRunFromItsTileOneSettingsPagePerReturn()
+        {
+            PhoneEngine phone = new PhoneEngine("NFCToolkit");
+            phone.Run("pick MainPagePivot 3");
+            phone.Run("pick predefinedProfilesListPicker 1");
+            phone.Run("tap writeProfileToTagButton");
+            Assert.Contains("tag written D4154777696E646F77732E636F6D3A4C61756E636841707000010C57696E646F777350686F6E6500267B32633333636237642D633937622D343230342D616138622D3165383731323731383531397D000E576946692D426C7565746F6F7468",
+                phone.Run("tag -"));
+            Assert.Equal(new[] { "tile /MainPage.xaml?ms_nfp_launchargs=WiFi-Bluetooth image=/Images/profiles_Wifi_BT.png" }, phone.Run("tap pinProfileToStartButton"));
+
+            phone = new PhoneEngine("NFCToolkit", "/MainPage.xaml?ms_nfp_launchargs=WiFi-Bluetooth");
+            Assert.Contains("launch ms-settings-wifi:", phone.Lines);
+            Assert.Contains("launch ms-settings-bluetooth:", phone.Run("away"));
+            Assert.True(phone.Closed);
+
+            phone = new PhoneEngine("NFCToolkit", "/MainPage.xaml?ms_nfp_launchargs=Location-Bluetooth");
+            Assert.Contains("page /MyMapPage.xaml", phone.Lines);
+        }
+
+        [Fact]
+        public void CustomProfileRunsItsStepsOrOpensItsRadioStationAndIsKept()
+        {
+            PhoneEngine phone = new PhoneEngine("NFCToolkit");
+            phone.Run("pick MainPagePivot 3");
+            phone.Run("tap addNewProfileButton");
+            Assert.Contains("messagebox please name your profile first. -> OK", phone.Run("tap saveProfileButton"));
+            phone.Run("type profileNameTextBox Car");
+            phone.Run("pick step1Picker 4");
+            phone.Run("pick step2Picker 9");
+            phone.Run("pick extraPicker 4");
+            phone.Run("tap saveProfileButton");
+            phone.Run("restart");
+            Assert.Contains("| Car | write profile to tag | pin profile to start | change custom profile |", Line(phone.Run("show"), "MainPagePivot[3] "));
+            Assert.Contains("launch ms-settings-bluetooth:", phone.Run("open /MainPage.xaml?ms_nfp_launchargs=Car"));
+            Assert.Contains("page /CarDashboard.xaml", phone.Run("away"));
+            // Back on the main page the profile has no step left: the app closes.
+            phone.Run("back");
+            Assert.True(phone.Closed);
+
+            phone.Run("restart");
+            phone.Run("pick MainPagePivot 3");
+            phone.Run("tap addNewProfileButton");
+            phone.Run("type profileNameTextBox Radio");
+            phone.Run("pick profileActionPicker 1");
+            phone.Run("type stationTextBox Jazz");
+            phone.Run("tap saveProfileButton");
+            List<string> run = phone.Run("open /MainPage.xaml?ms_nfp_launchargs=Radio");
+            Assert.Contains("messagebox \"Jazz\" detected!: to open \"Jazz\" Shuffledly in mix? -> ok", run);
+            Assert.Contains(run, l => l.StartsWith("launch nokia-music://search/?category=RadioStation&") && l.Contains("&query=Jazz&page=0&autoshuffle=true&searchoption=avoid"));
+        }
+
+        [Fact]
+        public void BoughtAppTakesWriteLinksOfEachTypeAndAppsOfOtherDevelopersOnce()
+        {
+            Licence.Paid = true;
+            try
+            {
+                PhoneEngine phone = new PhoneEngine("NFCToolkit", "nfctoolkit:writetag?type=smartposter&url=http://example.com&title=Example&languagecode=en");
+                Assert.Contains("write | what to write | please choose... | share website | ", Line(phone.Run("show"), "MainPagePivot[2] "));
+                phone.Run("open nfctoolkit:writetag?type=mail&mailaddress=jane@example.com&mailsubject=Hi&mailbody=See you");
+                Assert.Contains("| jane@example.com | Hi | See you | write mail to tag |", Line(phone.Run("show"), "MainPagePivot[2] "));
+                Assert.Contains("messagebox received data to write: Please check if all values are correct and hit the 'write settings page to tag' button -> ok",
+                    phone.Run("open nfctoolkit:writetag?type=settings&page=Bluetooth"));
+                Assert.Contains("tag written D1011755006D732D73657474696E67732D626C7565746F6F74683A", phone.Run("tap writeSettingsToTagButton").Concat(phone.Run("tag -")));
+                phone.Run("untag");
+
+                Assert.Contains("messagebox Do you want to add \\n\\n \"Tag Game\" \\n\\nto the list of launchable apps in your custom profile? -> ok",
+                    phone.Run("open nfctoolkit:addmyapp?appname=Tag Game&urischeme=taggame:"));
+                Assert.Contains("page /MainPage.xaml", phone.Run("open nfctoolkit:home"));
+                phone.Run("restart");
+                Assert.Contains("messagebox Whoops!: \"Tag Game\" is already in your list of launchable apps -> ok", phone.Run("open nfctoolkit:addmyapp?appname=Tag Game&urischeme=taggame:"));
+                phone.Run("pick MainPagePivot 3");
+                phone.Run("tap addNewProfileButton");
+                Assert.Contains("  appPicker[7] \"Tag Game\"", phone.Run("show"));
+            }
+            finally
+            {
+                Licence.Paid = false;
+            }
+        }
+
+        [Fact]
+        public void ExtrasOpenFromTheirTagsAndDirectlyAfterARestartAndAFeatureIsSuggested()
+        {
+            PhoneEngine phone = new PhoneEngine("NFCToolkit");
+            Assert.Contains("messagebox shopping list detected!: open shopping list? -> yes", phone.Run("open /MainPage.xaml?ms_nfp_launchargs=NFCT:SL:milk,bread"));
+            Assert.Equal(new[] { "  ShoppingListBox[0] \"milk\"", "  ShoppingListBox[1] \"bread\"" }, phone.Run("show").Skip(4));
+            phone.Run("open /MainPage.xaml?ms_nfp_launchargs=NFCT:TL:call Ann");
+            Assert.Contains("  ToDoListBox[0] \"call Ann\"", phone.Run("show"));
+            phone.Run("open /MainPage.xaml?ms_nfp_launchargs=NFCT:AppointmentChecker:work");
+            Assert.Contains("  CalenderFilterTextBlock TextBlock \"calendar: work\"", phone.Run("show"));
+            Assert.Contains("page /CarDashboard.xaml", phone.Run("open /MainPage.xaml?ms_nfp_launchargs=car_dashboard"));
+
+            phone.Run("restart");
+            phone.Run("pick MainPagePivot 4");
+            phone.Run("pick extrasListPicker 5");
+            Assert.Equal(new[] { "page /MixPlayShare.xaml" }, phone.Run("tap openMixPlaySharePage"));
+            phone.Run("back");
+            phone.Run("pick extrasListPicker 6");
+            phone.Run("check openCarDashboardPageDirectlyCheckBox on");
+            phone.Run("restart");
+            phone.Run("pick MainPagePivot 4");
+            Assert.Equal(new[] { "page /CarDashboard.xaml" }, phone.Run("pick extrasListPicker 6"));
+            phone.Run("wait 1100");
+            Assert.Matches("^  TimeTextBlock TextBlock \"\\d+:\\d\\d:\\d\\d\"$", Line(phone.Run("show"), "TimeTextBlock "));
+
+            phone.Run("back");
+            phone.Run("pick extrasListPicker 7");
+            phone.Run("type SuggestionTitleTextBox Read tags in the car");
+            phone.Run("type SuggestionTextTextBox Start from a tag on the dashboard.");
+            phone.Run("tap suggestButton");
+            phone.Run("wait 2000");
+            Assert.Contains("web POST https://elvarex.uservoice.com/api/v1/forums/236060/suggestions.json -> 200", phone.Lines);
+            Assert.Matches("^  AnswerTextBlock TextBlock \"thank you! \"Read tags in the car\" is idea #\\d+ with 1 vote\\(s\\).\"$", Line(phone.Run("show"), "AnswerTextBlock "));
+        }
+
+        [Fact]
+        public void ProfileNavigatesToASavedAddressOrAlongSeveral()
+        {
+            PhoneEngine phone = new PhoneEngine("NFCToolkit");
+            phone.Run("pick MainPagePivot 3");
+            phone.Run("tap addNewProfileButton");
+            phone.Run("type profileNameTextBox Drive");
+            phone.Run("pick step1Picker 3");
+            phone.Run("pick step2Picker 10");
+            phone.Run("pick appPicker 5");
+            foreach (string[] address in new[] { new[] { "Home", "Main Street 1", "52,52", "13,40" }, new[] { "Work", "Dock Road 5", "53.55", "9.99" } })
+            {
+                phone.Run("type addressNameTextBox " + address[0]);
+                phone.Run("type addressTextBox " + address[1]);
+                phone.Run("type latitudeTextBox " + address[2]);
+                phone.Run("type longitudeTextBox " + address[3]);
+                phone.Run("tap addAddressButton");
+            }
+            phone.Run("tap saveProfileButton");
+            Assert.Contains("launch ms-settings-wifi:", phone.Run("open /MainPage.xaml?ms_nfp_launchargs=Drive"));
+            phone.Run("away");
+            Assert.Contains("  chooseAdressesListBox[1] \"Work\"", phone.Run("show"));
+            Assert.Contains("messagebox you have to choose at least 2 addresses.  -> OK", phone.Run("tap chooseAdressesListBox[1]"));
+            Assert.Contains("launch ms-drive-to:?destination.name=Dock Road 5 to:Main Street 1", phone.Run("tap chooseAdressesListBox[0]"));
+            Assert.Contains("launch guidance-drive://v2.0/navigate/destination/?latlon=52.52,13.40&title=Home", phone.Run("tap dialNavigationButton"));
+            Assert.True(phone.Closed);
+        }
     }
 }

@@ -19,5 +19,13 @@ namespace PhoneStandIn
             PhoneApplicationService.Current?.RaiseActivated(preserved);
             Handset.Print("app", "activated" + (preserved ? " preserved" : ""));
         }
+
+        /// <summary>The user goes to what the app launched (or Start) and comes back while the app stayed in memory: its page is shown again.</summary>
+        public static void Away()
+        {
+            Deactivate();
+            Activate(true);
+            Frame?.ShowAgain();
+        }
     }
 }

@@ -87,6 +87,14 @@ namespace Microsoft.Phone.Controls
             else Driver.CloseApp();
         }
 
+        /// <summary>The app left for another and came back: its page is left and navigated to again, as by the back key.</summary>
+        internal void ShowAgain()
+        {
+            if (CurrentPage == null) return;
+            CurrentPage.CallNavigatedFrom(new NavigationEventArgs(null, new Uri("app://external/"), NavigationMode.New));
+            Show(CurrentPage, CurrentSource, currentQuery, NavigationMode.Back);
+        }
+
         private bool Leave(Uri target, NavigationMode mode)
         {
             NavigatingCancelEventArgs nc = new NavigatingCancelEventArgs(target, mode);
