@@ -840,6 +840,8 @@ namespace NFCToolkit
         /// </summary>
         private async void extrasListPicker_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            // Without the Mix item (a country without MixRadio) the later items sit one place higher.
+            int selectedExtra = extrasListPicker.SelectedIndex >= 5 && !((List<ListPickerItems>)extrasListPicker.ItemsSource).Exists(i => i.extrasName == "Mix Play & Share") ? extrasListPicker.SelectedIndex + 1 : extrasListPicker.SelectedIndex;
             if (extrasListPicker.SelectedIndex == 0)
             {
                 analyseTagSpecsGrid.Visibility = Visibility.Collapsed;
@@ -932,7 +934,7 @@ namespace NFCToolkit
                     NavigationService.Navigate(new Uri("/CheckAppointments.xaml", UriKind.Relative));
                 }
             }
-            else if (extrasListPicker.SelectedIndex == 5)
+            else if (selectedExtra == 5)
             {
                 if (App.isopenMixPlaySharePageDirectlyCheckBoxChecked == false)
                 {
@@ -956,7 +958,7 @@ namespace NFCToolkit
                 }
             }
 
-            else if (extrasListPicker.SelectedIndex == 6)
+            else if (selectedExtra == 6)
             {
                 if (App.isopenCarDashboardPageDirectlyCheckBoxChecked == false)
                 {
@@ -979,7 +981,7 @@ namespace NFCToolkit
                     NavigationService.Navigate(new Uri("/CarDashboard.xaml", UriKind.Relative));
                 }
             }
-            else if (extrasListPicker.SelectedIndex == 7)
+            else if (selectedExtra == 7)
             {
 
                 // All grids are hidden while the feedback prompt is up.

@@ -177,9 +177,9 @@ namespace NFCToolkit
             extraItems.Add(new ListPickerItems() { extrasName = "to do list" });
             extraItems.Add(new ListPickerItems() { extrasName = "appointment dashboard" });
             // The last two characters of the culture name are taken as the country, for example
-            // "de-DE" gives "DE". The Mix item is only added for supported countries, so the
-            // positions of "car dashboard" and "suggest new feature" shift by one depending on the
-            // region.
+            // "de-DE" gives "DE". The Mix item is only added for supported countries; without it
+            // extrasListPicker_SelectionChanged counts "car dashboard" and "suggest new feature" one
+            // place on.
             if (App.supportedMixRadioCountriesArray.Contains(App.GetCurrentCulture().Substring(App.GetCurrentCulture().Length - 2).ToString()))
             {
                 extraItems.Add(new ListPickerItems() { extrasName = "Mix Play & Share" });                

@@ -189,6 +189,7 @@ namespace NFCToolkit.Tests
         public void TrialLeavesDeepLinksAloneAndDisablesThePivotsOnceOver()
         {
             PhoneEngine phone = new PhoneEngine("NFCToolkit", "nfctoolkit:writetag?type=text&content=Hi&languagecode=en");
+            phone.Run("open nfctoolkit:addmyapp?appname=Tag Game&urischeme=taggame:");
             Assert.DoesNotContain(phone.Lines, l => l.StartsWith("messagebox"));
             phone.Run("wait 9d");
             phone.Run("restart");
@@ -332,6 +333,25 @@ namespace NFCToolkit.Tests
             phone.Run("wait 2000");
             Assert.Contains("web POST https://elvarex.uservoice.com/api/v1/forums/236060/suggestions.json -> 200", phone.Lines);
             Assert.Matches("^  AnswerTextBlock TextBlock \"thank you! \"Read tags in the car\" is idea #\\d+ with 1 vote\\(s\\).\"$", Line(phone.Run("show"), "AnswerTextBlock "));
+        }
+
+        [Fact]
+        public void WithoutMixRadioInTheCountryTheExtrasLeaveMixOutAndKeepTheirActions()
+        {
+            Handset.Region = "ja-JP";
+            try
+            {
+                PhoneEngine phone = new PhoneEngine("NFCToolkit");
+                phone.Run("pick MainPagePivot 4");
+                Assert.Contains("| appointment dashboard | car dashboard | suggest new feature", Line(phone.Run("show"), "MainPagePivot[4] "));
+                phone.Run("pick extrasListPicker 5");
+                Assert.Contains("| car dashboard | suggest new feature | open directly", Line(phone.Run("show"), "MainPagePivot[4] "));
+                Assert.Contains(phone.Run("pick extrasListPicker 6"), l => l.StartsWith("messagebox We want your feedback!"));
+            }
+            finally
+            {
+                Handset.Region = "en-US";
+            }
         }
 
         [Fact]

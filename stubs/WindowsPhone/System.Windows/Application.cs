@@ -56,6 +56,7 @@ namespace System.Windows
 
         public void Terminate()
         {
+            if (!Handset.Terminated) Handset.Print("app", "closed");
             Handset.Terminated = true;
         }
 
