@@ -840,8 +840,8 @@ namespace NFCToolkit
         /// </summary>
         private async void extrasListPicker_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Without the Mix item (a country without MixRadio) the later items sit one place higher.
-            int selectedExtra = extrasListPicker.SelectedIndex >= 5 && !((List<ListPickerItems>)extrasListPicker.ItemsSource).Exists(i => i.extrasName == "Mix Play & Share") ? extrasListPicker.SelectedIndex + 1 : extrasListPicker.SelectedIndex;
+            // Without the Mix item (a country without MixRadio) the items after it sit one place higher.
+            int selectedExtra = extrasListPicker.Items.Count < 8 && extrasListPicker.SelectedIndex >= 5 ? extrasListPicker.SelectedIndex + 1 : extrasListPicker.SelectedIndex;
             if (extrasListPicker.SelectedIndex == 0)
             {
                 analyseTagSpecsGrid.Visibility = Visibility.Collapsed;
