@@ -84,8 +84,8 @@ namespace NFCToolkit
         /// <summary>
         /// Handles a scanned tag whose custom profile names one of the built-in screens. Each
         /// profile has two paths: a silent-mode path, gated on App.isActionDialogShown, and a
-        /// normal path that asks once and then acts. A profile name with no matching branch does
-        /// nothing.
+        /// normal path that asks once and then acts. A profile naming none of them runs its
+        /// settings steps, one step per call.
         /// </summary>
         private async void launchCustomProfile()
         {
@@ -561,6 +561,10 @@ namespace NFCToolkit
                 }
 
             }
+            else
+            {
+                StartSmartProfileSequence();
+            }
 
         }
 
@@ -651,6 +655,11 @@ namespace NFCToolkit
                 SettingsPage.seperateDebugList();
                 MessageBoxResult a = MessageBox.Show("you can turn on/off emergency mode manually in the settings page.", "emergency mode changed", MessageBoxButton.OK);
 
+            }
+
+            if (App.custProfileLaunchAppName != null)
+            {
+                LaunchProfileApp();
             }
         }
 
@@ -831,6 +840,8 @@ namespace NFCToolkit
         /// </summary>
         private async void extrasListPicker_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            // Without the Mix item (a country without MixRadio) the items after it sit one place higher.
+            int selectedExtra = extrasListPicker.Items.Count < 8 && extrasListPicker.SelectedIndex >= 5 ? extrasListPicker.SelectedIndex + 1 : extrasListPicker.SelectedIndex;
             if (extrasListPicker.SelectedIndex == 0)
             {
                 analyseTagSpecsGrid.Visibility = Visibility.Collapsed;
@@ -923,7 +934,7 @@ namespace NFCToolkit
                     NavigationService.Navigate(new Uri("/CheckAppointments.xaml", UriKind.Relative));
                 }
             }
-            else if (extrasListPicker.SelectedIndex == 5)
+            else if (selectedExtra == 5)
             {
                 if (App.isopenMixPlaySharePageDirectlyCheckBoxChecked == false)
                 {
@@ -947,7 +958,7 @@ namespace NFCToolkit
                 }
             }
 
-            else if (extrasListPicker.SelectedIndex == 6)
+            else if (selectedExtra == 6)
             {
                 if (App.isopenCarDashboardPageDirectlyCheckBoxChecked == false)
                 {
@@ -970,7 +981,7 @@ namespace NFCToolkit
                     NavigationService.Navigate(new Uri("/CarDashboard.xaml", UriKind.Relative));
                 }
             }
-            else if (extrasListPicker.SelectedIndex == 7)
+            else if (selectedExtra == 7)
             {
 
                 // All grids are hidden while the feedback prompt is up.

@@ -271,6 +271,7 @@ namespace PhoneHost
                     Load();
                     Driver.Restart(appType, StartPage());
                     break;
+                case "away": Act(Driver.Away); break;
                 default: throw new HostException("unknown command " + verb);
             }
         }
