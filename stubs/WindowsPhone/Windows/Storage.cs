@@ -92,6 +92,15 @@ namespace Windows.Storage.Streams
 
         public DataReader(IInputStream inputStream) { stream = inputStream; }
 
+        /// <summary>A reader of the bytes of <paramref name="buffer"/>, all loaded.</summary>
+        public static DataReader FromBuffer(IBuffer buffer)
+        {
+            DataReader reader = new DataReader(null);
+            reader.loaded.Write(buffer.ToArray(), 0, (int)buffer.Length);
+            reader.loaded.Position = 0;
+            return reader;
+        }
+
         public uint UnconsumedBufferLength { get { return (uint)(loaded.Length - loaded.Position); } }
 
         public IAsyncOperation<uint> LoadAsync(uint count)
