@@ -40,6 +40,16 @@ namespace DalvoNor.Tests
         }
 
         [Fact]
+        public void SeededFavouriteWrittenFromThePivotIsFiledByItsColour()
+        {
+            PhoneEngine phone = new PhoneEngine("DalvoNor");
+            Run(phone, "tap \"favourites\"", "tap m_ListBoxFav[1].FavouriteRight");
+            Assert.Equal(new[] { "tag written D1011D550166616365626F6F6B2E636F6D2F313030303030303030303030303030" }, Run(phone, "tag -", "untag"));
+            phone.Run("back");
+            Assert.Contains("  m_PivotFavourites[2] \"social | like on facebook | Nokia US\"", phone.Run("show"));
+        }
+
+        [Fact]
         public void HistoryIsListedByCategoryWrittenAgainAndDeleted()
         {
             PhoneEngine phone = new PhoneEngine("DalvoNor");
