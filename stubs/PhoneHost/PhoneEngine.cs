@@ -235,6 +235,7 @@ namespace PhoneHost
                         break;
                     }
                 case "choose": Handset.ChooserResults.Enqueue(rest); break;
+                case "contact": Handset.AddContact(args[0], args.Count > 1 ? args[1] : null, args.Count > 2 ? args[2] : null); break;
                 case "answer": Handset.MessageBoxAnswers.Enqueue(rest.ToLowerInvariant()); break;
                 case "gps":
                     Handset.Latitude = double.Parse(args[0], System.Globalization.CultureInfo.InvariantCulture);

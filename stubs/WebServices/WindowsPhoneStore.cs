@@ -24,13 +24,19 @@ namespace PhoneStandIn
 
         public override bool Serves(string host) { return host == "www.windowsphone.com"; }
 
+        /// <summary>The catalogue's apps whose name or publisher hold every word of <paramref name="query"/>.</summary>
+        internal static (string Id, string Name, string Publisher)[] Search(string query)
+        {
+            string[] words = (query ?? "").ToLowerInvariant().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            return Apps.Where(a => words.Length > 0 && words.All(w => (a.Name + " " + a.Publisher).ToLowerInvariant().Contains(w))).ToArray();
+        }
+
         public override WebAnswer Answer(WebCall call)
         {
             if (call.Is("GET", "/s", out Match m)) return AppPage(call["appid"]);
             if (!call.Is("GET", "/[a-zA-Z]{2}-[a-zA-Z]{2}/store/search", out m)) return NotFound();
-            string[] words = (call["q"] ?? "").ToLowerInvariant().Split(' ', StringSplitOptions.RemoveEmptyEntries);
             StringBuilder rows = new StringBuilder();
-            foreach (var app in Apps.Where(a => words.Length > 0 && words.All(w => (a.Name + " " + a.Publisher).ToLowerInvariant().Contains(w))))
+            foreach (var app in Search(call["q"]))
                 rows.Append("<tr><td class=\"medium\"><a href=\"/en-us/store/app/" + app.Id + "\" data-os2=\"storeSearchResult\" data-ov=\"Apps;" + app.Id + ";" + Html(app.Publisher)
                     + "\"><img src=\"" + ImageHost + app.Id + "?imageType=ws_icon_small\" alt=\"" + Html(app.Name) + "\"></a></td><td>" + Html(app.Publisher) + "</td></tr>");
             return new WebAnswer

@@ -19,7 +19,7 @@ namespace PhoneStandIn
         /// <summary>The phone's region and language.</summary>
         public static string Region = "en-US";
 
-        /// <summary>A fresh phone: empty storage, its clock right, NFC on, its region the current culture.</summary>
+        /// <summary>A fresh phone: empty storage and address book, its clock right, NFC on, its region the current culture.</summary>
         public static void NewPhone()
         {
             if (StorageFolder != null && Directory.Exists(StorageFolder)) Directory.Delete(StorageFolder, true);
@@ -27,6 +27,7 @@ namespace PhoneStandIn
             Directory.CreateDirectory(StorageFolder);
             ClockAhead = TimeSpan.Zero;
             NfcOn = true;
+            AddressBook.Clear();
             CultureInfo culture = new CultureInfo(Region);
             // The phone writes times with a plain space before AM/PM, where this machine's ICU data has a narrow one.
             DateTimeFormatInfo f = culture.DateTimeFormat;

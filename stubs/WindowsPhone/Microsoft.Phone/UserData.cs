@@ -1,4 +1,4 @@
-// Stand-in of Microsoft.Phone.UserData's address book: this phone's address book is empty, so a search finds no contacts.
+// Stand-in of Microsoft.Phone.UserData's address book: a search finds the contacts the host or a test put on the phone (Host/AddressBook.cs), none at first.
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -25,11 +25,13 @@ namespace Microsoft.Phone.UserData
 
     public sealed class Contact
     {
-        internal Contact() { PhoneNumbers = new List<ContactPhoneNumber>(); EmailAddresses = new List<ContactEmailAddress>(); }
+        internal readonly List<ContactPhoneNumber> Numbers = new List<ContactPhoneNumber>();
+        internal readonly List<ContactEmailAddress> Addresses = new List<ContactEmailAddress>();
+        internal Contact() { }
         public string DisplayName { get; internal set; }
         public CompleteName CompleteName { get; internal set; }
-        public IEnumerable<ContactPhoneNumber> PhoneNumbers { get; private set; }
-        public IEnumerable<ContactEmailAddress> EmailAddresses { get; private set; }
+        public IEnumerable<ContactPhoneNumber> PhoneNumbers { get { return Numbers; } }
+        public IEnumerable<ContactEmailAddress> EmailAddresses { get { return Addresses; } }
     }
 
     public sealed class ContactsSearchEventArgs : EventArgs
@@ -46,7 +48,7 @@ namespace Microsoft.Phone.UserData
 
         public void SearchAsync(string filter, FilterKind filterKind, object state)
         {
-            ContactsSearchEventArgs args = new ContactsSearchEventArgs(new List<Contact>(), filter, state);
+            ContactsSearchEventArgs args = new ContactsSearchEventArgs(PhoneStandIn.Handset.Contacts(), filter, state);
             Deployment.Current.Dispatcher.BeginInvoke(() => SearchCompleted?.Invoke(this, args));
         }
     }

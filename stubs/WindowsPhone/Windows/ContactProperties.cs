@@ -1,4 +1,4 @@
-// Stand-in of Windows.Phone.PersonalInformation's contact properties (known property names, addresses): a contact's other fields, kept with it beside its names.
+// Stand-in of Windows.Phone.PersonalInformation's contact properties (known property names, addresses): a contact's fields by name, its given and family name among them.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
