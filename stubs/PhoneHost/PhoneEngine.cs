@@ -256,6 +256,7 @@ namespace PhoneHost
                     break;
                 case "quit": Act(Driver.CloseApp); break;
                 case "nfc": Handset.NfcOn = args.Count == 0 || args[0] == "on"; break;
+                case "bluetooth": Handset.BluetoothOn = args.Count == 0 || args[0] == "on"; break;
                 case "deactivate": Act(Driver.Deactivate); break;
                 case "activate":
                     if (args.Count > 0 && args[0] == "preserved") Act(() => Driver.Activate(true));

@@ -13,13 +13,15 @@ namespace PhoneStandIn
         public static TimeSpan ClockAhead;
         /// <summary>NFC as switched in the phone's settings; off, the app finds no proximity device.</summary>
         public static bool NfcOn = true;
+        /// <summary>Bluetooth as switched in the phone's settings.</summary>
+        public static bool BluetoothOn = true;
 
         public static DateTime Now { get { return DateTime.Now + ClockAhead; } }
 
         /// <summary>The phone's region and language.</summary>
         public static string Region = "en-US";
 
-        /// <summary>A fresh phone: empty storage and address book, its clock right, NFC on, its region the current culture.</summary>
+        /// <summary>A fresh phone: empty storage and address book, its clock right, NFC and Bluetooth on, its region the current culture.</summary>
         public static void NewPhone()
         {
             if (StorageFolder != null && Directory.Exists(StorageFolder)) Directory.Delete(StorageFolder, true);
@@ -27,6 +29,7 @@ namespace PhoneStandIn
             Directory.CreateDirectory(StorageFolder);
             ClockAhead = TimeSpan.Zero;
             NfcOn = true;
+            BluetoothOn = true;
             AddressBook.Clear();
             CultureInfo culture = new CultureInfo(Region);
             // The phone writes times with a plain space before AM/PM, where this machine's ICU data has a narrow one.
