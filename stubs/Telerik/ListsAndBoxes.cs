@@ -1,9 +1,11 @@
-// Stand-in of Telerik's image button, jump list (grouped list with tap events) and auto-complete box (a text box with suggestions and a validation state).
+// Stand-in of Telerik's image button, jump list (grouped list with tap events) and auto-complete box (a text box with a validation state whose
+// suggestions show below it as a list named after the box, `<Name>Suggestions`; tapping one selects it and closes the list).
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using Telerik.Windows.Controls.PhoneTextBox;
@@ -87,12 +89,42 @@ namespace Telerik.Windows.Controls
         public void LoadSuggestions(IEnumerable suggestions)
         {
             Suggestions = suggestions;
+            Owner?.ShowSuggestions(suggestions);
         }
     }
 
     public class RadAutoCompleteBox : TextBox
     {
         private WebServiceAutoCompleteProvider provider;
+        private readonly ListBox suggestionList = new ListBox();
+
+        public RadAutoCompleteBox()
+        {
+            Adopt(suggestionList);
+            suggestionList.SelectionChanged += (s, e) =>
+            {
+                object selected = suggestionList.SelectedItem;
+                if (selected == null) return;
+                suggestionList.ItemsSource = null;
+                SuggestionSelected?.Invoke(this, new SuggestionSelectedEventArgs(selected));
+            };
+        }
+
+        public DataTemplate SuggestionItemTemplate { get { return suggestionList.ItemTemplate; } set { suggestionList.ItemTemplate = value; } }
+
+        internal override IEnumerable<FrameworkElement> LogicalChildren
+        {
+            get
+            {
+                suggestionList.Name = Name + "Suggestions";
+                if (suggestionList.Items.Count > 0) yield return suggestionList;
+            }
+        }
+
+        internal void ShowSuggestions(IEnumerable suggestions)
+        {
+            suggestionList.ItemsSource = suggestions;
+        }
 
         public ValidationState ValidationState { get; private set; }
         public object ValidationMessage { get; private set; }

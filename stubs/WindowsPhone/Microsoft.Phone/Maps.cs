@@ -1,4 +1,5 @@
-// Stand-in of Microsoft.Phone.Maps (map control, layers, geocoding queries): there is no map service here, so the map only keeps its view and every search finds nothing.
+// Stand-in of Microsoft.Phone.Maps (map control, layers, geocoding queries): the map only keeps its view; searches and address look-ups
+// are answered from a small gazetteer (Gazetteer.cs).
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -96,16 +97,16 @@ namespace Microsoft.Phone.Maps.Services
         public T Result { get; private set; }
     }
 
-    /// <summary>A query answers on the UI thread with an empty list: no map service is reachable.</summary>
+    /// <summary>A query answers on the UI thread with what the gazetteer finds.</summary>
     public abstract class Query<T>
     {
         public event EventHandler<QueryCompletedEventArgs<T>> QueryCompleted;
 
-        protected abstract T NoResult();
+        protected abstract T Result();
 
         public void QueryAsync()
         {
-            T result = NoResult();
+            T result = Result();
             Deployment.Current.Dispatcher.BeginInvoke(() => QueryCompleted?.Invoke(this, new QueryCompletedEventArgs<T>(result, null)));
         }
     }
@@ -115,12 +116,12 @@ namespace Microsoft.Phone.Maps.Services
         public string SearchTerm { get; set; }
         public GeoCoordinate GeoCoordinate { get; set; }
         public int MaxResultCount { get; set; }
-        protected override IList<MapLocation> NoResult() { return new List<MapLocation>(); }
+        protected override IList<MapLocation> Result() { return Gazetteer.Search(SearchTerm, GeoCoordinate, MaxResultCount); }
     }
 
     public sealed class ReverseGeocodeQuery : Query<IList<MapLocation>>
     {
         public GeoCoordinate GeoCoordinate { get; set; }
-        protected override IList<MapLocation> NoResult() { return new List<MapLocation>(); }
+        protected override IList<MapLocation> Result() { return Gazetteer.At(GeoCoordinate); }
     }
 }
