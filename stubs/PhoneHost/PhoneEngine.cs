@@ -249,6 +249,7 @@ namespace PhoneHost
                         break;
                     }
                 case "choose": Handset.ChooserResults.Enqueue(rest); break;
+                case "contact": Handset.AddContact(args[0], args.Count > 1 ? args[1] : null, args.Count > 2 ? args[2] : null); break;
                 case "answer": Handset.MessageBoxAnswers.Enqueue(rest.ToLowerInvariant()); break;
                 case "gps":
                     Handset.Latitude = double.Parse(args[0], System.Globalization.CultureInfo.InvariantCulture);
@@ -269,6 +270,7 @@ namespace PhoneHost
                     break;
                 case "quit": Act(Driver.CloseApp); break;
                 case "nfc": Handset.NfcOn = args.Count == 0 || args[0] == "on"; break;
+                case "bluetooth": Handset.BluetoothOn = args.Count == 0 || args[0] == "on"; break;
                 case "deactivate": Act(Driver.Deactivate); break;
                 case "activate":
                     if (args.Count > 0 && args[0] == "preserved") Act(() => Driver.Activate(true));

@@ -17,10 +17,11 @@ namespace DalvoNor.Tests
             return commands.SelectMany(phone.Run).ToList();
         }
 
+        /// <summary>Starts the app with two contacts on the phone and opens the compose page.</summary>
         internal static PhoneEngine Compose()
         {
             PhoneEngine phone = new PhoneEngine("DalvoNor");
-            phone.Run("tap \"compose\"");
+            Run(phone, "contact \"Jane Doe\" +4912345 jane@example.org", "contact \"John Smith\" +4467890", "tap \"compose\"");
             return phone;
         }
 
@@ -65,8 +66,8 @@ namespace DalvoNor.Tests
             PhoneEngine phone = Compose();
             List<string> lines = Run(phone, "choose +4912345", "tap \"contact\"");
             Assert.Equal("page /XML/TagRecording/WriteTagPage.xaml?parameterVCARD", lines.Last());
-            string card = string.Join(Environment.NewLine, "BEGIN:VCARD", "VERSION:2.1", "N:Jane Doe", "ORG:Doe Ltd", "TEL:+4912345", "EMAIL:jane@example.org",
-                "URL:http://jane.example.org", "ADR:;1 Main Street", "END:VCARD");
+            string card = string.Join(Environment.NewLine, "BEGIN:VCARD", "VERSION:2.1", "N:Jane Doe", "ORG:", "TEL:+4912345", "EMAIL:jane@example.org",
+                "URL:", "ADR:;", "END:VCARD");
             Assert.Equal(new[] { MimeTag("Text/vcard", card) }, phone.Run("tag -"));
         }
 

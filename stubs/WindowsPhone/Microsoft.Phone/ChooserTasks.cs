@@ -60,8 +60,8 @@ namespace Microsoft.Phone.Tasks
         /// <summary>The contact the user chose: by its name, or the one with the chosen number or address.</summary>
         public static Contact ContactOf(string value)
         {
-            return Contacts.AddressBook.Find(c => c.DisplayName == value)
-                ?? Contacts.AddressBook.Find(c => c.HasNumber(value) || c.EmailAddresses.Any(m => m.EmailAddress == value));
+            return Handset.AddressBook.Find(c => c.DisplayName == value)
+                ?? Handset.AddressBook.Find(c => c.PhoneNumbers.Any(n => Contacts.Digits(n.PhoneNumber) == Contacts.Digits(value)) || c.EmailAddresses.Any(m => m.EmailAddress == value));
         }
     }
 
@@ -75,7 +75,7 @@ namespace Microsoft.Phone.Tasks
             string number = ChooserAnswer.Next();
             // A contact's name chooses its number; a number no contact has comes back as its own name.
             Contact contact = number == null ? null : ChooserAnswer.ContactOf(number);
-            if (contact != null && contact.DisplayName == number) number = contact.PhoneNumbers.First().PhoneNumber;
+            if (contact != null && contact.DisplayName == number && contact.PhoneNumbers.Any()) number = contact.PhoneNumbers.First().PhoneNumber;
             PhoneNumberResult result = new PhoneNumberResult(number == null ? TaskResult.Cancel : TaskResult.OK) { PhoneNumber = number, DisplayName = contact?.DisplayName ?? number };
             ChooserAnswer.Complete(() => Completed?.Invoke(this, result));
         }
