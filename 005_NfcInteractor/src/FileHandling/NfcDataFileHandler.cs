@@ -119,7 +119,7 @@ namespace NfcInteractor.FileHandling
                 return null;
             }
 
-            foreach (String file in isoFile.GetFileNames(StorageDirectories[storageType] + SaveTagDataFileSearchPattern).ToList())
+            foreach (String file in isoFile.GetFileNames((StorageDirectories[storageType] + SaveTagDataFileSearchPattern).TrimStart('/')).ToList())
             {
                 var fullPath = StorageDirectories[storageType] + file;
                 if (isoFile.FileExists(fullPath))
@@ -231,7 +231,7 @@ namespace NfcInteractor.FileHandling
 
             // Starts as the list of all tile files and is reduced to the unused ones by removing
             // every file a pinned tile still references.
-            var usedFileNames = isoFile.GetFileNames(StorageDirectories[NdefStorageType.LiveTile] + LiveTileDataFileSearchPattern).ToList();
+            var usedFileNames = isoFile.GetFileNames((StorageDirectories[NdefStorageType.LiveTile] + LiveTileDataFileSearchPattern).TrimStart('/')).ToList();
             foreach (var shellTile in ShellTile.ActiveTiles)
             {
                 foreach (var keyValuePair in UriExtensions.ParseQueryString(shellTile.NavigationUri))

@@ -92,7 +92,8 @@ namespace PhoneStandIn
         public static void Tap(UIElement target)
         {
             GestureEventArgs g = new GestureEventArgs { OriginalSource = target };
-            for (FrameworkElement e = target as FrameworkElement; e != null && !g.Handled; e = e.ParentElement)
+            // An open context menu lies above the page, so a tap on it reaches no list item below.
+            for (FrameworkElement e = target as FrameworkElement; e != null && !g.Handled && !(e is Microsoft.Phone.Controls.ContextMenu); e = e.ParentElement)
             {
                 e.RaiseTap(g);
                 if (e is ItemsControl ic && e != target) SelectContainerOf(ic, target);

@@ -85,6 +85,9 @@ namespace Microsoft.Phone.Controls
         public DataTemplate FullModeItemTemplate { get; set; }
         public Func<IList, string> SummaryForSelectedItemsDelegate { get; set; }
 
+        /// <summary>Like the toolkit's, it hands on the item chosen before, a null on its first choice.</summary>
+        internal override IList RemovedItems(object old) { return new[] { old }; }
+
         /// <summary>Like the phone's, it always has an item chosen once it has items: the first when its items change under the chosen one.</summary>
         internal override void OnItemsChanged()
         {

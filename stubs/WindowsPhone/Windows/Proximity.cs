@@ -27,7 +27,7 @@ namespace Windows.Networking.Proximity
     public sealed class ProximityDevice
     {
         private class Subscription { public long Id; public string Type; public MessageReceivedHandler Handler; }
-        private class Publication { public long Id; public string Type; public byte[] Data; public MessageTransmittedHandler Handler; }
+        private class Publication { public long Id; public string Type; public byte[] Data; public MessageTransmittedHandler Handler; public object SentTo; }
 
         private static ProximityDevice current;
         private readonly List<Subscription> subscriptions = new List<Subscription>();
@@ -37,6 +37,7 @@ namespace Windows.Networking.Proximity
         /// <summary>What is near the phone: null, a tag, or another phone.</summary>
         internal NearTag Tag;
         internal bool PeerNear;
+        private object arrival;
 
         static ProximityDevice()
         {
@@ -106,13 +107,19 @@ namespace Windows.Networking.Proximity
                 p = new Publication { Id = nextId++, Type = type, Data = data, Handler = handler };
                 publications.Add(p);
             }
-            if (Tag != null || PeerNear) Driver.OffUi(() => Transmit(p));
+            // Like the phone's, a publication reaches what is near after the call has returned its id.
+            if (Tag != null || PeerNear) global::System.Windows.Threading.Dispatcher.Enqueue(() => Driver.OffUi(() => Transmit(p)));
             return p.Id;
         }
 
         /// <summary>Hands a publication to what is near: a tag is written, a phone receives it.</summary>
         private void Transmit(Publication p)
         {
+            lock (publications)
+            {
+                if (!publications.Contains(p) || p.SentTo == arrival) return;
+                p.SentTo = arrival;
+            }
             bool toTag = p.Type.EndsWith(":WriteTag") || p.Type.Contains(":WriteTag.") || p.Type == "SetTagReadOnly";
             if (toTag && Tag != null)
             {
@@ -126,6 +133,7 @@ namespace Windows.Networking.Proximity
 
         internal void Arrive()
         {
+            arrival = new object();
             DeviceArrived?.Invoke(this);
             if (Tag != null && Tag.Ndef.Length > 0) Deliver(Tag.Ndef);
             if (Tag != null && !Tag.ReadOnly) Deliver("WriteableTag", BitConverter.GetBytes(Tag.Capacity));
@@ -160,17 +168,21 @@ namespace Windows.Networking.Proximity
         public byte[] Ndef;
         public int Capacity;
         public bool ReadOnly;
+        private bool tooSmall;
 
+        /// <summary>A lock follows the message written with it: a tag too small for that message stays as it is.</summary>
         public bool Write(string type, byte[] data)
         {
             if (ReadOnly) return false;
             if (type == "SetTagReadOnly")
             {
+                if (tooSmall) return false;
                 ReadOnly = true;
                 Handset.Print("tag locked", "read-only");
                 return true;
             }
             byte[] ndef = type.StartsWith("NDEF") ? data : NdefReader.FromPlatform(type, data);
+            tooSmall = ndef != null && ndef.Length > Capacity;
             if (ndef == null || ndef.Length > Capacity) return false;
             Ndef = ndef;
             Handset.Print("tag written", Convert.ToHexString(ndef));

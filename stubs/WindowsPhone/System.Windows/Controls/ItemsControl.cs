@@ -48,9 +48,14 @@ namespace System.Windows.Controls
             else if (e.Property == ItemTemplateProperty) Regenerate();
         }
 
+        private bool syncQueued;
+
+        /// <summary>Like the phone's layout pass, the items are built after the source's change event has ended.</summary>
         private void SourceChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            SyncItems();
+            if (syncQueued) return;
+            syncQueued = true;
+            System.Windows.Threading.Dispatcher.Enqueue(() => { syncQueued = false; SyncItems(); });
         }
 
         private void SyncItems()
@@ -168,10 +173,11 @@ namespace System.Windows.Controls.Primitives
             for (int i = 0; i < Containers.Count; i++)
                 if (Containers[i] is ListBoxItem lbi) lbi.IsSelected = i == index;
             if (!Equals(old, index < 0 ? null : item))
-                SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(old == null ? new object[0] : new[] { old }, AddedItems(item, index)));
+                SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(RemovedItems(old), AddedItems(item, index)));
         }
 
         internal virtual IList AddedItems(object item, int index) { return index < 0 ? new object[0] : new[] { item }; }
+        internal virtual IList RemovedItems(object old) { return old == null ? new object[0] : new[] { old }; }
 
         internal override void OnItemsChanged()
         {
