@@ -6,8 +6,8 @@ namespace NdefLibrary.Ndef
 {
     public class NdefRecord
     {
-        /// <summary>The three TNF bits of the record header; the values are the NFC Forum codes.</summary>
-        public enum TypeNameFormatType : byte
+        /// <summary>The three TNF bits of the record header; the values are the NFC Forum codes (int, as callers test a picker's index against it).</summary>
+        public enum TypeNameFormatType
         {
             Empty = 0x00,
             NfcRtd = 0x01,

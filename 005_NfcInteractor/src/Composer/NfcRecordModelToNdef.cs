@@ -1518,9 +1518,10 @@ namespace NfcInteractor.Composer
                 {
                     case NfcRecordContents.RecordText:
                     case NfcRecordContents.RecordTextLanguage:
-                        // The text converter sets curIndex to the first item it did not take; the
-                        // loop's own increment then also runs.
+                        // The text converter sets curIndex to the first item it did not take; one
+                        // step back, as the loop's own increment follows.
                         mailtoRecord.AddTitle(ConvertTextFromModel(curIndex, out curIndex, false, recordItems, messageSummary));
+                        curIndex--;
                         break;
                     case NfcRecordContents.RecordMailtoAddress:
                         mailtoRecord.Address = GetTextFromStringItem(curIndex, recordItems);
@@ -1658,9 +1659,10 @@ namespace NfcInteractor.Composer
                         curIndex += 1;
                         break;
                     case NfcRecordContents.RecordEmptyEraseFreeSpace:
-                        // The checkbox item is treated as an erase request whether it is ticked or
-                        // not; only the summary depends on this.
-                        erase = true;
+                        // Only a ticked checkbox is an erase request; only the summary depends on
+                        // this.
+                        var eraseItem = recordItems.ElementAt(curIndex) as NfcRecordItemCheckbox;
+                        erase = eraseItem != null && eraseItem.Checked;
                         curIndex += 1;
                         break;
                     default:

@@ -27,7 +27,7 @@ namespace System.Windows.Controls
         public void ScrollToVerticalOffset(double offset) { VerticalOffset = offset; }
     }
 
-    /// <summary>Checking one radio button unchecks the others of its group under the same parent.</summary>
+    /// <summary>Checking one radio button unchecks the others of its group: those of its name on the page, else those under the same parent.</summary>
     public class RadioButton : ToggleButton
     {
         public string GroupName { get; set; }
@@ -36,8 +36,19 @@ namespace System.Windows.Controls
         {
             base.OnPropertyChanged(e);
             if (e.Property != IsCheckedProperty || IsChecked != true || ParentElement == null) return;
-            foreach (RadioButton other in ParentElement.LogicalChildren.OfType<RadioButton>())
+            FrameworkElement scope = ParentElement;
+            while (!string.IsNullOrEmpty(GroupName) && scope.ParentElement != null) scope = scope.ParentElement;
+            foreach (RadioButton other in Group(scope, !string.IsNullOrEmpty(GroupName)).ToList())
                 if (other != this && other.GroupName == GroupName) other.IsChecked = false;
+        }
+
+        private static System.Collections.Generic.IEnumerable<RadioButton> Group(FrameworkElement scope, bool deep)
+        {
+            foreach (FrameworkElement child in scope.LogicalChildren)
+            {
+                if (child is RadioButton r) yield return r;
+                else if (deep) foreach (RadioButton inner in Group(child, true)) yield return inner;
+            }
         }
     }
 }
