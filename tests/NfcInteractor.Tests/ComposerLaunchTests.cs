@@ -56,6 +56,22 @@ namespace NfcInteractor.Tests
         }
 
         [Fact]
+        public void TenthReadBringsTheRatingReminder()
+        {
+            PhoneEngine phone = new PhoneEngine("NfcInteractor");
+            for (int i = 0; i < 9; i++)
+            {
+                phone.Run("tag " + InfoLogTests.UriTag);
+                phone.Run("untag");
+            }
+            Assert.DoesNotContain(phone.Run("wait 3500"), l => l.StartsWith("messagebox"));
+            phone.Run("tag " + InfoLogTests.UriTag);
+            List<string> reminded = phone.Run("wait 3500");
+            Assert.Contains("messagebox Rate the app: Do you like the app? Please rate it in the store. -> OK", reminded);
+            Assert.Contains("task MarketplaceReviewTask", reminded);
+        }
+
+        [Fact]
         public void ComposeLinkFromAnotherAppOpensTheComposer()
         {
             PhoneEngine phone = new PhoneEngine("NfcInteractor", "nfcinteractor:compose");
