@@ -1,6 +1,8 @@
-// Stand-in of TweetSharp's TwitterService (user search); no Twitter service is reachable here yet, so each search answers as an unreachable service does.
+// Stand-in of TweetSharp's TwitterService (user search), a plain stand-in of the Twitter service: the users of a small catalogue whose
+// screen name or name holds every word of the query, at most Count of them; an empty query is refused as Twitter refuses it.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 
 namespace TweetSharp
@@ -26,6 +28,13 @@ namespace TweetSharp
 
     public class TwitterService
     {
+        /// <summary>The catalogue: screen name and name.</summary>
+        private static readonly (string ScreenName, string Name)[] Users =
+        {
+            ("NfcForum", "NFC Forum"), ("nearfieldnews", "Near Field News"), ("tagwriterjane", "Jane Doe"),
+            ("johnsmith_nfc", "John Smith"), ("harbourblues", "Harbour Blues Band")
+        };
+
         private readonly string consumerKey, consumerSecret;
         private string token, tokenSecret;
 
@@ -35,7 +44,17 @@ namespace TweetSharp
 
         public void SearchForUser(SearchForUserOptions options, Action<IEnumerable<TwitterUser>, TwitterResponse> action)
         {
-            action(new List<TwitterUser>(), new TwitterResponse { StatusCode = HttpStatusCode.ServiceUnavailable });
+            string[] words = (options.Q ?? "").ToLowerInvariant().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+            {
+                action(null, new TwitterResponse { StatusCode = HttpStatusCode.Forbidden });
+                return;
+            }
+            List<TwitterUser> found = Users.Where(u => words.All(w => (u.ScreenName + " " + u.Name).ToLowerInvariant().Contains(w)))
+                .Take(options.Count ?? 20)
+                .Select(u => new TwitterUser { ScreenName = u.ScreenName, Name = u.Name, ProfileImageUrlHttps = "https://pbs.twimg.com/profile_images/" + u.ScreenName.ToLowerInvariant() + "_normal.png" })
+                .ToList();
+            action(found, new TwitterResponse { StatusCode = HttpStatusCode.OK });
         }
     }
 }

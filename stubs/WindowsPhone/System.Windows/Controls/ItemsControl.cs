@@ -59,7 +59,7 @@ namespace System.Windows.Controls
             try
             {
                 Items.Clear();
-                if (ItemsSource != null) foreach (object o in ItemsSource) Items.Add(o);
+                if (ItemsSource != null) foreach (object o in ItemsOf(ItemsSource)) Items.Add(o);
             }
             finally { syncing = false; }
             OnItemsChanged();
@@ -69,6 +69,10 @@ namespace System.Windows.Controls
         {
             if (!syncing) Regenerate();
         }
+
+        /// <summary>The items shown for the source (a grouped list shows each group's header and members).</summary>
+        internal virtual IEnumerable ItemsOf(IEnumerable source) { return source; }
+        internal virtual DataTemplate TemplateFor(object item) { return ItemTemplate; }
 
         protected virtual bool IsItemItsOwnContainerOverride(object item) { return item is FrameworkElement; }
         protected virtual DependencyObject GetContainerForItemOverride() { return new ContentPresenter(); }
@@ -85,7 +89,7 @@ namespace System.Windows.Controls
                 {
                     ContentControl cc = (ContentControl)GetContainerForItemOverride();
                     cc.DataContext = item;
-                    cc.ContentTemplate = ItemTemplate;
+                    cc.ContentTemplate = TemplateFor(item);
                     cc.Content = item is UIElement || ItemTemplate != null || DisplayMemberPath == null ? item : ReadMember(item, DisplayMemberPath);
                     c = cc;
                 }
