@@ -300,6 +300,12 @@ namespace DalvoNor.ViewModels
                 m_ImagePath = "/Assets/Image/icon.store.png",
                 m_PagePath = "/XML/ShareApplication/LaunchAppPage.xaml"
             });
+            this.m_ShareApp.Add(new ItemViewModel()
+            {
+                m_Name = AppResources.searchstore,
+                m_ImagePath = "/Assets/Image/icon.store.png",
+                m_PagePath = "/XML/ShareApplication/ShareApplication.xaml"
+            });
 
             this.m_ShareApp.Add(new ItemViewModel()
             {

@@ -40,6 +40,17 @@ namespace System.Windows.Controls
 
         static Control() { PhoneStandIn.Handset.ResetHandlers += () => focused = null; }
 
+        /// <summary>A control disabled while it has the focus loses it.</summary>
+        internal override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+        {
+            base.OnPropertyChanged(e);
+            if (e.Property == IsEnabledProperty && !(bool)e.NewValue && focused == this)
+            {
+                focused = null;
+                if (IsLoaded) RaiseLostFocus();
+            }
+        }
+
         /// <summary>Takes the focus: the control that had it on the page shown loses it first.</summary>
         public bool Focus()
         {
