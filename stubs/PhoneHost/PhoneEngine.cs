@@ -220,6 +220,12 @@ namespace PhoneHost
                         Act(() => Driver.Pick(s, int.Parse(args[1])));
                         break;
                     }
+                case "scroll":
+                    {
+                        if (!(Find(args[0]) is ItemsControl list)) throw new HostException(args[0] + " is not a list");
+                        Act(() => Driver.Scroll(list));
+                        break;
+                    }
                 case "check":
                     {
                         if (!(Find(args[0]) is ToggleButton t)) throw new HostException(args[0] + " is not a check box");

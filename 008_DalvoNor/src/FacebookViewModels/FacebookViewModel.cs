@@ -47,7 +47,7 @@ namespace DalvoNor.FacebookViewModels
         public void LoadPage(string _url, String searchTerm)
         {
              IsLoading = true;
-             GetQuery(searchTerm);
+             GetQuery(_url, searchTerm);
         }
         private void OnFacebookDownloadStringCompleted(object sender, DownloadStringCompletedEventArgs e)
         {
@@ -94,7 +94,7 @@ namespace DalvoNor.FacebookViewModels
 
             }
         }
-        private async Task GetQuery(String searchTerm)
+        private async Task GetQuery(string _url, String searchTerm)
         {
             try
             {
@@ -108,7 +108,7 @@ namespace DalvoNor.FacebookViewModels
                 parameters["q"] = searchTerm;
                 parameters["type"] = "page";
 
-                var posttasks = await fb.GetTaskAsync("/search", parameters);
+                var posttasks = await fb.GetTaskAsync(string.Format(_url, searchTerm), null);
                 var fbObj = posttasks;
                 var result = fbObj.ToString();
                 LoadFaceBookData(result);
