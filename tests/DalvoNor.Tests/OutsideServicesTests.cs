@@ -102,5 +102,24 @@ namespace DalvoNor.Tests
             Run(phone, "tap \"Offline Maps\"");
             Assert.Equal(new[] { "tag written D4154577696E646F77732E636F6D3A4C61756E636841707000010C57696E646F777350686F6E6500267B35643263356232652D336434332D346135352D396130642D3761316437653162303130327D000C4F66666C696E65204D617073" }, phone.Run("tag -"));
         }
+        [Fact]
+        public void FoursquareIsRefusedWithoutUseOfLocation()
+        {
+            PhoneEngine phone = new PhoneEngine("DalvoNor");
+            Run(phone, "appbar settings", "check m_ToggleSwitchUseGPS off", "back", "tap \"compose\"");
+            Assert.Equal(new[] { "page /XML/SocialPages/FoursquareCheckinPage.xaml",
+                "messagebox Oops...: This app has no access to the location service. You can allow it in settings. -> OK", "page /XML/ComposeTagPanorama.xaml" },
+                phone.Run("tap \"foursquare check-in\""));
+        }
+
+        [Fact]
+        public void SearchesThatFindNothingSaySo()
+        {
+            PhoneEngine phone = Open("store app");
+            Assert.Contains("messagebox Oops...: No result. -> OK", Run(phone, "type m_TextBoxAppName zzz", "key m_TextBoxAppName Enter"));
+            Assert.Contains("messagebox No result. -> OK", Run(phone, "back", "tap \"youtube channel\"", "type m_TextBoxSearch zzz", "key m_TextBoxSearch Enter", "wait 300"));
+            Assert.Contains("messagebox No result. -> OK", Run(phone, "back", "tap \"google+ profile\"", "type SearchTextBox zzz", "key SearchTextBox Enter", "wait 300"));
+            Assert.Contains("messagebox No result. -> OK", Run(phone, "back", "tap \"like on facebook\"", "type SearchTextBox zzz", "key SearchTextBox Enter", "wait 500"));
+        }
     }
 }
