@@ -18,7 +18,7 @@ namespace PhoneStandIn
     public static class WebServices
     {
         /// <summary>One stand-in per outside host; a host that none serves fails as a missing network would.</summary>
-        private static readonly List<WebService> services = new List<WebService> { new UserVoice(), new WindowsPhoneStore(), new StoreCatalogue(), new Spotify(), new AppsTopList(), new Mimvi(), new Foursquare(), new FacebookGraph(), new GooglePlus(), new YouTube() };
+        private static readonly List<WebService> services = new List<WebService> { new UserVoice(), new WindowsPhoneStore(), new StoreCatalogue(), new Spotify(), new AppsTopList(), new Mimvi(), new Foursquare(), new FacebookGraph(), new GooglePlus(), new YouTube(), new GoogleGeocoding() };
         private static readonly object gate = new object();
         private static WebProxy proxy;
         private static X509Certificate2 certificate;

@@ -103,6 +103,17 @@ namespace DalvoNor.Tests
             Assert.Equal(new[] { "tag written D4154577696E646F77732E636F6D3A4C61756E636841707000010C57696E646F777350686F6E6500267B35643263356232652D336434332D346135352D396130642D3761316437653162303130327D000C4F66666C696E65204D617073" }, phone.Run("tag -"));
         }
         [Fact]
+        public void MapPinShowsTheAddressLookedUpForItsPointOrNoResult()
+        {
+            PhoneEngine phone = Open("location map", "gps 60.17 24.94");
+            Assert.Equal(new[] { "web GET http://maps.googleapis.com/maps/api/geocode/json?latlng=60.170000,24.940000&sensor=true -> 200" }, phone.Run("tap m_PushPin"));
+            Assert.Equal(new[] { "address | 1 Mannerheimintie", "administration district | Uusimaa", "country | Finland", "locality | Helsinki", "postal code | 00100" },
+                phone.Run("show").Where(l => l.Contains("m_ListBoxLocationInformation[")).Select(l => l.Split('"')[1]));
+            phone = Open("location map", "gps 10 10");
+            Assert.Contains("messagebox Oops...: No result. -> OK", phone.Run("tap m_PushPin"));
+        }
+
+        [Fact]
         public void FoursquareIsRefusedWithoutUseOfLocation()
         {
             PhoneEngine phone = new PhoneEngine("DalvoNor");
