@@ -25,6 +25,8 @@ namespace PhoneStandIn
         public static void NewPhone()
         {
             if (StorageFolder != null && Directory.Exists(StorageFolder)) Directory.Delete(StorageFolder, true);
+            // The last phone's folder goes when the host ends.
+            else if (StorageFolder == null) AppDomain.CurrentDomain.ProcessExit += (s, e) => { if (Directory.Exists(StorageFolder)) Directory.Delete(StorageFolder, true); };
             StorageFolder = Path.Combine(Path.GetTempPath(), "phone-storage-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(StorageFolder);
             ClockAhead = TimeSpan.Zero;

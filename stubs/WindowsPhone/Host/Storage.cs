@@ -18,6 +18,7 @@ namespace PhoneStandIn
             {
                 storageRoot = Path.Combine(Path.GetTempPath(), "phone-storage-" + Environment.ProcessId);
                 Environment.SetEnvironmentVariable("XDG_DATA_HOME", storageRoot);
+                AppDomain.CurrentDomain.ProcessExit += (s, e) => { if (Directory.Exists(storageRoot)) Directory.Delete(storageRoot, true); };
             }
             if (!KeepStorage && Directory.Exists(storageRoot)) Directory.Delete(storageRoot, true);
         }
