@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Device.Location;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO.IsolatedStorage;
@@ -142,6 +143,16 @@ namespace NFCToolkit
             if (AppsAddedByOtherDevsJSONString != null)
                 ListOfAppsAddedByOtherDevs = JsonConvert.DeserializeObject<List<AppsWithCustomUriScheme>>(AppsAddedByOtherDevsJSONString);
             PhoneApplicationService.Current.UserIdleDetectionMode = IdleDetectionIsChecked ? IdleDetectionMode.Enabled : IdleDetectionMode.Disabled;
+            if (isLocationAllowed)
+                StartLocation();
+        }
+
+        /// <summary>Keeps Geocoordstring at the phone's position, for the location profile and the map page, while the user allows it.</summary>
+        private static void StartLocation()
+        {
+            GeoCoordinateWatcher watcher = new GeoCoordinateWatcher();
+            watcher.PositionChanged += (s, e) => Geocoordstring = e.Position.Location.ToString();
+            watcher.Start();
         }
 
         /// <summary>The list of apps other developers added lives only in this field until it is saved here.</summary>

@@ -228,8 +228,14 @@ namespace NFCToolkit.Tests
             Assert.Contains("launch ms-settings-bluetooth:", phone.Run("away"));
             Assert.True(phone.Closed);
 
-            phone = new PhoneEngine("NFCToolkit", "/MainPage.xaml?ms_nfp_launchargs=Location-Bluetooth");
-            Assert.Contains("page /MyMapPage.xaml", phone.Lines);
+            phone = new PhoneEngine("NFCToolkit");
+            phone.Run("appbar settings");
+            phone.Run("tap allowLocationToApp");
+            phone.Run("gps 52.52 13.40");
+            phone.Run("restart");
+            List<string> located = phone.Run("open /MainPage.xaml?ms_nfp_launchargs=Location-Bluetooth");
+            Assert.Contains("messagebox current Location: your current location is:\\n\\n52.52, 13.4\\n\\nopen in maps? -> ok", located);
+            Assert.Contains("page /MyMapPage.xaml", located);
         }
 
         [Fact]

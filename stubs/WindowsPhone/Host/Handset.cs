@@ -28,7 +28,6 @@ namespace PhoneStandIn
             ChooserResults.Clear();
             WifiEnabled = true;
             WifiName = "HomeWlan";
-            Latitude = Longitude = null;
             Terminated = false;
             ResetHandlers?.Invoke();
         }

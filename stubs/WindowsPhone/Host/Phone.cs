@@ -21,7 +21,7 @@ namespace PhoneStandIn
         /// <summary>The phone's region and language.</summary>
         public static string Region = "en-US";
 
-        /// <summary>A fresh phone: empty storage and address book, its clock right, NFC and Bluetooth on, its region the current culture.</summary>
+        /// <summary>A fresh phone: empty storage and address book, no position, its clock right, NFC and Bluetooth on, its region the current culture.</summary>
         public static void NewPhone()
         {
             if (StorageFolder != null && Directory.Exists(StorageFolder)) Directory.Delete(StorageFolder, true);
@@ -30,6 +30,7 @@ namespace PhoneStandIn
             StorageFolder = Path.Combine(Path.GetTempPath(), "phone-storage-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(StorageFolder);
             ClockAhead = TimeSpan.Zero;
+            Latitude = Longitude = null;
             NfcOn = true;
             BluetoothOn = true;
             AddressBook.Clear();
