@@ -34,7 +34,7 @@ namespace PhoneStandIn
                 return Error(400, "param_error", "Must provide parameter ll");
             double radius = double.TryParse(call["radius"], NumberStyles.Float, CultureInfo.InvariantCulture, out double r) ? r : 1000;
             string[] words = (call["query"] ?? "").ToLowerInvariant().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            var found = Venues.Select(v => (Venue: v, Distance: (int)Distance(lat, lng, v.Lat, v.Lng)))
+            var found = Venues.Select(v => (Venue: v, Distance: (int)Metres(lat, lng, v.Lat, v.Lng)))
                 .Where(f => f.Distance <= radius && words.All(w => f.Venue.Name.ToLowerInvariant().Contains(w)))
                 .OrderBy(f => f.Distance)
                 .Select(f => new
@@ -51,14 +51,6 @@ namespace PhoneStandIn
         private static WebAnswer Error(int status, string type, string detail)
         {
             return WebAnswer.Json(status, new { meta = new { code = status, errorType = type, errorDetail = detail }, response = new { } });
-        }
-
-        /// <summary>Metres between two points on the earth (haversine).</summary>
-        private static double Distance(double lat1, double lng1, double lat2, double lng2)
-        {
-            double rad = Math.PI / 180, dLat = (lat2 - lat1) * rad, dLng = (lng2 - lng1) * rad;
-            double a = Math.Sin(dLat / 2) * Math.Sin(dLat / 2) + Math.Cos(lat1 * rad) * Math.Cos(lat2 * rad) * Math.Sin(dLng / 2) * Math.Sin(dLng / 2);
-            return 6371000 * 2 * Math.Atan2(Math.Sqrt(a), Math.Sqrt(1 - a));
         }
     }
 }

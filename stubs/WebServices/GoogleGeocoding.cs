@@ -27,7 +27,7 @@ namespace PhoneStandIn
             if (ll.Length != 2 || !double.TryParse(ll[0], NumberStyles.Float, CultureInfo.InvariantCulture, out double lat)
                 || !double.TryParse(ll[1], NumberStyles.Float, CultureInfo.InvariantCulture, out double lng))
                 return WebAnswer.Json(200, new { results = new object[0], status = "INVALID_REQUEST" });
-            var found = Addresses.Select(a => (Address: a, Distance: Distance(lat, lng, a.Lat, a.Lng)))
+            var found = Addresses.Select(a => (Address: a, Distance: Metres(lat, lng, a.Lat, a.Lng)))
                 .Where(f => f.Distance <= RangeMetres).OrderBy(f => f.Distance).Select(f => f.Address).Take(1)
                 .Select(a => new
                 {
@@ -46,14 +46,6 @@ namespace PhoneStandIn
         private static object Component(string longName, string shortName, string type)
         {
             return new { long_name = longName, short_name = shortName, types = new[] { type } };
-        }
-
-        /// <summary>Metres between two points on the earth (great circle).</summary>
-        private static double Distance(double lat1, double lng1, double lat2, double lng2)
-        {
-            double rad = Math.PI / 180, dLat = (lat2 - lat1) * rad, dLng = (lng2 - lng1) * rad;
-            double h = Math.Pow(Math.Sin(dLat / 2), 2) + Math.Cos(lat1 * rad) * Math.Cos(lat2 * rad) * Math.Pow(Math.Sin(dLng / 2), 2);
-            return 2 * 6371000 * Math.Asin(Math.Sqrt(h));
         }
     }
 }

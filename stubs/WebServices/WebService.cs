@@ -13,6 +13,14 @@ namespace PhoneStandIn
     {
         public abstract bool Serves(string host);
         public abstract WebAnswer Answer(WebCall call);
+
+        /// <summary>Metres between two points on the earth (great circle).</summary>
+        protected static double Metres(double lat1, double lng1, double lat2, double lng2)
+        {
+            double rad = Math.PI / 180, dLat = (lat2 - lat1) * rad, dLng = (lng2 - lng1) * rad;
+            double a = Math.Sin(dLat / 2) * Math.Sin(dLat / 2) + Math.Cos(lat1 * rad) * Math.Cos(lat2 * rad) * Math.Sin(dLng / 2) * Math.Sin(dLng / 2);
+            return 6371000 * 2 * Math.Atan2(Math.Sqrt(a), Math.Sqrt(1 - a));
+        }
     }
 
     internal sealed class WebCall
