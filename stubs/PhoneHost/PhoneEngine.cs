@@ -291,7 +291,7 @@ namespace PhoneHost
                 case "restart":
                     if (!Closed) Act(Driver.CloseApp);
                     Load();
-                    Driver.Restart(appType, StartPage());
+                    Driver.Launch(appType, StartPage());
                     break;
                 case "away": Act(Driver.Away); break;
                 default: throw new HostException("unknown command " + verb);

@@ -36,7 +36,6 @@ namespace PhoneStandIn
         private static void Start(Type appType, Uri launchUri, Action raiseStart)
         {
             Handset.Reset();
-            PrepareStorage();
             EnterInstallFolder(appType);
             frames.Clear();
             Application.Forget();

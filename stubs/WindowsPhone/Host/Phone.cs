@@ -7,7 +7,7 @@ namespace PhoneStandIn
 {
     public static partial class Handset
     {
-        /// <summary>The app's isolated storage; kept while the same phone restarts the app.</summary>
+        /// <summary>The app's isolated storage (files and saved settings); kept while the same phone restarts the app or brings it back.</summary>
         public static string StorageFolder;
         /// <summary>How far the phone's clock is ahead of this machine's (days the user let pass).</summary>
         public static TimeSpan ClockAhead;
@@ -24,10 +24,15 @@ namespace PhoneStandIn
         /// <summary>A fresh phone: empty storage and address book, no position, its clock right, NFC and Bluetooth on, its region the current culture.</summary>
         public static void NewPhone()
         {
-            if (StorageFolder != null && Directory.Exists(StorageFolder)) Directory.Delete(StorageFolder, true);
-            // The last phone's folder goes when the host ends.
-            else if (StorageFolder == null) AppDomain.CurrentDomain.ProcessExit += (s, e) => { if (Directory.Exists(StorageFolder)) Directory.Delete(StorageFolder, true); };
-            StorageFolder = Path.Combine(Path.GetTempPath(), "phone-storage-" + Guid.NewGuid().ToString("N"));
+            if (StorageFolder == null)
+            {
+                // One folder for the run, emptied for each new phone; the app's isolated store lies in it too (.NET reads
+                // XDG_DATA_HOME before its first use). It goes when the host ends.
+                StorageFolder = Path.Combine(Path.GetTempPath(), "phone-storage-" + Environment.ProcessId);
+                Environment.SetEnvironmentVariable("XDG_DATA_HOME", StorageFolder);
+                AppDomain.CurrentDomain.ProcessExit += (s, e) => { if (Directory.Exists(StorageFolder)) Directory.Delete(StorageFolder, true); };
+            }
+            if (Directory.Exists(StorageFolder)) Directory.Delete(StorageFolder, true);
             Directory.CreateDirectory(StorageFolder);
             ClockAhead = TimeSpan.Zero;
             Latitude = Longitude = null;

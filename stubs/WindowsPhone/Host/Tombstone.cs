@@ -10,17 +10,12 @@ namespace PhoneStandIn
         /// <summary>The user comes back to an app the phone had ended: a new instance gets <paramref name="state"/> and the Activated event, then shows <paramref name="page"/>; its files and saved settings stay.</summary>
         public static void Reactivate(Type appType, Uri page, IDictionary<string, object> state)
         {
-            KeepStorage = true;
-            try
+            Start(appType, page, () =>
             {
-                Start(appType, page, () =>
-                {
-                    foreach (KeyValuePair<string, object> pair in state) PhoneApplicationService.Current.State[pair.Key] = pair.Value;
-                    PhoneApplicationService.Current.RaiseActivated(false);
-                    Handset.Print("app", "activated");
-                });
-            }
-            finally { KeepStorage = false; }
+                foreach (KeyValuePair<string, object> pair in state) PhoneApplicationService.Current.State[pair.Key] = pair.Value;
+                PhoneApplicationService.Current.RaiseActivated(false);
+                Handset.Print("app", "activated");
+            });
         }
     }
 }
