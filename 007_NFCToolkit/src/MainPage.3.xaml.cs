@@ -226,10 +226,10 @@ namespace NFCToolkit
 
                     Match titlematch = Regex.Match(node.InnerHtml, "alt=");
                     // Drops the alt=" prefix so the text starts at the app name; the name then
-                    // runs up to the first "> that follows.
+                    // runs up to the first "> that follows, its character references decoded.
                     string result = Regex.Replace(node.InnerHtml.Substring(titlematch.Index), "alt=\"", string.Empty);
                     Match otherthings = Regex.Match(result, "\">");
-                    AppName = result.Remove(otherthings.Index);
+                    AppName = HtmlEntity.DeEntitize(result.Remove(otherthings.Index));
 
                     // The results collection was cleared in FindAppinStore before the request, so
                     // a new search never mixes with an older one.
@@ -358,19 +358,19 @@ namespace NFCToolkit
             }
             else if (ListPickerSysApps.SelectedIndex == 16)
             {
-                LaunchSysAppId = "5B04B775-356B-4AA0-AAF8-6491FFEA5608"; // Music
+                LaunchSysAppId = "5B04B775-356B-4AA0-AAf8-6491FFEA5629"; // internet sharing
             }
             else if (ListPickerSysApps.SelectedIndex == 17)
             {
-                LaunchSysAppId = "5b04b775-356b-4aa0-aaf8-6491ffea5802"; // NDR Info
+                LaunchSysAppId = "5B04B775-356B-4AA0-AAF8-6491FFEA5608"; // keyboard settings
             }
             else if (ListPickerSysApps.SelectedIndex == 18)
             {
-                LaunchSysAppId = "5B04B775-356B-4AA0-AAF8-6491FFEA560C"; // NFL Fantasy Football 
+                LaunchSysAppId = "5b04b775-356b-4aa0-aaf8-6491ffea5802"; // kid's corner settings
             }
             else if (ListPickerSysApps.SelectedIndex == 19)
             {
-                LaunchSysAppId = "5B04B775-356B-4AA0-AAf8-6491FFEA5629"; // Store.Dev
+                LaunchSysAppId = "5B04B775-356B-4AA0-AAF8-6491FFEA560C"; // language + region settings
             }
             else if (ListPickerSysApps.SelectedIndex == 20)
             {

@@ -254,8 +254,8 @@ namespace NFCToolkit
                     string msgforsilentmode;
                     if (App.isActionDialogShown == false)
                     {
-                        // The prompt names custProfileSettingsNameExtra, while the title names
-                        // custProfileSettingsName, so the two values can differ.
+                        // The prompt names custProfileSettingsNameExtra and the title
+                        // custProfileSettingsName; the assistant saves this action as both.
                         msgforsilentmode = "to open " + '\u0022' + App.custProfileSettingsNameExtra + '\u0022' + "?";
                     }
                     else
@@ -791,12 +791,12 @@ namespace NFCToolkit
                 // e.Result throws when the download failed, so a network error also ends in the
                 // catch.
                 docToParse.LoadHtml(e.Result);
-                // The second meta tag's content is taken as the app name, and the third's as the
-                // image URL.
+                // The second meta tag's content is taken as the app name (its character references
+                // decoded), and the third's as the image URL.
                 HtmlNode td1 = docToParse.DocumentNode.SelectSingleNode("/html[1]/head[1]/meta[2]");
                 HtmlNode td2 = docToParse.DocumentNode.SelectSingleNode("/html[1]/head[1]/meta[3]");
 
-                SetReadAppNameTextTB(td1.Attributes["content"].Value);
+                SetReadAppNameTextTB(HtmlEntity.DeEntitize(td1.Attributes["content"].Value));
                 // Trims the last 24 characters from the image URL before use. A value shorter than
                 // 24 characters throws, and that is caught below.
                 SetReadImageSource(td2.Attributes["content"].Value.Substring(0, td2.Attributes["content"].Value.Length - 24));

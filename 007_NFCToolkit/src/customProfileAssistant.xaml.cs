@@ -70,7 +70,8 @@ namespace NFCToolkit
             Keep("custProfileSettingsName3", App.custProfileSettingsName3 = Step(step3Picker));
             Keep("custProfileSettingsName4", App.custProfileSettingsName4 = Step(step4Picker));
             Keep("custProfileSettingsName5", App.custProfileSettingsName5 = Step(step5Picker));
-            Keep("custProfileSettingsNameExtra", App.custProfileSettingsNameExtra = (string)extraPicker.SelectedItem);
+            // An action that is an extra is the extra the profile opens; else the "launch extra" step's.
+            Keep("custProfileSettingsNameExtra", App.custProfileSettingsNameExtra = Extras.Contains(App.custProfileSettingsName) ? App.custProfileSettingsName : (string)extraPicker.SelectedItem);
             Keep("custProfileExtraName", App.custProfileExtraName = SettingsApps.Contains(app) && app != "none" ? app : null);
             Keep("custProfileLaunchAppName", App.custProfileLaunchAppName = SettingsApps.Contains(app) ? null : app);
             Keep("custProfileLaunchAppUriScheme", App.custProfileLaunchAppUriScheme = otherDevsApp == null ? null : otherDevsApp.UriScheme);

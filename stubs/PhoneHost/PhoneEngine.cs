@@ -29,6 +29,9 @@ namespace PhoneHost
         /// <summary>Where the host was started: file names the user gives are found from here (the app runs in its own folder).</summary>
         private static readonly string UserFolder = Directory.GetCurrentDirectory();
 
+        /// <summary>Takes <see cref="UserFolder"/> when the first engine starts, before the app's launch enters its install folder.</summary>
+        static PhoneEngine() { }
+
         private readonly string appName;
         private Assembly app;
         private Type appType;

@@ -16,9 +16,9 @@ namespace NFCToolkit.Tests
         private const string TextTag = "D1010C5402656E48656C6C6F20746167";
         private const string SettingsTag = "D1011255006D732D73657474696E67732D776966693A";
         private const string AccessoryTag = "D4150C6E6F6B69612E636F6D3A6163636573736F726965730642482D35303504534E3432";
-        // A LaunchApp record for the Store catalogue's "NFC Tag Reader".
+        // A LaunchApp record for the Store catalogue's "Café Finder", whose name the site writes with a character reference.
         private const string LaunchAppTag = "D4154577696E646F77732E636F6D3A4C61756E636841707000010C57696E646F777350686F6E6500267B35643263356232652D33643433"
-            + "2D346135352D396130642D3761316437653162303130347D000C757365723D64656661756C74";
+            + "2D346135352D396130642D3761316437653162303130367D000C757365723D64656661756C74";
 
         private static string Line(List<string> shown, string start)
         {
@@ -62,14 +62,14 @@ namespace NFCToolkit.Tests
             Assert.Equal(start + "BH-505 | SN42\"", Read(phone, AccessoryTag));
             Assert.Equal(start + "The tag holds an empty record.\"", Read(phone, "D00000"));
             Assert.Equal(start + "This kind of record is not supported yet.\"", Read(phone, "D212026170706C69636174696F6E2F782D746573747878"));
-            Assert.Equal(start + "{5d2c5b2e-3d43-4a55-9a0d-7a1d7e1b0104} | WindowsPhone | get app name from Store\"", Read(phone, LaunchAppTag));
+            Assert.Equal(start + "{5d2c5b2e-3d43-4a55-9a0d-7a1d7e1b0106} | WindowsPhone | get app name from Store\"", Read(phone, LaunchAppTag));
 
             phone.Run("tap getAppNameFromStoreBT");
             phone.Run("wait 1000");
-            Assert.Contains("web GET http://www.windowsphone.com/s?appid={5d2c5b2e-3d43-4a55-9a0d-7a1d7e1b0104} -> 200", phone.Lines);
-            Assert.Equal(start + "{5d2c5b2e-3d43-4a55-9a0d-7a1d7e1b0104} | WindowsPhone | NFC Tag Reader | get app name from Store | open app in Store\"",
+            Assert.Contains("web GET http://www.windowsphone.com/s?appid={5d2c5b2e-3d43-4a55-9a0d-7a1d7e1b0106} -> 200", phone.Lines);
+            Assert.Equal(start + "{5d2c5b2e-3d43-4a55-9a0d-7a1d7e1b0106} | WindowsPhone | Café Finder | get app name from Store | open app in Store\"",
                 Line(phone.Run("show"), "MainPagePivot[1] "));
-            Assert.Equal(new[] { "task MarketplaceDetailTask ContentType=Applications ContentIdentifier={5d2c5b2e-3d43-4a55-9a0d-7a1d7e1b0104}" },
+            Assert.Equal(new[] { "task MarketplaceDetailTask ContentType=Applications ContentIdentifier={5d2c5b2e-3d43-4a55-9a0d-7a1d7e1b0106}" },
                 phone.Run("tap openReadAppinStoreBT"));
 
             // The analysis of the last tag: 100 bytes, a LaunchApp record of 93 bytes.
@@ -139,15 +139,19 @@ namespace NFCToolkit.Tests
             phone.Run("pick ListPickerSysApps 1");
             Assert.Contains("tag written D4154377696E646F77732E636F6D3A4C61756E636841707000010C57696E646F777350686F6E65002435423034423737352D333536422D344141302D414146382D363439314646454135363041000C757365723D64656661756C74",
                 Write("writeLaunchSysAppToTagButton"));
+            // Keyboard settings, the 17th, has its own id.
+            phone.Run("pick ListPickerSysApps 17");
+            Assert.Contains("tag written D4154377696E646F77732E636F6D3A4C61756E636841707000010C57696E646F777350686F6E65002435423034423737352D333536422D344141302D414146382D363439314646454135363038000C757365723D64656661756C74",
+                Write("writeLaunchSysAppToTagButton"));
 
             // A Store app: searched by name, written when picked.
-            phone.Run("type launchAppTitleTextBox reader");
+            phone.Run("type launchAppTitleTextBox finder");
             phone.Run("tap MPsearchButton");
             phone.Run("wait 1000");
-            Assert.Contains("web GET http://www.windowsphone.com/en-US/store/search?q=reader -> 200", phone.Lines);
-            Assert.Contains("reader | search the Store | NFC Tag Reader | Alarm", Line(phone.Run("show"), "MainPagePivot[2] "));
+            Assert.Contains("web GET http://www.windowsphone.com/en-US/store/search?q=finder -> 200", phone.Lines);
+            Assert.Contains("finder | search the Store | Café Finder | Alarm", Line(phone.Run("show"), "MainPagePivot[2] "));
             phone.Run("tap MPSearchResultListBox[0]");
-            Assert.Contains("tag written D4154377696E646F77732E636F6D3A4C61756E636841707000010C57696E646F777350686F6E65002435643263356232652D336434332D346135352D396130642D376131643765316230313034000C757365723D64656661756C74",
+            Assert.Contains("tag written D4154377696E646F77732E636F6D3A4C61756E636841707000010C57696E646F777350686F6E65002435643263356232652D336434332D346135352D396130642D376131643765316230313036000C757365723D64656661756C74",
                 phone.Run("tag -"));
         }
 
@@ -268,6 +272,16 @@ namespace NFCToolkit.Tests
             List<string> run = phone.Run("open /MainPage.xaml?ms_nfp_launchargs=Radio");
             Assert.Contains("messagebox \"Jazz\" detected!: to open \"Jazz\" Shuffledly in mix? -> ok", run);
             Assert.Contains(run, l => l.StartsWith("launch nokia-music://search/?category=RadioStation&") && l.Contains("&query=Jazz&page=0&autoshuffle=true&searchoption=avoid"));
+
+            // An action that is an extra opens that extra.
+            phone.Run("restart");
+            phone.Run("pick MainPagePivot 3");
+            phone.Run("tap addNewProfileButton");
+            phone.Run("type profileNameTextBox Meet");
+            phone.Run("pick profileActionPicker 4");
+            phone.Run("tap saveProfileButton");
+            Assert.Equal(new[] { "page /MainPage.xaml?ms_nfp_launchargs=Meet", "messagebox \"appointment dashboard\" detected!: to open \"appointment dashboard\"? -> ok", "page /CheckAppointments.xaml" },
+                phone.Run("open /MainPage.xaml?ms_nfp_launchargs=Meet"));
         }
 
         [Fact]

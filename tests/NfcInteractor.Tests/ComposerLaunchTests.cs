@@ -44,19 +44,20 @@ namespace NfcInteractor.Tests
         [Fact]
         public void NdefFileSharedByAnotherAppFillsTheComposerAsHexTextOrBytes()
         {
-            // Files the host finds where it runs, as another app shares them.
+            // Files in the folder the host was started in, as another app shares them; the app runs in its own.
             string hex = "shared-hex.ndef", binary = "shared-bytes.ndef";
-            File.WriteAllText(hex, InfoLogTests.UriTag);
-            File.WriteAllBytes(binary, Convert.FromHexString("D101115402656E4E464320696E7465726163746F72"));
-            PhoneEngine phone = new PhoneEngine("NfcInteractor", hex);
+            File.WriteAllText(Path.Combine(AppContext.BaseDirectory, hex), InfoLogTests.UriTag);
+            File.WriteAllBytes(Path.Combine(AppContext.BaseDirectory, binary), Convert.FromHexString("D101115402656E4E464320696E7465726163746F72"));
+            PhoneEngine phone = new PhoneEngine("NfcInteractor");
+            phone.Run("open " + hex);
             Assert.Equal("  MainPivot[1] \"composer | size (bytes): | 19 | Uri | URI | http://nfcapp.example\"", ComposerTests.Composer(phone));
+            phone = new PhoneEngine("NfcInteractor", binary);
             Assert.Contains("| Launched from file |", InfoLogTests.Log(phone));
-            phone.Run("open " + binary);
             Assert.Equal("  MainPivot[1] \"composer | size (bytes): | 21 | Text | NFC interactor | Language | en\"", ComposerTests.Composer(phone));
         }
 
         [Fact]
-        public void TenthReadBringsTheRatingReminder()
+        public void TenthReadOrWriteBringsTheRatingReminder()
         {
             PhoneEngine phone = new PhoneEngine("NfcInteractor");
             for (int i = 0; i < 9; i++)
@@ -65,7 +66,10 @@ namespace NfcInteractor.Tests
                 phone.Run("untag");
             }
             Assert.DoesNotContain(phone.Run("wait 3500"), l => l.StartsWith("messagebox"));
-            phone.Run("tag " + InfoLogTests.UriTag);
+            // The tenth is a write: a logged tag cloned to a blank one.
+            phone.Run("hold NfcInfoListBox[4].InfoItem");
+            phone.Run("tap \"clone to tag\"");
+            phone.Run("tag -");
             List<string> reminded = phone.Run("wait 3500");
             Assert.Contains("messagebox Rate the app: Do you like the app? Please rate it in the store. -> OK", reminded);
             Assert.Contains("task MarketplaceReviewTask", reminded);

@@ -528,6 +528,9 @@ namespace NfcInteractor.Nfc
 
             StopNoTagWrittenHelpTimer();
             StopNoTagSizeEraseHelpTimer();
+            // Erases count toward the write limit too. The count comes before the written event,
+            // so the rate reminder it raises sums this write.
+            NfcAppLogic.AppSettings.CountTagsWritten++;
             // The erase flag decides the wording here. It is still true at this point, so a write
             // that completes an erase is reported as an erase.
             if (_waitingToEraseTag)
@@ -538,9 +541,7 @@ namespace NfcInteractor.Nfc
                 OnNfcMsgEvent(new NfcMsgEventArgs(string.Format("Message successfully {0}", publishVerb), NfcEventType.NfcMessageWritten));
             }
 
-            // Erases count toward the write limit too. Past the limit, the publication stops and
-            // the app returns to read mode.
-            NfcAppLogic.AppSettings.CountTagsWritten++;
+            // Past the write limit, the publication stops and the app returns to read mode.
             App app = (Application.Current as App);
             if ((app != null) && app.IsTrial && (NfcAppLogic.AppSettings.CountTagsWritten > 10))
             {
