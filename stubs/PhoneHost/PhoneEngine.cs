@@ -406,7 +406,9 @@ namespace PhoneHost
                 if (e is ItemsControl)
                 {
                     string texts = string.Join(" | ", new[] { c }.Concat(Visible(c)).Select(TextOf).Where(t => !string.IsNullOrEmpty(t)).Distinct());
-                    Emit("  " + prefix + (e.Name ?? "items") + "[" + i + "] \"" + texts + "\"" + State(c));
+                    // The row's state, then the colours drawn inside it (a nested list's rows).
+                    string inside = string.Concat(Visible(c).Select(d => d.GetType().GetProperty("Background")?.GetValue(d)).OfType<SolidColorBrush>().Select(b => " background=" + b.Color));
+                    Emit("  " + prefix + (e.Name ?? "items") + "[" + i + "] \"" + texts + "\"" + State(c) + inside);
                     continue;
                 }
                 string text = TextOf(c);

@@ -38,7 +38,7 @@ namespace DalvoNor.Tests
             PhoneEngine phone = Compose();
             List<string> lines = Run(phone, "choose Jane Doe", "tap \"call\"");
             Assert.Equal(new[] { "task PhoneNumberChooserTask", "page /XML/TagRecording/WriteTagPage.xaml?parameterNOKIANFCCALL" }, lines);
-            Assert.Contains("  m_ListBoxSelected[0] \"call | Jane Doe | 40 bytes\"", phone.Run("show"));
+            Assert.Contains("  m_ListBoxSelected[0] \"call | Jane Doe | 40 bytes\" background=#FF00AEF0", phone.Run("show"));
             Assert.Equal(new[] { "tag written D10223537091010955052B3439313233343511010B5402656E4A616E6520446F6551030161637400" }, phone.Run("tag -"));
             Assert.Contains("  m_TextBlockTitle TextBlock \"write complete\"", phone.Run("show"));
         }

@@ -31,12 +31,16 @@ namespace DalvoNor.Tests
             phone.Run("tap \"wifi\"");
             Assert.Equal(new[] { "page /XML/ComposeTagPanorama.xaml?parameterToWitchIndex=5" }, phone.Run("appbar save"));
             phone.Run("back");
-            Assert.Contains("  m_Panorama[2] \"favourite tags | wifi | open web page | visit nokia.com | system apps | Alarms | settings | WiFi | all favourites\"", phone.Run("show"));
+            Assert.Contains("  m_Panorama[2] \"favourite tags | wifi | open web page | visit nokia.com | system apps | Alarms | settings | WiFi | all favourites\""
+                + " background=#FFFFCE01 background=#FF458CCC background=#FF00AEF0 background=#FFFFCE01", phone.Run("show"));
             List<string> lines = phone.Run("tap m_ListBoxFav[0].FavouriteLeft");
             Assert.StartsWith("page /XML/TagRecording/WriteTagPage.xaml?parameterTL=", lines.Single());
+            // Each favourite, and the write page, in the colour of its category (settings).
+            Assert.Contains("  m_ListBoxSelected[0] \"wifi | 22 bytes\" background=#FFFFCE01", phone.Run("show"));
             Assert.Equal(new[] { Wifi }, phone.Run("tag -"));
             Run(phone, "untag", "back", "hold m_ListBoxFav[0].FavouriteLeft", "tap m_ListBoxFav[0].DeleteLeft");
-            Assert.Contains("  m_PivotFavourites[0] \"favourite tags | open web page | visit nokia.com | system apps | Alarms | settings | WiFi | like on facebook | Nokia US | mail us | visit us\"", phone.Run("show"));
+            Assert.Contains("  m_PivotFavourites[0] \"favourite tags | open web page | visit nokia.com | system apps | Alarms | settings | WiFi | like on facebook | Nokia US | mail us | visit us\""
+                + " background=#FF458CCC background=#FF00AEF0 background=#FFFFCE01 background=#FF8EC63F", phone.Run("show"));
         }
 
         [Fact]

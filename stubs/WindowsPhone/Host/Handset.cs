@@ -26,8 +26,6 @@ namespace PhoneStandIn
         {
             MessageBoxAnswers.Clear();
             ChooserResults.Clear();
-            WifiEnabled = true;
-            WifiName = "HomeWlan";
             Terminated = false;
             ResetHandlers?.Invoke();
         }

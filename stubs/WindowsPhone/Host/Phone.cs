@@ -1,4 +1,4 @@
-// Stand-in of the phone's own lasting state across app starts: its storage folder, clock and NFC switch, set by the host.
+// Stand-in of the phone's own lasting state across app starts: its storage folder, clock, Wi-Fi, NFC and Bluetooth switches, set by the host.
 using System;
 using System.Globalization;
 using System.IO;
@@ -21,7 +21,7 @@ namespace PhoneStandIn
         /// <summary>The phone's region and language.</summary>
         public static string Region = "en-US";
 
-        /// <summary>A fresh phone: empty storage and address book, no position, its clock right, NFC and Bluetooth on, its region the current culture.</summary>
+        /// <summary>A fresh phone: empty storage and address book, no position, its clock right, Wi-Fi (its home network), NFC and Bluetooth on, its region the current culture.</summary>
         public static void NewPhone()
         {
             if (StorageFolder == null)
@@ -36,6 +36,8 @@ namespace PhoneStandIn
             Directory.CreateDirectory(StorageFolder);
             ClockAhead = TimeSpan.Zero;
             Latitude = Longitude = null;
+            WifiEnabled = true;
+            WifiName = "HomeWlan";
             NfcOn = true;
             BluetoothOn = true;
             AddressBook.Clear();

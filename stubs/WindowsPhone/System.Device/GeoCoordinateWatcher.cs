@@ -1,4 +1,5 @@
-// Stand-in of System.Device.Location's GeoCoordinateWatcher: the phone's position is what the host's `gps` set; without one the position is unknown.
+// Stand-in of System.Device.Location's GeoCoordinateWatcher: the phone's position is what the host's `gps` set; without one the position is unknown
+// and the location service disabled, before Start too.
 using System.Windows.Threading;
 using PhoneStandIn;
 
@@ -38,7 +39,7 @@ namespace System.Device.Location
     public class GeoCoordinateWatcher : IDisposable
     {
         public GeoCoordinateWatcher() : this(GeoPositionAccuracy.Default) { }
-        public GeoCoordinateWatcher(GeoPositionAccuracy desiredAccuracy) { DesiredAccuracy = desiredAccuracy; Status = GeoPositionStatus.NoData; }
+        public GeoCoordinateWatcher(GeoPositionAccuracy desiredAccuracy) { DesiredAccuracy = desiredAccuracy; Status = Handset.Latitude.HasValue ? GeoPositionStatus.NoData : GeoPositionStatus.Disabled; }
 
         public GeoPositionAccuracy DesiredAccuracy { get; private set; }
         public double MovementThreshold { get; set; }

@@ -1,5 +1,5 @@
-// Stand-in of Windows.Networking.Proximity's peer finder and Windows.Networking.HostName: asked for paired Bluetooth devices (the "Bluetooth:Paired"
-// identity), it finds this phone's paired devices, or fails as the phone does while Bluetooth is off (host `bluetooth off`); other peers, none.
+// Stand-in of Windows.Networking.Proximity's peer finder and Windows.Networking.HostName: any search fails as the phone's does while Bluetooth is off
+// (host `bluetooth off`); asked for paired Bluetooth devices (the "Bluetooth:Paired" identity), it finds this phone's paired devices; other peers, none.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -46,10 +46,10 @@ namespace Windows.Networking.Proximity
 
         public static IAsyncOperation<IReadOnlyList<PeerInformation>> FindAllPeersAsync()
         {
-            if (!AlternateIdentities.ContainsKey("Bluetooth:Paired"))
-                return Task.FromResult<IReadOnlyList<PeerInformation>>(new List<PeerInformation>()).AsAsyncOperation();
             if (!Handset.BluetoothOn)
                 return Task.FromException<IReadOnlyList<PeerInformation>>(new Exception("Bluetooth is turned off.") { HResult = BluetoothOff }).AsAsyncOperation();
+            if (!AlternateIdentities.ContainsKey("Bluetooth:Paired"))
+                return Task.FromResult<IReadOnlyList<PeerInformation>>(new List<PeerInformation>()).AsAsyncOperation();
             IReadOnlyList<PeerInformation> paired = Paired.Select(d => new PeerInformation(d.Name, new HostName(d.Address))).ToList();
             return Task.FromResult(paired).AsAsyncOperation();
         }
