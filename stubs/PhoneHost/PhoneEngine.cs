@@ -27,10 +27,10 @@ namespace PhoneHost
         private static readonly TimeSpan MaxSettle = TimeSpan.FromSeconds(10);
         private readonly List<string> pending = new List<string>();
         /// <summary>Where the host was started: file names the user gives are found from here (the app runs in its own folder).</summary>
-        private static readonly string UserFolder = Directory.GetCurrentDirectory();
+        private static readonly string UserFolder;
 
         /// <summary>Takes <see cref="UserFolder"/> when the first engine starts, before the app's launch enters its install folder.</summary>
-        static PhoneEngine() { }
+        static PhoneEngine() { UserFolder = Directory.GetCurrentDirectory(); }
 
         private readonly string appName;
         private Assembly app;
@@ -364,14 +364,16 @@ namespace PhoneHost
             return null;
         }
 
+        /// <summary>The element's brush property <paramref name="p"/> as ` background=#AARRGGBB`, or nothing.</summary>
+        private static string Colour(FrameworkElement e, string p)
+        {
+            return e.GetType().GetProperty(p)?.GetValue(e) is SolidColorBrush brush ? " " + p.ToLowerInvariant() + "=" + brush.Color : "";
+        }
+
         private static string State(FrameworkElement e)
         {
             StringBuilder sb = new StringBuilder();
-            foreach (string p in new[] { "Background", "Foreground" })
-            {
-                PropertyInfo pi = e.GetType().GetProperty(p);
-                if (pi?.GetValue(e) is SolidColorBrush brush) sb.Append(" " + p.ToLowerInvariant() + "=" + brush.Color);
-            }
+            foreach (string p in new[] { "Background", "Foreground" }) sb.Append(Colour(e, p));
             if (e is Control c && !c.IsEnabled) sb.Append(" disabled");
             if (e is ToggleButton t) sb.Append(t.IsChecked == true ? " checked" : " unchecked");
             if (e is Selector s) sb.Append(" selected=" + s.SelectedIndex);
@@ -407,7 +409,7 @@ namespace PhoneHost
                 {
                     string texts = string.Join(" | ", new[] { c }.Concat(Visible(c)).Select(TextOf).Where(t => !string.IsNullOrEmpty(t)).Distinct());
                     // The row's state, then the colours drawn inside it (a nested list's rows).
-                    string inside = string.Concat(Visible(c).Select(d => d.GetType().GetProperty("Background")?.GetValue(d)).OfType<SolidColorBrush>().Select(b => " background=" + b.Color));
+                    string inside = string.Concat(Visible(c).Select(d => Colour(d, "Background")));
                     Emit("  " + prefix + (e.Name ?? "items") + "[" + i + "] \"" + texts + "\"" + State(c) + inside);
                     continue;
                 }

@@ -39,7 +39,10 @@ namespace System.Device.Location
     public class GeoCoordinateWatcher : IDisposable
     {
         public GeoCoordinateWatcher() : this(GeoPositionAccuracy.Default) { }
-        public GeoCoordinateWatcher(GeoPositionAccuracy desiredAccuracy) { DesiredAccuracy = desiredAccuracy; Status = Handset.Latitude.HasValue ? GeoPositionStatus.NoData : GeoPositionStatus.Disabled; }
+        public GeoCoordinateWatcher(GeoPositionAccuracy desiredAccuracy) { DesiredAccuracy = desiredAccuracy; Status = Located ? GeoPositionStatus.NoData : GeoPositionStatus.Disabled; }
+
+        /// <summary>Whether the host gave the phone a position (`gps`).</summary>
+        private static bool Located { get { return Handset.Latitude.HasValue && Handset.Longitude.HasValue; } }
 
         public GeoPositionAccuracy DesiredAccuracy { get; private set; }
         public double MovementThreshold { get; set; }
@@ -61,7 +64,7 @@ namespace System.Device.Location
         /// <summary>Starts the location service: Ready with the host's position, else Disabled; the events follow on the dispatcher.</summary>
         public void Start()
         {
-            Status = Handset.Latitude.HasValue && Handset.Longitude.HasValue ? GeoPositionStatus.Ready : GeoPositionStatus.Disabled;
+            Status = Located ? GeoPositionStatus.Ready : GeoPositionStatus.Disabled;
             GeoPositionStatus status = Status;
             Dispatcher.Enqueue(() =>
             {
