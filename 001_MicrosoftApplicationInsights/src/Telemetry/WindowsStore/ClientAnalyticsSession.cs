@@ -371,11 +371,11 @@ namespace Microsoft.ApplicationInsights.Telemetry.WindowsStore
                 // initialization waits for the Startup event, by which point the service should
                 // exist.
                 Application.Current.Startup += handler;
+                return;
             }
 
-            // This runs even after the Startup subscription or when called off the UI thread, so
-            // Initialize may be reached more than once; the initialized flag makes every call
-            // after the first a no-op.
+            // This runs when called off the UI thread, deferring initialization to the
+            // dispatcher; the initialized flag makes every call after the first a no-op.
             Deployment.Current.Dispatcher.BeginInvoke(() => this.Initialize());
         }
 
