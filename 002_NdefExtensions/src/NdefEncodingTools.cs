@@ -22,8 +22,12 @@ namespace NdefExtensions
         internal static void Write1ByteLengthTextToStream(string text, Stream m)
         {
             byte[] textBytes = EncodingToUse.GetBytes(text);
-            // Lengths of 64 bytes or more produce two or more digits, which the one-byte reader
-            // cannot read back; e.g. 70 bytes gives "16".
+            // Lengths of 64 bytes or more would produce two or more digits, which the one-byte reader
+            // cannot read back (e.g. 70 bytes gives "16"), so they are rejected.
+            if (textBytes.Length >= Radix)
+            {
+                throw new ArgumentException("Text is too long for a one-byte length prefix.", "text");
+            }
             string encodedLength = DecimalToOwn64System(textBytes.Length);
             byte[] encodedLengthBytes = EncodingToUse.GetBytes(encodedLength);
             m.Write(encodedLengthBytes, 0, encodedLengthBytes.Length);
