@@ -42,14 +42,14 @@ namespace NFCAppLauncher
 
         /// <summary>
         /// Builds an association link for the app itself, e.g. AssociationUri +
-        /// "actiontype=TaskUri&amp;TaskUriData=" + uri. The inner uri is appended unescaped, so any
-        /// '&amp;' in it becomes an extra query parameter.
+        /// "actiontype=TaskUri&amp;TaskUriData=" + uri. The inner uri is escaped, so any
+        /// '&amp;' in it stays part of TaskUriData.
         /// </summary>
         public static ActionItem GetTaskUriActionItem(string uri)
         {
             var actionItem = new ActionItem(ActionType.TaskUri);
             actionItem.ActionData = new Uri(App.AssociationUri + "actiontype=" + actionItem.GetActionItemString()
-                + "&TaskUriData=" + uri);
+                + "&TaskUriData=" + Uri.EscapeDataString(uri));
             return actionItem;
         }
 
