@@ -57,6 +57,7 @@ namespace NfcInteractor.Controls
             // properties, while the control's own DataContext stays inherited and outside bindings
             // to DescriptionText and CheckboxList keep working.
             this.LayoutRoot.DataContext = this;
+            this.SetValue(CheckboxListProperty, new ObservableCollection<CheckboxListModel>());
         }
     }
 }
