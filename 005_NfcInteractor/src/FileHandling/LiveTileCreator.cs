@@ -70,7 +70,7 @@ namespace NfcInteractor.FileHandling
             // setup live tile data
             var tileData = new IconicTileData
             {
-                Title = liveTileTitle,
+                Title = Nfc.NfcAppLogic.NfcRecordModel.NdefMessageTitle,
                 IconImage = NfcRecordModel.GetNdefMessageIconUri(Nfc.NfcAppLogic.NfcRecordModel.NdefMessageIconNum, false, false),
                 SmallIconImage = NfcRecordModel.GetNdefMessageIconUri(Nfc.NfcAppLogic.NfcRecordModel.NdefMessageIconNum, true, false),
                 WideContent1 = Nfc.NfcAppLogic.NfcRecordModel.NdefMessageTitle
