@@ -105,6 +105,10 @@ namespace NfcInteractor.MapView
 
         private void InitializeMapLayer()
         {
+            if (_pinLayer != null)
+            {
+                MapControl.Layers.Remove(_pinLayer);
+            }
             var imageCustomRedPin = new Image { Source = new BitmapImage { UriSource = new Uri("/Assets/Images/MapPinRed.png", UriKind.Relative) }, MaxWidth = 30, Stretch = Stretch.Uniform };
             // Origin (0.5, 1) puts the pin's tip, not its center, on the coordinate; the user
             // marker is centered instead.
@@ -408,6 +412,7 @@ namespace NfcInteractor.MapView
             Dispatcher.BeginInvoke(async () =>
             {
                 SystemTrayHandler.SetBusy(true, this);
+                var reverseGeocodeStarted = false;
 
                 try
                 {
@@ -419,6 +424,7 @@ namespace NfcInteractor.MapView
                     if (setAsSelectedPos || _selectedCoordinate == null)
                     {
                         SetSelectedPinPosition(_userCoordinate, setAsSelectedPos, startReverseGeocodeQuery);
+                        reverseGeocodeStarted = startReverseGeocodeQuery;
                     }
                 }
                 catch (UnauthorizedAccessException unauthorizedEx)
@@ -434,9 +440,9 @@ namespace NfcInteractor.MapView
                     ShowLocationException(ex);
                 }
 
-                // When a reverse geocode was requested, its completion handler clears the busy
+                // When a reverse geocode was started, its completion handler clears the busy
                 // indicator instead.
-                if (!startReverseGeocodeQuery)
+                if (!reverseGeocodeStarted)
                 {
                     SystemTrayHandler.SetBusy(false, this);
                 }
