@@ -396,12 +396,10 @@ namespace NfcInteractor.Nfc
                                 nfcRecordItemString.Text = ParameterPassCache.SelectedMapPlaceTitle;
                         }
                     }
-                    // The flag and the title are only cleared when a place title was given.
-                    // Without a title, AddMapPositionToRecord stays true and the coordinates are
-                    // written again on the next call.
-                    ParameterPassCache.AddMapPositionToRecord = false;
+                    // The title is only cleared when a place title was given.
                     ParameterPassCache.SelectedMapPlaceTitle = null;
                 }
+                ParameterPassCache.AddMapPositionToRecord = false;
             }
             if (ParameterPassCache.AddSelectedBluetoothDevice && ParameterPassCache.SelectedBluetoothDevice != null)
             {
