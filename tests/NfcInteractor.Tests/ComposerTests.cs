@@ -119,6 +119,10 @@ namespace NfcInteractor.Tests
             Assert.Contains("tag locked read-only", phone.Run("tag - 716"));
             phone.Run("untag");
             Assert.DoesNotContain(phone.Run("tag - 716"), l => l.StartsWith("tag written"));
+            phone.Run("untag");
+            phone.Run("back");
+            phone.Run("appbar \"write tag\"");
+            Assert.Contains("tag locked read-only", phone.Run("tag - 716"));
         }
 
         [Fact]

@@ -138,6 +138,7 @@ namespace NfcInteractor.Nfc
                     _device.StopPublishingMessage(_publishingLockId);
                 _publishingMessageId = -1;
                 _publishingLockId = -1;
+                _lockTag = false;
                 _publishingMessageSize = 0;
                 _publishingMessage = null;
             }
