@@ -41,7 +41,7 @@ namespace NFCToolkit
 
             if (App.custProfileLaunchAppName == "navigate to")
             {
-                await Windows.System.Launcher.LaunchUriAsync(new Uri(String.Format(AnyNavigationAppDriveToUri, ((NavigationAddress)this.chooseAdressesListBox.SelectedItem).latitude, ((NavigationAddress)this.chooseAdressesListBox.SelectedItem).longitude, ((NavigationAddress)this.chooseAdressesListBox.SelectedItem).AdressForNavigationName)));
+                await Windows.System.Launcher.LaunchUriAsync(new Uri(String.Format(AnyNavigationAppDriveToUri, ((NavigationAddress)this.chooseAdressesListBox.SelectedItem).latitude.Replace(",", "."), ((NavigationAddress)this.chooseAdressesListBox.SelectedItem).longitude.Replace(",", "."), ((NavigationAddress)this.chooseAdressesListBox.SelectedItem).AdressForNavigationName)));
                 // To force close the app         
                 Application.Current.Terminate();
 
