@@ -345,8 +345,8 @@ namespace NFCToolkit
                     }
 
                     // When slot 5 is "launch extra", sequenceFinished is left false; any other
-                    // value sets it to true. Either way, the branch below clears only the started
-                    // flag.
+                    // value sets it to true. Either way, the started and step flags are then
+                    // cleared.
                     if (App.custProfileSettingsName5 == "launch extra")
                     {
                         sequenceFinished = false;
@@ -355,10 +355,13 @@ namespace NFCToolkit
                     {
                         sequenceFinished = true;
                     }
-                    // secondOnSequence, thirdOnSequence and fourthOnSequence stay true after slot
-                    // 5 runs. Because the started flag is now false, the next call still begins at
-                    // slot 1, and slot 1 then handles the step flags.
+                    // secondOnSequence, thirdOnSequence and fourthOnSequence are cleared after slot
+                    // 5 runs. Because the started flag is now false, the next call begins again at
+                    // slot 1.
                     sequencealreadyStarted = false;
+                    secondOnSequence = false;
+                    thirdOnSequence = false;
+                    fourthOnSequence = false;
                 }
                 else
                 {

@@ -285,6 +285,26 @@ namespace NFCToolkit.Tests
         }
 
         [Fact]
+        public void FiveStepProfileEndingInAnExtraRunsEachStepAgainWhenStartedAgain()
+        {
+            PhoneEngine phone = new PhoneEngine("NFCToolkit");
+            phone.Run("pick MainPagePivot 3");
+            phone.Run("tap addNewProfileButton");
+            phone.Run("type profileNameTextBox Five");
+            for (int step = 1; step <= 4; step++) phone.Run("pick step" + step + "Picker " + step);
+            phone.Run("pick step5Picker 9");
+            phone.Run("pick extraPicker 4");
+            phone.Run("tap saveProfileButton");
+            for (int run = 0; run < 2; run++)
+            {
+                List<string> lines = phone.Run("open /MainPage.xaml?ms_nfp_launchargs=Five");
+                for (int step = 0; step < 4; step++) lines.AddRange(phone.Run("away"));
+                Assert.Equal(new[] { "launch ms-settings-airplanemode:", "launch ms-settings-cellular:", "launch ms-settings-wifi:", "launch ms-settings-bluetooth:", "page /CarDashboard.xaml" },
+                    lines.Where(l => l.StartsWith("launch ") || l == "page /CarDashboard.xaml"));
+            }
+        }
+
+        [Fact]
         public void BoughtAppTakesWriteLinksOfEachTypeAndAppsOfOtherDevelopersOnce()
         {
             PhoneEngine phone = new PhoneEngine("NFCToolkit");
