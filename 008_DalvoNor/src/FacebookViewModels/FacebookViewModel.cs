@@ -113,9 +113,10 @@ namespace DalvoNor.FacebookViewModels
                 var result = fbObj.ToString();
                 LoadFaceBookData(result);
             }
-            catch (FacebookOAuthException)
+            catch (Exception)
             {
-
+                this.IsLoading = false;
+                MessageBox.Show("Unable to get results matching your entry at this time", "Nokia NFC Writer", MessageBoxButton.OK);
             }
         }
         public void LoadFaceBookData(String jsonData)
@@ -123,6 +124,7 @@ namespace DalvoNor.FacebookViewModels
             m_FBR = JsonConvert.DeserializeObject<FacebookResponse>(jsonData);
             if (m_FBR.Data.Count() == 0)
             {
+                this.IsLoading = false;
                 if (this.FacebookCollection.Count < 1)
                 {
                     MessageBox.Show(AppResources.Noresult);
