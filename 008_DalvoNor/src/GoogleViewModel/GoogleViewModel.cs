@@ -60,7 +60,7 @@ namespace DalvoNor.GoogleViewModel
                 if (e.Error == null)
                 {
                     m_GPR = JsonConvert.DeserializeObject<GooglePlusResponce>(e.Result);
-                    if (m_GPR.Items.Count < 1)
+                    if (m_GPR == null || m_GPR.Items == null || m_GPR.Items.Count < 1)
                     {
                         if (this.GoogleCollection.Count < 1)
                         {
@@ -92,6 +92,10 @@ namespace DalvoNor.GoogleViewModel
             catch (Exception)
             {
 
+            }
+            finally
+            {
+                this.IsLoading = false;
             }
 
         }
