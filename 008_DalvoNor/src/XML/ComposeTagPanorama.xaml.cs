@@ -73,17 +73,18 @@ namespace DalvoNor.XML
             
 
             // The chooser returns to this page, so OnNavigatedTo runs after the task completes.
-            // The flag then sends the user on to write the tag. It is never reset here, so every
-            // later visit redirects too.
+            // The flag then sends the user on to write the tag. It is reset here, so later
+            // visits stay on this page.
+            // Both flags can be true at once; only one navigation is then issued.
             if (ItIsACall) 
             {
+                ItIsACall = false;
+                ItThisVcard = false;
                 NavigationService.Navigate(new Uri("/XML/TagRecording/WriteTagPage.xaml?parameterNOKIANFCCALL", UriKind.Relative));
             }
-
-            // Both flags can be true at once; both navigations are then issued one after the
-            // other.
-            if (ItThisVcard)
+            else if (ItThisVcard)
             {
+                ItThisVcard = false;
                 NavigationService.Navigate(new Uri("/XML/TagRecording/WriteTagPage.xaml?parameterVCARD", UriKind.Relative));
             }
 
@@ -211,13 +212,14 @@ namespace DalvoNor.XML
         protected override void OnBackKeyPress(System.ComponentModel.CancelEventArgs e)
         {
             // Clears the whole back stack so MainPage becomes the root. Back from MainPage then
-            // leaves the app. The press is not cancelled.
+            // leaves the app. The press is cancelled so that MainPage is shown.
             while (NavigationService.CanGoBack)
             {
                 NavigationService.RemoveBackEntry();
             }
 
             NavigationService.Navigate(new Uri("/MainPage.xaml", UriKind.Relative));
+            e.Cancel = true;
 
         }
 
@@ -367,9 +369,7 @@ namespace DalvoNor.XML
                     contacts.SearchAsync(evt.PhoneNumber, FilterKind.PhoneNumber, null);
 
 
-                    // Set before the search ends, so OnNavigatedTo may redirect before the history
-                    // entry has been added.
-                    ItThisVcard = true;
+                    // The write page is opened once the search has stored the record.
                 }
             };
 
@@ -470,6 +470,8 @@ namespace DalvoNor.XML
                
             }
 
+            // The records are stored now, so the write page can be opened.
+            NavigationService.Navigate(new Uri("/XML/TagRecording/WriteTagPage.xaml?parameterVCARD", UriKind.Relative));
         }
 
         //CONVERT STRING TO BYTE
