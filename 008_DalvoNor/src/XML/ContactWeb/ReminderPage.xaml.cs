@@ -22,6 +22,8 @@ namespace DalvoNor.XML.ContactWeb
         /// </summary>
         public static SpeechRecognizerUI recognizerUI = new SpeechRecognizerUI();
 
+        private string m_SavedNote;
+
         public ReminderPage()
         {
             InitializeComponent();
@@ -43,6 +45,7 @@ namespace DalvoNor.XML.ContactWeb
         {
             // Leading and trailing spaces are trimmed before saving, so the stored size can be
             // smaller than the typed length.
+            m_SavedNote = m_TextBoxNote.Text;
             string note = m_TextBoxNote.Text.Trim();
             string id = Guid.NewGuid().ToString("n");
 
@@ -109,15 +112,16 @@ namespace DalvoNor.XML.ContactWeb
         }
 
         /// <summary>
-        /// Losing focus with enough text saves a record and navigates, so every blur can add
-        /// another history entry.
+        /// Losing focus with enough text saves a record and navigates, unless that same text
+        /// was already saved.
         /// </summary>
         private void OnTextBoxNoteLostFocus(object sender, RoutedEventArgs e)
         {
             if (m_TextBoxNote.Text.Length > 1)
             {
                 IsEnableItem(true);
-                CreateRecord();
+                if (m_TextBoxNote.Text != m_SavedNote)
+                    CreateRecord();
             }
             else
                 IsEnableItem(false);
