@@ -48,8 +48,8 @@ namespace DalvoNor.XML.ContactWeb
                     }
                     else // if the user cancels it the email is empty
                     {
-                        // On cancel or error the address becomes an empty string, not null, so the
-                        // Enter handler in the body box will still call CreateRecord.
+                        // On cancel or error the address becomes an empty string, not null, which the
+                        // Enter handler in the body box treats as no address.
                         IsItFromContacC = false;
                         IsItBackFromWriteTag = true;
                         m_SendEmail.m_EmailAddress = "";
@@ -66,7 +66,7 @@ namespace DalvoNor.XML.ContactWeb
         {
             if (e.Key == Key.Enter)
             {
-                if (m_SendEmail.m_EmailAddress != null)
+                if (!string.IsNullOrEmpty(m_SendEmail.m_EmailAddress))
                 {
                     CreateRecord();
                 }
@@ -102,12 +102,13 @@ namespace DalvoNor.XML.ContactWeb
         private void CreateRecord()
         {
             m_SendEmail.m_EmailBody = m_EmailBodyTextBox.Text;
+            m_SendEmail.m_EmailSubject = m_EmailSubjectTextBox.Text;
 
             var dataWriter = new DataWriter();
             dataWriter.UnicodeEncoding = Windows.Storage.Streams.UnicodeEncoding.Utf8;
 
-            // The subject is taken from m_EmailSubject, which is set only when the subject box
-            // loses focus; if it never had focus, the subject is null.
+            // The subject is taken from m_EmailSubject, which is read from the subject box just
+            // before the record is built.
             var email = new RsmailRecord
             {
                 Email = m_SendEmail.m_EmailAddress,
@@ -162,12 +163,13 @@ namespace DalvoNor.XML.ContactWeb
             // back.
             if (IsItFromContacC == false)
             {
+                e.Cancel = true;
                 NavigationService.GoBack();
             }
 
             // Otherwise the first back press is cancelled and the contact chooser opens again; the
             // flags are set so a second press is not intercepted.
-            if (IsItBackFromWriteTag == false)
+            else if (IsItBackFromWriteTag == false)
             {
                 IsItFromContacC = true;
                 e.Cancel = true;
