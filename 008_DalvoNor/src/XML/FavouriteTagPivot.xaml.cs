@@ -502,6 +502,7 @@ namespace DalvoNor.XML
 
 
                 NavigationService.Navigate(new Uri("/MainPage.xaml", UriKind.Relative));
+                e.Cancel = true;
             }
 
         }
