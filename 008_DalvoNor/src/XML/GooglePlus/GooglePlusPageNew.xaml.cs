@@ -36,9 +36,9 @@ namespace DalvoNor.XML.GooglePlus
             // is running; lists under five items never ask for more.
             if (!_viewModel.IsLoading && resultListBox.ItemsSource != null && resultListBox.ItemsSource.Count >= 5 && e.ItemKind == LongListSelectorItemKind.Item && ((e.Container.Content) as DalvoNor.GoogleModel.GoogleItemResult).Equals(resultListBox.ItemsSource[resultListBox.ItemsSource.Count - 5]))
             {
-                // The search term goes into the query without escaping, and the page token fills
+                // The search term goes into the query URL-escaped, and the page token fills
                 // the {0} slot.
-                _viewModel.LoadPage("https://www.googleapis.com/plus/v1/people?query=" + searchTerm + "&pageToken={0}&maxResults=20&key=YOUR_API_KEY", _viewModel.m_GPR.NextPageToken);
+                _viewModel.LoadPage("https://www.googleapis.com/plus/v1/people?query=" + Uri.EscapeDataString(searchTerm) + "&pageToken={0}&maxResults=20&key=YOUR_API_KEY", _viewModel.m_GPR.NextPageToken);
             }
         }
 
@@ -74,7 +74,7 @@ namespace DalvoNor.XML.GooglePlus
                     }
                     return;
                 }
-                _viewModel.LoadPage("https://www.googleapis.com/plus/v1/people?query={0}&maxResults=20&key=YOUR_API_KEY", searchTerm);
+                _viewModel.LoadPage("https://www.googleapis.com/plus/v1/people?query={0}&maxResults=20&key=YOUR_API_KEY", Uri.EscapeDataString(searchTerm));
             }
         }
 

@@ -124,8 +124,8 @@ namespace DalvoNor.XML.SocialPages
                 {
                     SearchProgressVisibility = Visibility.Visible;
                 });
-                // The {0} placeholder is filled by LoadPage with searchTerm.
-                m_FVM.LoadPage("http://graph.facebook.com/search?q={0}&type=page", searchTerm);
+                // The {0} placeholder is filled by LoadPage with the URL-escaped searchTerm.
+                m_FVM.LoadPage("http://graph.facebook.com/search?q={0}&type=page", Uri.EscapeDataString(searchTerm));
             }
         }
         #endregion
