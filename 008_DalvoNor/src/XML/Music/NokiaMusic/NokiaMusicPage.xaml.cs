@@ -112,7 +112,7 @@ namespace DalvoNor.XML.Music.NokiaMusic
         {
             if (response.Error != null)
             {
-                MessageBox.Show(response.Error.Message.ToString(), AppResources.Oops, MessageBoxButton.OK);
+                Dispatcher.BeginInvoke(() => MessageBox.Show(response.Error.Message.ToString(), AppResources.Oops, MessageBoxButton.OK));
             }
             else if (response.Result != null)
             {
@@ -126,21 +126,21 @@ namespace DalvoNor.XML.Music.NokiaMusic
             }
             else
             {
-                MessageBox.Show(AppResources.Noresult, AppResources.Oops, MessageBoxButton.OK);
+                Dispatcher.BeginInvoke(() => MessageBox.Show(AppResources.Noresult, AppResources.Oops, MessageBoxButton.OK));
             }
         }
 
         private void OnResponceForArtistFromGenre(ListResponse<Artist> obj)
         {
-            // A response with a null Result is dropped without counting, so LoopsSoFar never
-            // reaches TotalLoops and the loading panel stays visible.
-            if (obj.Result != null)
+            // A response with a null Result adds no artists but is still counted, so LoopsSoFar
+            // reaches TotalLoops and the loading panel is hidden.
+            if (obj != null)
             {
                 // Counting and dictionary updates run on the UI thread, so the callbacks cannot
                 // race on LoopsSoFar or m_Dictionary.
                 Dispatcher.BeginInvoke(() =>
                 {
-                    foreach (var item in obj.Result)
+                    foreach (var item in obj.Result ?? Enumerable.Empty<Artist>())
                     {
                         string[] tmpDiction = new string[4];
                         string  artist_id = string.Empty;
