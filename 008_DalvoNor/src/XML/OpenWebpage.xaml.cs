@@ -73,7 +73,18 @@ namespace DalvoNor.XML
 
         private void m_TagImage_Tap(object sender, System.Windows.Input.GestureEventArgs e)
         {
-            CreateRecord();
+            if (m_UriTextBox.Text.Length > 1)
+            {
+                CreateRecord();
+            }
+            else if (m_UriTextBox.Text.Length > 0)
+            {
+                MessageBox.Show(DalvoNor.Resources.AppResources.singlesymbol, DalvoNor.Resources.AppResources.Oops, MessageBoxButton.OK);
+            }
+            else
+            {
+                MessageBox.Show(DalvoNor.Resources.AppResources.emptywebaddress, DalvoNor.Resources.AppResources.Oops, MessageBoxButton.OK);
+            }
         }
 
         private void OnTitleTextBoxLostFocus(object sender, RoutedEventArgs e)
