@@ -168,7 +168,11 @@ namespace DalvoNor.XML
             if (!IsItFromContacC)
             {
 
-                NavigationService.GoBack();
+                if (NavigationService.CanGoBack)
+                {
+                    e.Cancel = true;
+                    NavigationService.GoBack();
+                }
 
             }
             else
