@@ -21,6 +21,7 @@ namespace DalvoNor.Tests
         public void TwitterUserFoundByNameIsWrittenAsTheUsersLink()
         {
             PhoneEngine phone = Open("follow on twitter");
+            Assert.Contains("messagebox Nokia NFC Writer: Unable to preform search at this time. -> OK", Run(phone, "type m_TextBoxUri \" \"", "key m_TextBoxUri Enter"));
             Run(phone, "type m_TextBoxUri nfc", "key m_TextBoxUri Enter");
             Assert.Contains("  m_ListTwetterUsers[1] \"johnsmith_nfc\"", phone.Run("show"));
             Assert.Equal(new[] { "page /XML/TagRecording/WriteTagPage.xaml?parameterToWitchIndex=1" }, phone.Run("tap \"NfcForum\""));

@@ -104,6 +104,8 @@ namespace DalvoNor.XML.SocialPages
         }
         private void m_TagImage_Tap(object sender, System.Windows.Input.GestureEventArgs e)
         {
+            if (string.IsNullOrEmpty(s))
+                return;
             CreateRecord();
         }
 
@@ -152,7 +154,7 @@ namespace DalvoNor.XML.SocialPages
             // through the Dispatcher.
             service.SearchForUser(options, (users, response) =>
             {
-                // Any other status throws inside the callback and leaves the progress bar visible.
+                // Any other status hides the progress bar and tells the user the search failed.
                 if (response.StatusCode == System.Net.HttpStatusCode.OK)
                 {
                    
@@ -172,7 +174,11 @@ namespace DalvoNor.XML.SocialPages
 
                 }
                 else
-                    throw new Exception(response.StatusCode.ToString());
+                    Dispatcher.BeginInvoke(() =>
+                    {
+                        SearchProgressVisibility = Visibility.Collapsed;
+                        MessageBox.Show("Unable to preform search at this time.", "Nokia NFC Writer", MessageBoxButton.OK);
+                    });
             });
         }
 
