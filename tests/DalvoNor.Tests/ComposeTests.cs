@@ -84,7 +84,7 @@ namespace DalvoNor.Tests
         {
             PhoneEngine phone = Compose();
             Run(phone, "tap \"tweet\"", "type m_TextBoxTweet Hello NFC", "key m_TextBoxTweet Enter");
-            Assert.Equal(new[] { "tag written D1023953709101225503747769747465722E636F6D2F686F6D653F7374617475733D48656C6C6F204E46431101085402656E547765657451030161637400" }, Run(phone, "tag -", "untag"));
+            Assert.Equal(new[] { "tag written D1023B53709101245503747769747465722E636F6D2F686F6D653F7374617475733D48656C6C6F2532304E46431101085402656E547765657451030161637400" }, Run(phone, "tag -", "untag"));
             Run(phone, "back", "back", "tap \"open web page\"", "type m_TitleTextBox News", "type m_UriTextBox http://news.example", "key m_UriTextBox Enter");
             Assert.Equal(new[] { "tag written D10223537091010D55036E6577732E6578616D706C651101075402656E4E65777351030161637400" }, phone.Run("tag -"));
         }

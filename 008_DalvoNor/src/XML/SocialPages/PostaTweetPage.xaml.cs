@@ -56,9 +56,9 @@ namespace DalvoNor.XML.SocialPages
 
       private void CreateRecord()
       {
-          // The tweet text is appended to the URL as typed, without escaping, so spaces or '&' in
-          // the message go into the record URI unchanged.
-          s = "http://twitter.com/home?status=" + m_TextBoxTweet.Text;
+          // The tweet text is escaped before it is appended to the URL, so spaces or '&' in
+          // the message stay part of the status value.
+          s = "http://twitter.com/home?status=" + Uri.EscapeDataString(m_TextBoxTweet.Text);
           NdefSpRecord record = new NdefSpRecord { Uri = s, NfcAction = NdefSpActRecord.NfcActionType.DoAction };
           record.AddTitle(new NdefTextRecord
           {
