@@ -239,6 +239,7 @@ namespace DalvoNor.XML.TagRecording
               NavigationService.RemoveBackEntry();
             }
             NavigationService.Navigate(new Uri("/XML/ComposeTagPanorama.xaml?NOKIANFCVCARD" + ToWitchIndex, UriKind.Relative));
+            e.Cancel = true;
           }
           else
             if (ThisGoBackToCall)
@@ -248,9 +249,11 @@ namespace DalvoNor.XML.TagRecording
               NavigationService.RemoveBackEntry();
              }
              NavigationService.Navigate(new Uri("/XML/ComposeTagPanorama.xaml?NOKIANFCCALL" + ToWitchIndex, UriKind.Relative));
+             e.Cancel = true;
             }
             else
             {
+             e.Cancel = true;
              NavigationService.GoBack();
             }
 
@@ -271,6 +274,7 @@ namespace DalvoNor.XML.TagRecording
               }
 
               NavigationService.Navigate(new Uri("/XML/FavouriteTagPivot.xaml?ToWitchIndex=" + ToWitchIndex, UriKind.Relative));
+              e.Cancel = true;
 
 
             }
@@ -283,10 +287,12 @@ namespace DalvoNor.XML.TagRecording
                 NavigationService.RemoveBackEntry();
               }
               NavigationService.Navigate(new Uri("/XML/FavouriteTagPivot.xaml?parameterREMOVEBACK", UriKind.Relative));
+              e.Cancel = true;
 
             }
             else
             {
+              e.Cancel = true;
               NavigationService.GoBack();
             }
 
