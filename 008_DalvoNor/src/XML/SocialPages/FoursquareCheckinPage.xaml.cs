@@ -193,8 +193,8 @@ namespace DalvoNor.XML.SocialPages
         /// </summary>
         private void watcher_PositionChanged(object sender, GeoPositionChangedEventArgs<GeoCoordinate> e)
         {
-            m_latitude = e.Position.Location.Latitude.ToString("0.00000");
-            m_longitude = e.Position.Location.Longitude.ToString("0.00000");
+            m_latitude = e.Position.Location.Latitude.ToString("0.00000", System.Globalization.CultureInfo.InvariantCulture);
+            m_longitude = e.Position.Location.Longitude.ToString("0.00000", System.Globalization.CultureInfo.InvariantCulture);
 
         }
         #endregion //event

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Device.Location;
 using System.Windows;
 using System.Windows.Controls;
@@ -169,8 +170,11 @@ namespace DalvoNor.XML.maps
             // Six decimals give about 0.1 m of precision; for example 52.5200066 becomes
             // "52.520007". These strings are the single source for the list, the tag record and
             // the geocode request.
-            m_latitude = e.Position.Location.Latitude.ToString("0.000000");
-            m_longitude = e.Position.Location.Longitude.ToString("0.000000");
+            m_latitude = e.Position.Location.Latitude.ToString("0.000000", CultureInfo.InvariantCulture);
+            m_longitude = e.Position.Location.Longitude.ToString("0.000000", CultureInfo.InvariantCulture);
+            var pushpin = m_MapControl.GetChildren().OfType<Pushpin>().First(p => p.Name == "m_PushPin");
+            pushpin.GeoCoordinate = e.Position.Location;
+            m_MapControl.Center = e.Position.Location;
             if (b == false)
             {
                 AddItemsToListBox();
@@ -196,8 +200,8 @@ namespace DalvoNor.XML.maps
             // Converts the tap's pixel position within the map control into a coordinate at the
             // current zoom and center.
             GeoCoordinates = m_MapControl.ConvertViewportPointToGeoCoordinate(XYTapCoordinates);
-            m_latitude = GeoCoordinates.Latitude.ToString("0.000000");
-            m_longitude = GeoCoordinates.Longitude.ToString("0.000000");
+            m_latitude = GeoCoordinates.Latitude.ToString("0.000000", CultureInfo.InvariantCulture);
+            m_longitude = GeoCoordinates.Longitude.ToString("0.000000", CultureInfo.InvariantCulture);
 
             var pushpin = m_MapControl.GetChildren().OfType<Pushpin>().First(q => q.Name == "m_PushPin");
             pushpin.GeoCoordinate = GeoCoordinates;
@@ -224,8 +228,8 @@ namespace DalvoNor.XML.maps
 
             NdefGeoRecord geoRecord = new NdefGeoRecord
             {
-                Latitude = Convert.ToDouble(m_latitude),
-                Longitude = Convert.ToDouble(m_longitude),
+                Latitude = Convert.ToDouble(m_latitude, CultureInfo.InvariantCulture),
+                Longitude = Convert.ToDouble(m_longitude, CultureInfo.InvariantCulture),
                 NfcAction = NdefSpActRecord.NfcActionType.DoAction,
 
             };
@@ -412,12 +416,13 @@ namespace DalvoNor.XML.maps
         #endregion
         #region buttons
         /// <summary>
-        /// This does not attach the tap handler again, unlike the Back key path.
+        /// This attaches the tap handler again, like the Back key path.
         /// </summary>
         private void OnButtonOkClick(object sender, RoutedEventArgs e)//On button ok click close the list of information
         {                                                              //about the point
             m_ListBoxLocationInformation.Items.Clear();
             m_ListBoxLocationInformation.Visibility = Visibility.Collapsed;
+            m_MapControl.Tap += Onm_MapControlTap;
             m_MapControl.Visibility = Visibility.Visible;
             m_PushPin.Visibility = Visibility.Visible;
             this.m_ListBoxGeo.Visibility = Visibility.Visible;
