@@ -648,11 +648,11 @@ namespace NFCToolkit
                 await Windows.System.Launcher.LaunchUriAsync(uri);
             }
 
-            // The emergency-mode switch happens in SettingsPage.seperateDebugList. This only tells
+            // The emergency-mode switch happens in SettingsPage.ToggleEmergencyMode. This only tells
             // the user it changed and where to switch it back.
             if (App.custProfileExtraName == "Emergency Mode")
             {
-                SettingsPage.seperateDebugList();
+                SettingsPage.ToggleEmergencyMode();
                 MessageBoxResult a = MessageBox.Show("you can turn on/off emergency mode manually in the settings page.", "emergency mode changed", MessageBoxButton.OK);
 
             }

@@ -27,7 +27,7 @@ namespace NFCToolkit
         /// A page shown again after NFC was switched on gets the proximity device here;
         /// MainPage_Loaded then subscribes to it.
         /// </summary>
-        private void eh(NavigationEventArgs e)
+        private void AcquireProximityDevice(NavigationEventArgs e)
         {
             if (_device != null)
                 return;

@@ -231,7 +231,7 @@ namespace NFCToolkit
 
         protected async override void OnNavigatedTo(NavigationEventArgs e)
         {
-            eh(e); //NDEFops
+            AcquireProximityDevice(e); //NDEFops
             SetBackGroundImage();
             InitializeProfilesList();            
 

@@ -45,7 +45,7 @@ namespace DalvoNor
         int CurrentIndex;
         public byte[] BTArray;
         public string TagSize;
-        private bool b = true;
+        private bool firstHistoryWrap = true;
         public bool MenuBool = true;
 
         public static MainViewModel ViewModel
@@ -242,10 +242,10 @@ namespace DalvoNor
                 }
             }
 
-            int modelMood;
-            if (settings.TryGetValue("SaveLoadCurrentIndex", out modelMood))
+            int savedCurrentIndex;
+            if (settings.TryGetValue("SaveLoadCurrentIndex", out savedCurrentIndex))
             {
-                CurrentIndex = modelMood;
+                CurrentIndex = savedCurrentIndex;
             }
 
             Dictionary<string, byte[]> holder1 = new Dictionary<string, byte[]>();
@@ -351,10 +351,10 @@ namespace DalvoNor
                 // CurrentIndex becomes 5.
                 if(counter == setNumberOfItem){
 
-                    if (b == true)
+                    if (firstHistoryWrap == true)
                     {
                         counter = CurrentIndex;
-                        b = false;
+                        firstHistoryWrap = false;
                     }
                     else
                     {
@@ -363,9 +363,9 @@ namespace DalvoNor
                 }
             }
 
-            // b is an instance field that is never reset, so CurrentIndex only moves once at least
+            // firstHistoryWrap is an instance field that is never reset, so CurrentIndex only moves once at least
             // one wrap has happened since start.
-            if (b == false)
+            if (firstHistoryWrap == false)
             {
                 CurrentIndex = counter;
             }

@@ -41,7 +41,7 @@ namespace DalvoNor.XML.maps
         /// Set by the first position fix, so the coordinate list and menu are enabled only once;
         /// later fixes update the strings without refreshing the list.
         /// </summary>
-        bool b = false;
+        bool coordinatesListed = false;
         bool IsSetFromMapAddress;
         bool IsDirection;
         GeoCoordinateWatcher watcher;
@@ -175,10 +175,10 @@ namespace DalvoNor.XML.maps
             var pushpin = m_MapControl.GetChildren().OfType<Pushpin>().First(p => p.Name == "m_PushPin");
             pushpin.GeoCoordinate = e.Position.Location;
             m_MapControl.Center = e.Position.Location;
-            if (b == false)
+            if (coordinatesListed == false)
             {
                 AddItemsToListBox();
-                b = true;
+                coordinatesListed = true;
                 IsEnableItem(true);
                 ApplicationBar.IsMenuEnabled = true;
             }
