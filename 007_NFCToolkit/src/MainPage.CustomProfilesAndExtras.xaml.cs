@@ -175,7 +175,7 @@ namespace NFCToolkit
 
                         if (await Util.HasNokiaMusicPlusAsync())
                         {
-                            MessageBoxResult name = MessageBox.Show("please install nokia music+ first.");
+                            MessageBox.Show("please install nokia music+ first.");
                             return;
                         }
                         else
@@ -653,7 +653,7 @@ namespace NFCToolkit
             if (App.custProfileExtraName == "Emergency Mode")
             {
                 SettingsPage.ToggleEmergencyMode();
-                MessageBoxResult a = MessageBox.Show("you can turn on/off emergency mode manually in the settings page.", "emergency mode changed", MessageBoxButton.OK);
+                MessageBox.Show("you can turn on/off emergency mode manually in the settings page.", "emergency mode changed", MessageBoxButton.OK);
 
             }
 
@@ -1079,7 +1079,7 @@ namespace NFCToolkit
         {
             if (await Util.HasNokiaMusicPlusAsync())
             {
-                MessageBoxResult name = MessageBox.Show("please install nokia music+ first.");
+                MessageBox.Show("please install nokia music+ first.");
                 return;
             }
             else

@@ -248,7 +248,6 @@ namespace NFCToolkit
             }
             catch
             {
-                Exception f = new Exception();
                 Telerik.Windows.Controls.RadMessageBox.ShowAsync("please make sure you have an active internet connection and try to search again.", "sorry, something went wrong", Telerik.Windows.Controls.MessageBoxButtons.OK);
                 HideProgressIndicator();
             }
@@ -287,7 +286,6 @@ namespace NFCToolkit
         private void writeLaunchSysAppToTagButton_Click(object sender, RoutedEventArgs e)
         {
             //send request to launch system apps by using Product ID
-            var systemAppNameSelected = sysAppNameSelected;
             var platformId = "WindowsPhone";
             // Index 0 is the placeholder, so the method returns before any record is written; the
             // branches below must stay in the same order as the items of ListPickerSysApps.

@@ -335,7 +335,7 @@ namespace NFCToolkit
                         }
                         else if (App.AppsAddedByOtherDevsJSONString.Contains(NavigationContext.QueryString["appname"]) && !App.AppWasAlreadyAddedForNavigation)
                         {
-                            var callSender = await RadMessageBox.ShowAsync(string.Format("\"{0}\" is already in your list of launchable apps", NavigationContext.QueryString["appname"]), "Whoops!", MessageBoxButtons.OK);
+                            await RadMessageBox.ShowAsync(string.Format("\"{0}\" is already in your list of launchable apps", NavigationContext.QueryString["appname"]), "Whoops!", MessageBoxButtons.OK);
 
                             App.AppWasAlreadyAddedForNavigation = true;
                         }
