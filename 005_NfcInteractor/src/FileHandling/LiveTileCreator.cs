@@ -64,7 +64,7 @@ namespace NfcInteractor.FileHandling
             var msgSummary = await GetRecordModelSummary(liveTileTitle);
 
             // store data to temp message file
-            var fileName = string.Format("LiveTile-{0:yyyyMMddHHmmssff}.txt", DateTime.Now);
+            var fileName = string.Format(NfcDataFileHandler.LiveTileDataFileTemplate, DateTime.Now);
             NfcDataFileHandler.StoreRecordModelToFile(fileName, NfcDataFileHandler.NdefStorageType.LiveTile);
 
             // setup live tile data

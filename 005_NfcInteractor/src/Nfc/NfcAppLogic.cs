@@ -296,7 +296,7 @@ namespace NfcInteractor.Nfc
             {
                 PhoneApplicationService.Current.State[NfcInfoModelSerializationKey] = NfcInfoModel.SerializableData();
                 // Save NFC Message composer to file.
-                NfcDataFileHandler.StoreRecordModelToFile("nfccomposer.txt",NfcDataFileHandler.NdefStorageType.State);
+                NfcDataFileHandler.StoreRecordModelToFile(NfcDataFileHandler.NfcRecordModelStorageFile,NfcDataFileHandler.NdefStorageType.State);
             }
             catch (Exception)
             {
@@ -321,7 +321,7 @@ namespace NfcInteractor.Nfc
                 if (restoreComposer)
                 {
                     // Restore NFC Message composer from file.
-                    NfcDataFileHandler.LoadFileToModel("nfccomposer.txt", NfcDataFileHandler.NdefStorageType.State, false);
+                    NfcDataFileHandler.LoadFileToModel(NfcDataFileHandler.NfcRecordModelStorageFile, NfcDataFileHandler.NdefStorageType.State, false);
                 }
             }
             catch (Exception)

@@ -46,16 +46,13 @@ namespace DalvoNor.XML.AboutPage
             m_TextBlockTitle.Text = DalvoNor.Resources.AppResources.privacystatement;
             m_TextBlockPrivacyS.Visibility = Visibility.Collapsed;
             
-            var cur = System.Globalization.RegionInfo.CurrentRegion.CurrencySymbol;
-            cur.ToString();
-
             // English keeps the default 60; French gets 36, other languages 43.
             if (!HelperClasses.ConstantsFontSize.IsItEnglish())
             {
                 if (HelperClasses.ConstantsFontSize.IsItFrench())
-                    m_TextBlockTitle.FontSize = 36;
+                    m_TextBlockTitle.FontSize = HelperClasses.ConstantsFontSize.AboutPageFrenchResizeFont;
                 else
-                    m_TextBlockTitle.FontSize = 43;
+                    m_TextBlockTitle.FontSize = HelperClasses.ConstantsFontSize.AboutPageResizeFont;
             }
 
             // Lets the next back key press return to the about view.
@@ -75,7 +72,7 @@ namespace DalvoNor.XML.AboutPage
                 m_TextBlockTitle.Text = DalvoNor.Resources.AppResources.about;
                 // 60 matches the title size set in the XAML, undoing the 36 or 43 applied for
                 // non-English languages.
-                m_TextBlockTitle.FontSize = 60;
+                m_TextBlockTitle.FontSize = HelperClasses.ConstantsFontSize.AboutPageNormalFont;
                 m_TextBlockPrivacyS.Visibility = Visibility.Visible;
                 e.Cancel = true;
             }

@@ -95,7 +95,7 @@ namespace DalvoNor.XML.TagRecording
 
         if(ConstantsFontSize.IsItEnglish() == false)
         {
-          m_TextBlockTitle.FontSize = 55d;
+          m_TextBlockTitle.FontSize = ConstantsFontSize.WriteTagPageTitleFontSize;
         }
 
         ToWitchIndex = string.Empty;

@@ -95,7 +95,7 @@ namespace DalvoNor.XML.Music.NokiaMusic
             { }
             else
             {
-                m_TextBlockPageTitle.FontSize = 48;
+                m_TextBlockPageTitle.FontSize = ConstantsFontSize.NokiaMusicPageTitleFontSize;
             }
         }
 
