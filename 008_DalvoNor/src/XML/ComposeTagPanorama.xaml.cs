@@ -26,7 +26,6 @@ namespace DalvoNor.XML
         /// to the tag-writing page.
         /// </summary>
         private bool ItIsACall = false;
-        private bool ItThisVcard = false;
         /// <summary>
         /// Guards against running the chooser again each time the page is returned to with
         /// NOKIANFCVCARD still in its address. Cleared after the record is saved.
@@ -74,18 +73,11 @@ namespace DalvoNor.XML
 
             // The chooser returns to this page, so OnNavigatedTo runs after the task completes.
             // The flag then sends the user on to write the tag. It is reset here, so later
-            // visits stay on this page.
-            // Both flags can be true at once; only one navigation is then issued.
+            // visits stay on this page. A vCard opens the write page from its contact search.
             if (ItIsACall) 
             {
                 ItIsACall = false;
-                ItThisVcard = false;
                 NavigationService.Navigate(new Uri("/XML/TagRecording/WriteTagPage.xaml?parameterNOKIANFCCALL", UriKind.Relative));
-            }
-            else if (ItThisVcard)
-            {
-                ItThisVcard = false;
-                NavigationService.Navigate(new Uri("/XML/TagRecording/WriteTagPage.xaml?parameterVCARD", UriKind.Relative));
             }
 
 

@@ -49,20 +49,25 @@ namespace DalvoNor.XML
         {
             if (e.Key == Key.Enter)
             {
-                // Two or more characters count as an address; a single character and an empty box
-                // each show their own message.
-                if (m_UriTextBox.Text.Length > 1)
-                {
-                    CreateRecord();
-                }
-                else if (m_UriTextBox.Text.Length > 0)
-                {
-                    MessageBox.Show(DalvoNor.Resources.AppResources.singlesymbol, DalvoNor.Resources.AppResources.Oops,MessageBoxButton.OK);
-                }
-                else
-                {
-                    MessageBox.Show(DalvoNor.Resources.AppResources.emptywebaddress, DalvoNor.Resources.AppResources.Oops, MessageBoxButton.OK);
-                }
+                CreateRecordFromValidAddress();
+            }
+        }
+
+        private void CreateRecordFromValidAddress()
+        {
+            // Two or more characters count as an address; a single character and an empty box
+            // each show their own message.
+            if (m_UriTextBox.Text.Length > 1)
+            {
+                CreateRecord();
+            }
+            else if (m_UriTextBox.Text.Length > 0)
+            {
+                MessageBox.Show(DalvoNor.Resources.AppResources.singlesymbol, DalvoNor.Resources.AppResources.Oops,MessageBoxButton.OK);
+            }
+            else
+            {
+                MessageBox.Show(DalvoNor.Resources.AppResources.emptywebaddress, DalvoNor.Resources.AppResources.Oops, MessageBoxButton.OK);
             }
         }
 
@@ -73,18 +78,7 @@ namespace DalvoNor.XML
 
         private void m_TagImage_Tap(object sender, System.Windows.Input.GestureEventArgs e)
         {
-            if (m_UriTextBox.Text.Length > 1)
-            {
-                CreateRecord();
-            }
-            else if (m_UriTextBox.Text.Length > 0)
-            {
-                MessageBox.Show(DalvoNor.Resources.AppResources.singlesymbol, DalvoNor.Resources.AppResources.Oops, MessageBoxButton.OK);
-            }
-            else
-            {
-                MessageBox.Show(DalvoNor.Resources.AppResources.emptywebaddress, DalvoNor.Resources.AppResources.Oops, MessageBoxButton.OK);
-            }
+            CreateRecordFromValidAddress();
         }
 
         private void OnTitleTextBoxLostFocus(object sender, RoutedEventArgs e)

@@ -172,8 +172,7 @@ namespace DalvoNor.XML.maps
             // the geocode request.
             m_latitude = e.Position.Location.Latitude.ToString("0.000000", CultureInfo.InvariantCulture);
             m_longitude = e.Position.Location.Longitude.ToString("0.000000", CultureInfo.InvariantCulture);
-            var pushpin = m_MapControl.GetChildren().OfType<Pushpin>().First(p => p.Name == "m_PushPin");
-            pushpin.GeoCoordinate = e.Position.Location;
+            CreatePushPin();
             m_MapControl.Center = e.Position.Location;
             if (coordinatesListed == false)
             {
