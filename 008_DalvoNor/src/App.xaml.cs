@@ -45,7 +45,6 @@ namespace DalvoNor
         int CurrentIndex;
         public byte[] BTArray;
         public string TagSize;
-        private bool firstHistoryWrap = true;
         public bool MenuBool = true;
 
         public static MainViewModel ViewModel
@@ -305,6 +304,7 @@ namespace DalvoNor
 
             int setNumberOfItem = 0;
             int counter = 0;
+            bool firstHistoryWrap = true;
             // Only the newest 15 entries are written. The slot array is sized min(Count, 15), and
             // the loop below wraps its write position when it reaches that size.
             if (m_AllFavoriteHistory.Count < maxItems)
@@ -345,10 +345,10 @@ namespace DalvoNor
                     }
                 }
                 counter++;
-                // Ring-buffer wrap. The first wrap in this process continues from the stored
-                // CurrentIndex, and later wraps restart at 0. Example: 17 items with CurrentIndex
-                // 3 fill slots 0 to 14, then items 16 and 17 overwrite slots 3 and 4, and
-                // CurrentIndex becomes 5.
+                // Ring-buffer wrap. The first wrap of each save continues from the CurrentIndex
+                // loaded with the list, and later wraps restart at 0. Example: 17 items with
+                // CurrentIndex 3 fill slots 0 to 14, then items 16 and 17 overwrite slots 3 and 4,
+                // and CurrentIndex becomes 5.
                 if(counter == setNumberOfItem){
 
                     if (firstHistoryWrap == true)
@@ -363,8 +363,7 @@ namespace DalvoNor
                 }
             }
 
-            // firstHistoryWrap is an instance field that is never reset, so CurrentIndex only moves once at least
-            // one wrap has happened since start.
+            // CurrentIndex only moves when this save wrapped.
             if (firstHistoryWrap == false)
             {
                 CurrentIndex = counter;

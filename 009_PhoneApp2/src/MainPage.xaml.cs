@@ -78,7 +78,13 @@ namespace PhoneApp2
             if (DeviceNetworkInformation.IsWiFiEnabled)
             {
                 ip = IpBox.Text;
-                port = Int32.Parse(PortBox.Text);
+                // Without an address and a port number there is nothing to connect to.
+                if (ip.Length == 0 || !Int32.TryParse(PortBox.Text, out port))
+                {
+                    sB.Color = failC;
+                    textBox1.Text = "Tap to robot tag";
+                    return;
+                }
 
                 DnsEndPoint hostEntry = new DnsEndPoint(ip, port);
 
@@ -177,26 +183,35 @@ namespace PhoneApp2
             
             if (iStart > -1)
             {
-                // Searches for the first "//" in the whole string, not from iStart, so text before
-                // the scheme must not contain "//".
-                int iIp = roboStr.IndexOf("//") + 2;
-                int eIp = roboStr.IndexOf(':', iIp);
+                try
+                {
+                    // Searches for the first "//" in the whole string, not from iStart, so text
+                    // before the scheme must not contain "//".
+                    int iIp = roboStr.IndexOf("//") + 2;
+                    int eIp = roboStr.IndexOf(':', iIp);
 
-                ip = roboStr.Substring(iIp, eIp - iIp);
-                int iPort = eIp + 1;
-                // ap is everything after the first "?" that follows the colon, up to the end of
-                // the string.
-                int eAp = roboStr.IndexOf("?",eIp);
+                    ip = roboStr.Substring(iIp, eIp - iIp);
+                    int iPort = eIp + 1;
+                    // ap is everything after the first "?" that follows the colon, up to the end
+                    // of the string.
+                    int eAp = roboStr.IndexOf("?",eIp);
 
-                string pTxt = roboStr.Substring(iPort, eAp - iPort);
-                port = Int32.Parse(pTxt);
+                    string pTxt = roboStr.Substring(iPort, eAp - iPort);
+                    port = Int32.Parse(pTxt);
 
-                int iAp = eAp + 1;
+                    int iAp = eAp + 1;
 
-                ap = roboStr.Substring(iAp, roboStr.Length - iAp);
-                // The appended status goes to the display only. ip, port and ap were already
-                // extracted.
-                roboStr += "\nOk robot tag.. ->Start";
+                    ap = roboStr.Substring(iAp, roboStr.Length - iAp);
+                    // The appended status goes to the display only. ip, port and ap were already
+                    // extracted.
+                    roboStr += "\nOk robot tag.. ->Start";
+                }
+                catch (Exception)
+                {
+                    // Without its ':', its '?' or a port number the tag is no robot address.
+                    ip = null;
+                    roboStr += "\nTap to robot tag";
+                }
             }
             else
             {
@@ -262,8 +277,8 @@ namespace PhoneApp2
         }
         void Connected(String text)
         {
-            // Null here only when ConnectAsync closed the socket because the interface name
-            // differed from ap.
+            // Null here only when ConnectAsync closed the socket because the connect failed or
+            // the interface name differed from ap.
             if (_socket != null)
             {
                 // Stop the current subscription as another is being made in a different thread.
@@ -310,6 +325,14 @@ namespace PhoneApp2
 
         void ConnectAsync(object s, SocketAsyncEventArgs e)
         {
+            // A connect that failed (e.g. the host name not found) has no remote endpoint.
+            if (e.SocketError != SocketError.Success)
+            {
+                _socket.Close();
+                _socket = null;
+                Dispatcher.BeginInvoke(new UICB(Connected), e.SocketError.ToString());
+                return;
+            }
             string textStr = _socket.RemoteEndPoint.ToString();
             NetworkInterfaceInfo connectedAP = SocketExtensions.GetCurrentNetworkInterface(_socket);
             textStr = connectedAP.InterfaceName;
@@ -381,26 +404,33 @@ namespace PhoneApp2
 
         /// <summary>
         /// Same layout as in addressMessageReceived, but it produces no display text. It is called
-        /// for launch URIs.
+        /// for launch URIs; OnNavigatedTo then shows the result with roboText.
         /// </summary>
         void parseRobotMsg(string rMsg)
         {
             int iStart = rMsg.IndexOf("robot://");
             if (iStart > -1)
             {
-                int iIp = rMsg.IndexOf("//") + 2;
-                int eIp = rMsg.IndexOf(':', iIp);
+                try
+                {
+                    int iIp = rMsg.IndexOf("//") + 2;
+                    int eIp = rMsg.IndexOf(':', iIp);
 
-                ip = rMsg.Substring(iIp, eIp - iIp);
-                int iPort = eIp + 1;
-                int eAp = rMsg.IndexOf("?", eIp);
+                    ip = rMsg.Substring(iIp, eIp - iIp);
+                    int iPort = eIp + 1;
+                    int eAp = rMsg.IndexOf("?", eIp);
 
-                string pTxt = rMsg.Substring(iPort, eAp - iPort);
-                port = Int32.Parse(pTxt);
+                    string pTxt = rMsg.Substring(iPort, eAp - iPort);
+                    port = Int32.Parse(pTxt);
 
-                int iAp = eAp + 1;
+                    int iAp = eAp + 1;
 
-                ap = rMsg.Substring(iAp, rMsg.Length - iAp);
+                    ap = rMsg.Substring(iAp, rMsg.Length - iAp);
+                }
+                catch (Exception)
+                {
+                    ip = null;
+                }
             }
 
         }
@@ -415,6 +445,7 @@ namespace PhoneApp2
             if (NavigationContext.QueryString.TryGetValue("msg", out msg))
             {
                 parseRobotMsg(msg);
+                roboText(msg);
             }
 
         }

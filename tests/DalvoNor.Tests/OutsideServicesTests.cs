@@ -32,11 +32,22 @@ namespace DalvoNor.Tests
         public void FoursquareVenueNearThePositionIsWrittenAsItsCheckInLink()
         {
             PhoneEngine phone = Open("foursquare check-in", "gps 48.2100 16.3600");
-            Run(phone, "away");
             Assert.Equal(new[] { "  m_ListFoursquareVenues[0] \"Rathauspark\"", "  m_ListFoursquareVenues[1] \"Café Landtmann\"" },
                 phone.Run("show").Where(l => l.Contains("m_ListFoursquareVenues[")));
             Run(phone, "tap \"Rathauspark\"");
             Assert.Equal(new[] { "tag written D1025C53709101385503666F75727371756172652E636F6D2F762F666F75727371756172652D68712F3462303538383034663936346135323066306134323265331101155402656E466F757273717561726520436865636B696E51030161637400" }, phone.Run("tag -"));
+        }
+
+        [Fact]
+        public void FoursquareSearchIsLeftByTheBackKeyAndByItsButton()
+        {
+            PhoneEngine phone = Open("foursquare check-in", "gps 48.2100 16.3600");
+            Run(phone, "appbar search", "back");
+            Assert.Contains("  m_ListFoursquareVenues[0] \"Rathauspark\"", phone.Run("show"));
+            Run(phone, "appbar search", "type m_TextBoxSearch dom", "key m_TextBoxSearch Enter");
+            Assert.Contains("  m_ListFoursquareVenuesSearch[0] \"Stephansdom\"", phone.Run("show"));
+            Run(phone, "appbar back");
+            Assert.Contains("  m_ListFoursquareVenues[0] \"Rathauspark\"", phone.Run("show"));
         }
 
         [Fact]

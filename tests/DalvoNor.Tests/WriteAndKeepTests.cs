@@ -84,6 +84,11 @@ namespace DalvoNor.Tests
             Assert.DoesNotContain("toggle music playback", history);
             Assert.Contains("flight mode", history);
             Assert.Contains("alarms", history);
+            Run(phone, "back", "tap \"compose\"", "tap \"system apps\"", "tap \"games\"", "back", "back", "deactivate", "activate preserved",
+                "tap \"system apps\"", "tap \"people\"", "back", "back", "quit", "restart");
+            history = Run(phone, "tap \"more\"", "show").Single(l => l.StartsWith("  m_PivotFavourites[1]"));
+            Assert.Contains("alarms", history);
+            Assert.DoesNotContain("battery saver", history);
         }
     }
 }

@@ -61,6 +61,11 @@ namespace PhoneApp2.Tests
             Assert.Equal("  PortBox TextBox \"4711\"", Element(shown, "PortBox"));
             Assert.Equal("  ApBox TextBox \"RobotNet\"", Element(shown, "ApBox"));
             Assert.Equal("  textBox1 TextBox \"robot://localhost:4711?RobotNet\\nOk robot tag.. ->Start\" background=#FF00C837", Element(shown, "textBox1"));
+            phone.Run("untag");
+            phone.Run("tag " + UriTag("robot://localhost:port?RobotNet"));
+            shown = phone.Run("show");
+            Assert.Equal("  PortBox TextBox \"4711\"", Element(shown, "PortBox"));
+            Assert.Equal("  textBox1 TextBox \"robot://localhost:port?RobotNet\\nTap to robot tag\" background=#FFC80037", Element(shown, "textBox1"));
         }
 
         [Fact]
@@ -85,6 +90,20 @@ namespace PhoneApp2.Tests
             List<string> shown = phone.Run("show");
             Assert.Contains("\"Connect to:RobotNet and try again\" background=#FFC80037", Element(shown, "textBox1"));
             Assert.Equal("  Button1 Button \"connect\"", Element(shown, "Button1"));
+        }
+
+        [Fact]
+        public void ConnectWithoutAPortOrToAnAddressThatFailsAsksAgain()
+        {
+            PhoneEngine phone = new PhoneEngine("PhoneApp2");
+            phone.Run("wifi on RobotNet");
+            phone.Run("tap Button1");
+            Assert.Equal("  textBox1 TextBox \"Tap to robot tag\" background=#FFC80037", Element(phone.Run("show"), "textBox1"));
+            phone.Run("type IpBox ::1");
+            phone.Run("type PortBox " + Port);
+            phone.Run("type ApBox RobotNet");
+            Assert.Contains("task ConnectionSettingsTask ConnectionSettingsType=WiFi", phone.Run("tap Button1"));
+            Assert.Equal("  textBox1 TextBox \"NoData\" background=#FFC80037", Element(phone.Run("show"), "textBox1"));
         }
 
         [Theory]
@@ -131,11 +150,14 @@ namespace PhoneApp2.Tests
         {
             PhoneEngine phone = new PhoneEngine("PhoneApp2", "robot://localhost:4712?LaunchNet");
             Assert.StartsWith("page /MainPage.xaml?msg=", phone.Lines[0]);
+            Assert.Equal("  PortBox TextBox \"4712\"", Element(phone.Run("show"), "PortBox"));
             phone.Run("tag " + UriTag("plain"));
             List<string> shown = phone.Run("show");
             Assert.Equal("  IpBox TextBox \"localhost\"", Element(shown, "IpBox"));
             Assert.Equal("  PortBox TextBox \"4712\"", Element(shown, "PortBox"));
             Assert.Equal("  ApBox TextBox \"LaunchNet\"", Element(shown, "ApBox"));
+            phone = new PhoneEngine("PhoneApp2", "robot://localhost");
+            Assert.Contains("background=#FFC80037", Element(phone.Run("show"), "textBox1"));
         }
     }
 }

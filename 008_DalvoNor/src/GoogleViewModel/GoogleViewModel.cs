@@ -89,9 +89,9 @@ namespace DalvoNor.GoogleViewModel
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                MessageBox.Show(ex.Message);
             }
             finally
             {

@@ -418,9 +418,9 @@ namespace DalvoNor.XML
 
                 if (item.Addresses.Count() > 0)
                 {
-                    // AddressLine1 may be null, and then ToString throws; the other address fields
-                    // are left out.
-                    Adress = item.Addresses.FirstOrDefault().PhysicalAddress.AddressLine1.ToString();
+                    // AddressLine1 may be null, and then the address stays empty; the other address
+                    // fields are left out.
+                    Adress = item.Addresses.FirstOrDefault().PhysicalAddress.AddressLine1;
                 }
 
 

@@ -62,6 +62,7 @@ namespace DalvoNor.XML.SocialPages
         private string m_latitude = "0.00000";
         string venueName; 
         private bool IsAppBarNameSet;
+        private bool IsPositionKnown;
         /// <summary>
         /// Created on the first search and kept for the page's lifetime, so repeated Loaded events
         /// do not add handlers.
@@ -90,7 +91,7 @@ namespace DalvoNor.XML.SocialPages
             if (!IsAppBarNameSet)
             {
                 // The caption is replaced with the localized search text, because the XAML text is
-                // fixed. OnBackKeyPress later compares this text against AppResources.back.
+                // fixed. The search grid sets it to AppResources.back, which OnBackKeyPress checks.
                 ApplicationBarIconButton t = ApplicationBar.Buttons[0] as ApplicationBarIconButton;
                 if (t != null)
                 { 
@@ -156,9 +157,12 @@ namespace DalvoNor.XML.SocialPages
                 watcher.Start();
             }
 
-            // The first search starts at once with whatever coordinates are stored. Before any
-            // position event these are the initial "0.00000" values.
-            startsearch();
+            // Before the first position event there is nothing to search around, so
+            // watcher_PositionChanged starts the first search.
+            if (IsPositionKnown)
+            {
+                startsearch();
+            }
 
             SearchProgressVisibility = Visibility.Collapsed;
             SearchGridVisibility = Visibility.Collapsed; 
@@ -189,13 +193,18 @@ namespace DalvoNor.XML.SocialPages
         }
 
         /// <summary>
-        /// Stores coordinates only, with five decimals; a new search is needed to use them.
+        /// Stores coordinates with five decimals; the first position also starts the nearby search
+        /// that waited for it.
         /// </summary>
         private void watcher_PositionChanged(object sender, GeoPositionChangedEventArgs<GeoCoordinate> e)
         {
             m_latitude = e.Position.Location.Latitude.ToString("0.00000", System.Globalization.CultureInfo.InvariantCulture);
             m_longitude = e.Position.Location.Longitude.ToString("0.00000", System.Globalization.CultureInfo.InvariantCulture);
-
+            if (!IsPositionKnown && SearchGridVisibility == Visibility.Collapsed)
+            {
+                startsearch();
+            }
+            IsPositionKnown = true;
         }
         #endregion //event
         #region Network
@@ -217,12 +226,12 @@ namespace DalvoNor.XML.SocialPages
 
             if (e.Error != null)
             {
-                // The error is recognised by its exact message text. Each such failure starts
-                // another nearby search with a new client.
+                // The error is recognised by its exact message text.
                 if (e.Error.Message == "The remote server returned an error: NotFound.")
                 {
                     foursquare.CancelAsync();
-                    startsearch();
+                    m_ProgBar.Visibility = Visibility.Collapsed;
+                    MessageBox.Show(AppResources.novenues, AppResources.Oops, MessageBoxButton.OK);
                 }
             }
 
@@ -429,24 +438,23 @@ namespace DalvoNor.XML.SocialPages
         {
             ApplicationBarIconButton appBarButton = (ApplicationBarIconButton)(sender);
 
-            // The button state tracks the mode: enabled means the venue list is shown, disabled
-            // means the search grid is open.
-            if (appBarButton.IsEnabled)
+            // The button caption tracks the mode: back means the search grid is open.
+            if (appBarButton.Text != AppResources.back)
             {
                 //Reset for search
                 foursquare.CancelAsync();
-                appBarButton.IsEnabled = false;
+                appBarButton.Text = AppResources.back;
                 m_ListFoursquareVenues.Items.Clear();
                 SearchProgressVisibility = Visibility.Collapsed;
                 SearchGridVisibility = Visibility.Visible;
                 m_ListFoursquareVenues.Visibility = Visibility.Collapsed;
                 m_ListFoursquareVenuesSearch.Items.Clear();
-
+                m_ListFoursquareVenuesSearch.Visibility = Visibility.Visible;
 
                 m_ProgBar.Visibility = Visibility.Collapsed;
                 m_TextBlockVenue.Visibility = Visibility.Collapsed;
 
-                // Kept so that the back key and the reset can re-enable this button.
+                // Kept so that the back key and the reset can set this button's caption back.
                 m_AppBarButton = appBarButton;
             }
             else
@@ -466,7 +474,7 @@ namespace DalvoNor.XML.SocialPages
             foursquare.CancelAsync();
             m_ListFoursquareVenues.Items.Clear();
 
-            m_AppBarButton.IsEnabled = true;
+            m_AppBarButton.Text = AppResources.search;
 
             m_TextBlockVenue.Visibility = Visibility.Visible;
             m_ListFoursquareVenues.Visibility = Visibility.Visible;
