@@ -183,35 +183,10 @@ namespace PhoneApp2
             
             if (iStart > -1)
             {
-                try
-                {
-                    // Searches for the first "//" in the whole string, not from iStart, so text
-                    // before the scheme must not contain "//".
-                    int iIp = roboStr.IndexOf("//") + 2;
-                    int eIp = roboStr.IndexOf(':', iIp);
-
-                    ip = roboStr.Substring(iIp, eIp - iIp);
-                    int iPort = eIp + 1;
-                    // ap is everything after the first "?" that follows the colon, up to the end
-                    // of the string.
-                    int eAp = roboStr.IndexOf("?",eIp);
-
-                    string pTxt = roboStr.Substring(iPort, eAp - iPort);
-                    port = Int32.Parse(pTxt);
-
-                    int iAp = eAp + 1;
-
-                    ap = roboStr.Substring(iAp, roboStr.Length - iAp);
-                    // The appended status goes to the display only. ip, port and ap were already
-                    // extracted.
-                    roboStr += "\nOk robot tag.. ->Start";
-                }
-                catch (Exception)
-                {
-                    // Without its ':', its '?' or a port number the tag is no robot address.
-                    ip = null;
-                    roboStr += "\nTap to robot tag";
-                }
+                parseRobotMsg(roboStr);
+                // The appended status goes to the display only. ip, port and ap were already
+                // extracted, or ip left null when the tag is no robot address.
+                roboStr += ip != null ? "\nOk robot tag.. ->Start" : "\nTap to robot tag";
             }
             else
             {
@@ -403,8 +378,9 @@ namespace PhoneApp2
         }
 
         /// <summary>
-        /// Same layout as in addressMessageReceived, but it produces no display text. It is called
-        /// for launch URIs; OnNavigatedTo then shows the result with roboText.
+        /// Reads ip, port and ap from a robot link, but it produces no display text. It is called
+        /// for robot tags by addressMessageReceived and for launch URIs by OnNavigatedTo, which
+        /// then show the result with roboText.
         /// </summary>
         void parseRobotMsg(string rMsg)
         {
@@ -413,11 +389,15 @@ namespace PhoneApp2
             {
                 try
                 {
+                    // Searches for the first "//" in the whole string, not from iStart, so text
+                    // before the scheme must not contain "//".
                     int iIp = rMsg.IndexOf("//") + 2;
                     int eIp = rMsg.IndexOf(':', iIp);
 
                     ip = rMsg.Substring(iIp, eIp - iIp);
                     int iPort = eIp + 1;
+                    // ap is everything after the first "?" that follows the colon, up to the end
+                    // of the string.
                     int eAp = rMsg.IndexOf("?", eIp);
 
                     string pTxt = rMsg.Substring(iPort, eAp - iPort);
@@ -429,6 +409,7 @@ namespace PhoneApp2
                 }
                 catch (Exception)
                 {
+                    // Without its ':', its '?' or a port number the link is no robot address.
                     ip = null;
                 }
             }
